@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[RequireComponent(typeof(CharacterJoint))]
+public class EnhancedCharacterJoint : MonoBehaviour
+{
+}

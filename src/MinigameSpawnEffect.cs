@@ -1,0 +1,12 @@
+using UnityEngine;
+using DG.Tweening;
+using Sonic_Mania_Assets;
+
+public class MinigameSpawnEffect : MonoBehaviour
+{
+    public AnimationCurve drop_height_curve;
+
+    public void StartSpawn(GameObject obj, float spawn_time)
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PelbeRa.Decals{
+/// <summary>
+/// Point is 0 and is the default cast method.
+/// </summary>
+public enum CastMethod{
+Point, Area}}

@@ -1,0 +1,6 @@
+namespace PelbeRa.Decals{
+/// <summary>
+/// All is 0 and is the default selection.
+/// </summary>
+public enum PrintSelection{
+All, Random, Layer, Tag}}

@@ -1,0 +1,6 @@
+namespace PelbeRa.Decals{
+/// <summary>
+/// Decal is 0 and is the default projection type.
+/// </summary>
+public enum ProjectionType{
+Decal, OmniDecal}}

@@ -1,0 +1,6 @@
+namespace PelbeRa.Decals{
+/// <summary>
+/// Velocity is 0 and is the default rotation source.
+/// </summary>
+public enum RotationSource{
+Velocity, Random}}

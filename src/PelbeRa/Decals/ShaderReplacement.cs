@@ -1,0 +1,7 @@
+namespace PelbeRa.Decals{
+/// <summary>
+/// Null is the 0 member, so an unset replacement is Null.
+/// </summary>
+public enum ShaderReplacement{
+Null, SingleTarget, SinglePass, DoublePass, TriplePass, 
+						Classic, Stencil}}

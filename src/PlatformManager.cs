@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no members. Adding it attaches no behaviour.
+/// </summary>
+public class PlatformManager : MonoBehaviour {
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members, so attaching it changes no behavior.
+/// </summary>
+public class ReduceDecalFadeTimeOnConsoles : MonoBehaviour
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds no members; all behaviour comes from CosmeticPreviewManager.
+/// </summary>
+public class UnlockWindowCosmeticPreviewManager : CosmeticPreviewManager
+{
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// TowardCamera is 0 and is the default alignment.
+/// </summary>
+public enum WorldHealthBarAlignment{
+TowardCamera, CameraDirection}
