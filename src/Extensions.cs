@@ -918,7 +918,7 @@ public static class Extensions
         // written.
         return new Gradient()
         {
-            mode = (GradientMode)br.ReadInt16(),
+            mode = (UnityEngine.GradientMode)br.ReadInt16(),
             colorKeys = colorKeys,
             alphaKeys = alphaKeys
         };

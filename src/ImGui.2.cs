@@ -4,6 +4,7 @@ using UnityEngine;
 
 [Flags]
 public enum ImGuiCond {
+    None = 0,
     Always = 1,
     Once = 2,
     FirstUseEver = 4,

@@ -857,7 +857,7 @@ public static class ModEditorGui
     {
         int colorCount = gradient.colorKeys.Length;
         int alphaCount = gradient.alphaKeys.Length;
-        GradientMode mode = gradient.mode;
+        UnityEngine.GradientMode mode = gradient.mode;
 
         Array.Copy(gradient.colorKeys, colorKeys, colorCount);
         Array.Copy(gradient.alphaKeys, alphaKeys, alphaCount);

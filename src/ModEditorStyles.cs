@@ -1,0 +1,7 @@
+/// <summary>
+/// Colour styles that the native editor plugin can apply.
+/// </summary>
+public enum ModEditorStyles
+{
+    Dark,
+}

@@ -1,0 +1,28 @@
+// Stand-in for Dear ImGui's ImGuiKey (1.7x key-map indices); the editor plugin's build adds F and D after Z.
+public enum ImGuiKey
+{
+    Tab = 0,
+    LeftArrow = 1,
+    RightArrow = 2,
+    UpArrow = 3,
+    DownArrow = 4,
+    PageUp = 5,
+    PageDown = 6,
+    Home = 7,
+    End = 8,
+    Insert = 9,
+    Delete = 10,
+    Backspace = 11,
+    Space = 12,
+    Enter = 13,
+    Escape = 14,
+    KeyPadEnter = 15,
+    A = 16,
+    C = 17,
+    V = 18,
+    X = 19,
+    Y = 20,
+    Z = 21,
+    F = 22,
+    D = 23,
+}

@@ -1,0 +1,8 @@
+// Stand-in for the PlayFab Party library's PARTY_AUDIO_MANIPULATION_SINK_STREAM_CONFIGURATION (the native party library is not here).
+namespace PartyCSharpSDK
+{
+    public partial class PARTY_AUDIO_MANIPULATION_SINK_STREAM_CONFIGURATION
+    {
+        public PARTY_AUDIO_FORMAT Format { get; set; }
+    }
+}

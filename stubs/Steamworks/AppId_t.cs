@@ -1,0 +1,36 @@
+// Stand-in for Steamworks.NET's AppId_t handle (the Steam client is not here).
+using System;
+
+namespace Steamworks
+{
+    [Serializable]
+    public partial struct AppId_t : IEquatable<AppId_t>, IComparable<AppId_t>
+    {
+        public static readonly AppId_t Invalid = new AppId_t(0x0);
+
+        public uint m_AppId;
+
+        public AppId_t(uint value)
+        {
+            m_AppId = value;
+        }
+
+        public override string ToString() => m_AppId.ToString();
+
+        public override bool Equals(object other) => other is AppId_t o && this == o;
+
+        public override int GetHashCode() => m_AppId.GetHashCode();
+
+        public static bool operator ==(AppId_t x, AppId_t y) => x.m_AppId == y.m_AppId;
+
+        public static bool operator !=(AppId_t x, AppId_t y) => !(x == y);
+
+        public static explicit operator AppId_t(uint value) => new AppId_t(value);
+
+        public static explicit operator uint(AppId_t that) => that.m_AppId;
+
+        public bool Equals(AppId_t other) => m_AppId == other.m_AppId;
+
+        public int CompareTo(AppId_t other) => m_AppId.CompareTo(other.m_AppId);
+    }
+}

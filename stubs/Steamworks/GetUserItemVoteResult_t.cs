@@ -1,0 +1,12 @@
+// Stand-in for Steamworks.NET's GetUserItemVoteResult_t, the result of SteamUGC.GetUserItemVote (the Steam client is not here).
+namespace Steamworks
+{
+    public partial struct GetUserItemVoteResult_t
+    {
+        public PublishedFileId_t m_nPublishedFileId;
+        public EResult m_eResult;
+        public bool m_bVotedUp;
+        public bool m_bVotedDown;
+        public bool m_bVoteSkipped;
+    }
+}

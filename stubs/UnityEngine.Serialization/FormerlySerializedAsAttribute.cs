@@ -1,0 +1,18 @@
+// Stand-in for UnityEngine.Serialization's FormerlySerializedAsAttribute (the engine is not here).
+using System;
+
+namespace UnityEngine.Serialization
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
+    public partial class FormerlySerializedAsAttribute : Attribute
+    {
+        private readonly string m_oldName;
+
+        public FormerlySerializedAsAttribute(string oldName)
+        {
+            m_oldName = oldName;
+        }
+
+        public string oldName { get { return m_oldName; } }
+    }
+}

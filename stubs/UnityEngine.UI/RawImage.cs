@@ -1,0 +1,22 @@
+// Stand-in for UnityEngine.UI's RawImage (the engine is not here). Texture and UV rectangle are
+// kept; nothing is drawn.
+namespace UnityEngine.UI
+{
+    public partial class RawImage : MaskableGraphic
+    {
+        [SerializeField] private Texture m_Texture;
+        [SerializeField] private Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
+
+        public Texture texture
+        {
+            get { return m_Texture; }
+            set { m_Texture = value; }
+        }
+
+        public Rect uvRect
+        {
+            get { return m_UVRect; }
+            set { m_UVRect = value; }
+        }
+    }
+}

@@ -1,0 +1,62 @@
+// Stand-in for UnityEngine.UI's Slider (the engine is not here).
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public partial class Slider : Selectable
+    {
+        [Serializable]
+        public partial class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        [SerializeField] private float m_MinValue = 0f;
+        [SerializeField] private float m_MaxValue = 1f;
+        [SerializeField] protected float m_Value;
+        [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public float minValue
+        {
+            get { return m_MinValue; }
+            set
+            {
+                m_MinValue = value;
+                Set(m_Value, true);
+            }
+        }
+
+        public float maxValue
+        {
+            get { return m_MaxValue; }
+            set
+            {
+                m_MaxValue = value;
+                Set(m_Value, true);
+            }
+        }
+
+        // Kept between minValue and maxValue; a change calls onValueChanged.
+        public virtual float value
+        {
+            get { return m_Value; }
+            set { Set(value, true); }
+        }
+
+        public SliderEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        protected virtual void Set(float input, bool sendCallback)
+        {
+            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            if (m_Value == newValue)
+                return;
+            m_Value = newValue;
+            if (sendCallback)
+                m_OnValueChanged.Invoke(newValue);
+        }
+    }
+}

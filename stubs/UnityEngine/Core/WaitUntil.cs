@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine's WaitUntil (the engine is not here).
+using System;
+
+namespace UnityEngine
+{
+    public sealed partial class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> m_Predicate;
+
+        public WaitUntil(Func<bool> predicate)
+        {
+            m_Predicate = predicate;
+        }
+
+        public override bool keepWaiting { get { return !m_Predicate(); } }
+    }
+}

@@ -1,0 +1,50 @@
+// Stand-in for UnityEngine's KeyCode (the engine is not here).
+namespace UnityEngine
+{
+    /// <summary>Key codes, with the engine's values (the game passes them on as numbers).</summary>
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Minus = 45,
+        Period = 46,
+        Equals = 61,
+        A = 97,
+        C = 99,
+        D = 100,
+        E = 101,
+        F = 102,
+        Q = 113,
+        R = 114,
+        S = 115,
+        T = 116,
+        V = 118,
+        W = 119,
+        X = 120,
+        Y = 121,
+        Z = 122,
+        Delete = 127,
+        KeypadEnter = 271,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
+        Insert = 277,
+        Home = 278,
+        End = 279,
+        PageUp = 280,
+        PageDown = 281,
+        F1 = 282,
+        F2 = 283,
+        F3 = 284,
+        F10 = 291,
+        F11 = 292,
+        LeftShift = 304,
+        LeftControl = 306,
+        LeftAlt = 308
+    }
+}

@@ -1,0 +1,81 @@
+// Stand-in for UnityEngine's LayerMask (the engine is not here).
+namespace UnityEngine
+{
+    /// <summary>
+    /// A bit mask of layers. The names table holds the engine's built-in layer names; the
+    /// project's own layer names are project settings that are not here.
+    /// </summary>
+    public partial struct LayerMask
+    {
+        [SerializeField] private int m_Mask;
+
+        static readonly string[] s_LayerNames =
+        {
+            "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+            "", "", "", "", "", "", "", "",
+            "", "", "", "", "", "", "", "",
+            "", "", "", "", "", "", "", ""
+        };
+
+        public int value
+        {
+            get { return m_Mask; }
+            set { m_Mask = value; }
+        }
+
+        public static implicit operator int(LayerMask mask)
+        {
+            return mask.m_Mask;
+        }
+
+        public static implicit operator LayerMask(int intVal)
+        {
+            LayerMask mask = new LayerMask();
+            mask.m_Mask = intVal;
+            return mask;
+        }
+
+        public static string LayerToName(int layer)
+        {
+            if (layer < 0 || layer >= s_LayerNames.Length)
+            {
+                return "";
+            }
+            return s_LayerNames[layer];
+        }
+
+        public static int NameToLayer(string layerName)
+        {
+            if (string.IsNullOrEmpty(layerName))
+            {
+                return -1;
+            }
+            for (int i = 0; i < s_LayerNames.Length; i++)
+            {
+                if (s_LayerNames[i] == layerName)
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        public static int GetMask(params string[] layerNames)
+        {
+            if (layerNames == null)
+            {
+                throw new System.ArgumentNullException(nameof(layerNames));
+            }
+            int mask = 0;
+            foreach (string name in layerNames)
+            {
+                int layer = NameToLayer(name);
+                if (layer != -1)
+                {
+                    mask |= 1 << layer;
+                }
+            }
+            return mask;
+        }
+    }
+}
