@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using Sonic_Mania_Assets;
 
 public class MinigameSpawnEffect : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using Unity.Profiling;
 using UnityEngine;
 using ModSystem;
 using System.Linq;
-using ModSystem.Editor;
 #if UNITY_EDITOR
 using UnityEditor;
 using ModSystem.Logic;
