@@ -12,7 +12,7 @@ public class StartTests
     /// <summary>
     /// Starts the game the way the host does, in a data folder of its own, and returns the log.
     /// </summary>
-    internal static string Start(int frames)
+    internal static string Start(string firstScene, int frames)
     {
         string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
@@ -25,7 +25,7 @@ public class StartTests
             Runtime.Reset();
             Scenes.Register();
             Runtime.Boot(typeof(Init).Assembly);
-            Runtime.LoadFirstScene(Scenes.FirstScene);
+            Runtime.LoadFirstScene(firstScene);
             Runtime.Run(frames);
         }
         finally
@@ -38,8 +38,9 @@ public class StartTests
     [Fact]
     public void StartLoadsMainMenuAndRemovesBootstrap()
     {
-        string log = Start(600);
+        string log = Start(Scenes.FirstScene, 600);
 
+        Assert.Contains("PreInitializing platform managers", log);
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Assert.Contains("Begin Loading Main Menu", log);
         Assert.Contains("Finish Loading Main Menu", log);
@@ -47,5 +48,16 @@ public class StartTests
         Assert.Null(GameObject.Find("Init"));
         Assert.Null(GameObject.Find("FadeUI"));
         Assert.NotNull(GameObject.Find("InitComplete"));
+    }
+
+    [Fact]
+    public void MainMenuStartsWithoutBootstrap()
+    {
+        string log = Start("MainMenu", 10);
+
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        Assert.NotNull(GameObject.Find("InitComplete"));
+        Assert.DoesNotContain("Finish Loading Main Menu", log);
+        Assert.DoesNotContain("Exception", log);
     }
 }
