@@ -53,31 +53,6 @@ namespace UnityEngine.AddressableAssets
             return new AsyncOperationHandle<TObject>(op);
         }
 
-        public static AsyncOperationHandle<TObject> LoadAssetAsync<TObject>(IResourceLocation location)
-        {
-            return LoadAssetAsync<TObject>((object)location);
-        }
-
-        public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(object key, Action<TObject> callback)
-        {
-            string k = KeyString(key);
-            ResourceOperation op = new ResourceOperation("LoadAssetsAsync " + k);
-            object asset = AssetStore.Load(k, typeof(TObject));
-            List<TObject> list = new List<TObject>();
-            if (asset != null)
-            {
-                list.Add((TObject)asset);
-                if (callback != null)
-                    callback((TObject)asset);
-                op.Succeed(list);
-            }
-            else
-            {
-                op.Fail(InvalidKey(key, typeof(TObject)));
-            }
-            return new AsyncOperationHandle<IList<TObject>>(op);
-        }
-
         public static AsyncOperationHandle<GameObject> InstantiateAsync(object key, Transform parent = null, bool instantiateInWorldSpace = false, bool trackHandle = true)
         {
             return Instantiate(key, parent, instantiateInWorldSpace, null, null);
@@ -131,22 +106,6 @@ namespace UnityEngine.AddressableAssets
                     return false;
             }
             op.Release();
-            return true;
-        }
-
-        public static bool ReleaseInstance(AsyncOperationHandle handle)
-        {
-            if (!handle.IsValid())
-                return false;
-            Release(handle);
-            return true;
-        }
-
-        public static bool ReleaseInstance(AsyncOperationHandle<GameObject> handle)
-        {
-            if (!handle.IsValid())
-                return false;
-            Release(handle);
             return true;
         }
 
@@ -231,33 +190,6 @@ namespace UnityEngine.AddressableAssets
                 }
             };
             return new AsyncOperationHandle<SceneInstance>(op);
-        }
-
-        public static AsyncOperationHandle<SceneInstance> UnloadSceneAsync(SceneInstance scene, bool autoReleaseHandle = true)
-        {
-            ResourceOperation op = new ResourceOperation("UnloadSceneAsync");
-            Scene s = scene.Scene;
-            if (!s.IsValid())
-            {
-                op.Fail(new ArgumentException("Scene to unload is invalid"));
-                return new AsyncOperationHandle<SceneInstance>(op);
-            }
-            AsyncOperation unload = SceneManager.UnloadSceneAsync(s);
-            unload.completed += _ => op.Succeed(scene);
-            return new AsyncOperationHandle<SceneInstance>(op);
-        }
-
-        public static AsyncOperationHandle<SceneInstance> UnloadSceneAsync(AsyncOperationHandle<SceneInstance> handle, bool autoReleaseHandle = true)
-        {
-            AsyncOperationHandle<SceneInstance> result = UnloadSceneAsync(handle.Result, autoReleaseHandle);
-            if (autoReleaseHandle)
-                Release(handle);
-            return result;
-        }
-
-        public static AsyncOperationHandle<SceneInstance> UnloadSceneAsync(AsyncOperationHandle handle, bool autoReleaseHandle = true)
-        {
-            return UnloadSceneAsync(handle.Convert<SceneInstance>(), autoReleaseHandle);
         }
 
         internal static void ClearState()

@@ -1,7 +1,6 @@
 // Stand-in for the Addressables package's AsyncOperationHandle (the package is not here).
 using System;
 using System.Collections;
-using System.Threading.Tasks;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
@@ -41,24 +40,9 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             get { ResourceOperation op = ValidOp; return op != null ? op.m_status : AsyncOperationStatus.None; }
         }
 
-        public Exception OperationException
-        {
-            get { ResourceOperation op = ValidOp; return op != null ? op.m_exception : null; }
-        }
-
         public float PercentComplete
         {
             get { ResourceOperation op = ValidOp; return op != null ? op.PercentComplete : 0f; }
-        }
-
-        public string DebugName
-        {
-            get { ResourceOperation op = ValidOp; return op != null ? op.m_debugName : "InvalidHandle"; }
-        }
-
-        public Task<object> Task
-        {
-            get { ResourceOperation op = ValidOp; return op != null ? op.Task : System.Threading.Tasks.Task.FromResult<object>(null); }
         }
 
         public event Action<AsyncOperationHandle> Completed
@@ -80,25 +64,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             }
         }
 
-        public event Action<AsyncOperationHandle> Destroyed
-        {
-            add
-            {
-                ResourceOperation op = ValidOp;
-                if (op == null)
-                    return;
-                AsyncOperationHandle self = this;
-                Action<AsyncOperationHandle> handler = value;
-                op.AddDestroyed(value, () => handler(self));
-            }
-            remove
-            {
-                ResourceOperation op = ValidOp;
-                if (op != null)
-                    op.RemoveDestroyed(value);
-            }
-        }
-
         public object WaitForCompletion()
         {
             ResourceOperation op = ValidOp;
@@ -106,16 +71,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
                 return null;
             op.WaitForCompletion();
             return op.m_result;
-        }
-
-        public AsyncOperationHandle<T> Convert<T>()
-        {
-            return new AsyncOperationHandle<T>(m_InternalOp, m_Version);
-        }
-
-        public AsyncOperationHandle Acquire()
-        {
-            return this;
         }
 
         public override int GetHashCode()

@@ -1,7 +1,6 @@
 // Stand-in for the Addressables package's AsyncOperationHandle<TObject> (the package is not here).
 using System;
 using System.Collections;
-using System.Threading.Tasks;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
@@ -14,12 +13,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         {
             m_InternalOp = op;
             m_Version = op != null ? op.m_version : 0;
-        }
-
-        internal AsyncOperationHandle(ResourceOperation op, int version)
-        {
-            m_InternalOp = op;
-            m_Version = version;
         }
 
         public static implicit operator AsyncOperationHandle(AsyncOperationHandle<TObject> obj)
@@ -60,30 +53,9 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             get { ResourceOperation op = ValidOp; return op != null ? op.m_status : AsyncOperationStatus.None; }
         }
 
-        public Exception OperationException
-        {
-            get { ResourceOperation op = ValidOp; return op != null ? op.m_exception : null; }
-        }
-
         public float PercentComplete
         {
             get { ResourceOperation op = ValidOp; return op != null ? op.PercentComplete : 0f; }
-        }
-
-        public string DebugName
-        {
-            get { ResourceOperation op = ValidOp; return op != null ? op.m_debugName : "InvalidHandle"; }
-        }
-
-        public Task<TObject> Task
-        {
-            get
-            {
-                ResourceOperation op = ValidOp;
-                if (op == null)
-                    return System.Threading.Tasks.Task.FromResult(default(TObject));
-                return op.Task.ContinueWith(t => t.Result is TObject ? (TObject)t.Result : default(TObject), TaskContinuationOptions.ExecuteSynchronously);
-            }
         }
 
         public event Action<AsyncOperationHandle<TObject>> Completed
@@ -105,44 +77,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             }
         }
 
-        public event Action<AsyncOperationHandle> CompletedTypeless
-        {
-            add
-            {
-                ResourceOperation op = ValidOp;
-                if (op == null)
-                    return;
-                AsyncOperationHandle self = this;
-                Action<AsyncOperationHandle> handler = value;
-                op.AddCompleted(value, () => handler(self));
-            }
-            remove
-            {
-                ResourceOperation op = ValidOp;
-                if (op != null)
-                    op.RemoveCompleted(value);
-            }
-        }
-
-        public event Action<AsyncOperationHandle> Destroyed
-        {
-            add
-            {
-                ResourceOperation op = ValidOp;
-                if (op == null)
-                    return;
-                AsyncOperationHandle self = this;
-                Action<AsyncOperationHandle> handler = value;
-                op.AddDestroyed(value, () => handler(self));
-            }
-            remove
-            {
-                ResourceOperation op = ValidOp;
-                if (op != null)
-                    op.RemoveDestroyed(value);
-            }
-        }
-
         public TObject WaitForCompletion()
         {
             ResourceOperation op = ValidOp;
@@ -150,11 +84,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
                 return default(TObject);
             op.WaitForCompletion();
             return Result;
-        }
-
-        public AsyncOperationHandle<TObject> Acquire()
-        {
-            return this;
         }
 
         public override int GetHashCode()

@@ -1,7 +1,6 @@
 // Part of the stand-in for the Addressables package: the operation behind AsyncOperationHandle (the package is not here).
 using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using UnityEngine.StandIn;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
@@ -20,8 +19,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         // Runs when the operation is released (destroys an instantiated object, for one).
         internal Action m_onRelease;
         private readonly List<KeyValuePair<Delegate, Action>> m_completed = new List<KeyValuePair<Delegate, Action>>();
-        private readonly List<KeyValuePair<Delegate, Action>> m_destroyed = new List<KeyValuePair<Delegate, Action>>();
-        private TaskCompletionSource<object> m_task;
 
         internal ResourceOperation(string debugName)
         {
@@ -58,8 +55,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             m_isDone = true;
             if (exception != null)
                 Debug.LogException(exception);
-            if (m_task != null)
-                m_task.TrySetResult(result);
             KeyValuePair<Delegate, Action>[] handlers = m_completed.ToArray();
             m_completed.Clear();
             foreach (KeyValuePair<Delegate, Action> h in handlers)
@@ -101,35 +96,10 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             }
         }
 
-        internal void AddDestroyed(Delegate key, Action invoke)
-        {
-            if (key != null)
-                m_destroyed.Add(new KeyValuePair<Delegate, Action>(key, invoke));
-        }
-
-        internal void RemoveDestroyed(Delegate key)
-        {
-            m_destroyed.RemoveAll(p => p.Key.Equals(key));
-        }
-
         internal void WaitForCompletion()
         {
             if (!m_isDone && m_forceComplete != null)
                 m_forceComplete();
-        }
-
-        internal Task<object> Task
-        {
-            get
-            {
-                if (m_task == null)
-                {
-                    m_task = new TaskCompletionSource<object>();
-                    if (m_isDone)
-                        m_task.TrySetResult(m_result);
-                }
-                return m_task.Task;
-            }
         }
 
         internal void Release()
@@ -140,13 +110,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             if (onRelease != null)
             {
                 try { onRelease(); }
-                catch (Exception e) { Debug.LogException(e); }
-            }
-            KeyValuePair<Delegate, Action>[] destroyed = m_destroyed.ToArray();
-            m_destroyed.Clear();
-            foreach (KeyValuePair<Delegate, Action> h in destroyed)
-            {
-                try { h.Value(); }
                 catch (Exception e) { Debug.LogException(e); }
             }
             m_completed.Clear();
