@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 [DisallowMultipleComponent]
 [ModWikiPageURL("https://workshop.example/wiki/AI_Navigation_Node_Component")]
-[ModSerialized(typeof(ModAINavigation), "AI Navigation Node", "\uF544", true, ModBehaviourLoadPriority.Default, ModBehaviour.ComponentIconColor.Blue, "Gameplay", ModHelper.PummelModTypeFlags.Minigame, true)]
+[ModSerialized(typeof(ModAINavigation), "AI Navigation Node", "\uF544", true, ModBehaviourLoadPriority.Default, ComponentIconColor.Blue, "Gameplay", PummelModTypeFlags.Minigame, true)]
 [ModCustomGizmo(typeof(ModAINavigationGizmo), true, false)]
 public class ModAINavigation : ModBehaviour
 {

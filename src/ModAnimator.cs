@@ -4,7 +4,7 @@ using UnityEngine;
 /// Exposes a Unity Animator to the mod editor. Each property reads and writes the underlying
 /// Animator directly.
 /// </summary>
-[ModSerialized(typeof(Animator), "Animator", "\uF1C9", false, ModBehaviourLoadPriority.Default, ModBehaviour.ComponentIconColor.White, "Default", ModHelper.PummelModTypeFlags.All, true)]
+[ModSerialized(typeof(Animator), "Animator", "\uF1C9", false, ModBehaviourLoadPriority.Default, ComponentIconColor.White, "Default", PummelModTypeFlags.All, true)]
 public class ModAnimator : ModBehaviour
 {
 	private Animator m_animator

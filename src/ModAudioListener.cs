@@ -4,7 +4,7 @@ using UnityEngine;
 /// Wraps a Unity AudioListener. It is flagged with addable = false, and it is given a sphere
 /// collider so it can be clicked in the editor.
 /// </summary>
-[ModSerialized(typeof(AudioListener), "Audio Listener", "\uF025", true, ModBehaviourLoadPriority.Default, ModBehaviour.ComponentIconColor.Orange, "Audio", ModHelper.PummelModTypeFlags.All, true, addable = false)]
+[ModSerialized(typeof(AudioListener), "Audio Listener", "\uF025", true, ModBehaviourLoadPriority.Default, ComponentIconColor.Orange, "Audio", PummelModTypeFlags.All, true, addable = false)]
 [ModQuadGizmo(ModGizmoSettings.GizmoQuadSectionNames.Default)]
 public class ModAudioListener : ModBehaviour
 {

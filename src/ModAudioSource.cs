@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [ModWikiPageURL("https://workshop.example/wiki/Audio_Source_Component")]
-[ModSerialized(typeof(AudioSource), "Audio Source", "\uF028", true, ModBehaviourLoadPriority.Default, ModBehaviour.ComponentIconColor.Orange, "Audio", ModHelper.PummelModTypeFlags.All, true)]
+[ModSerialized(typeof(AudioSource), "Audio Source", "\uF028", true, ModBehaviourLoadPriority.Default, ComponentIconColor.Orange, "Audio", PummelModTypeFlags.All, true)]
 [ModCustomInspector(typeof(ModAudioSourceInspector))]
 [ModCustomGizmo(typeof(ModAudioSourceGizmo), false, false)]
 [ModQuadGizmo(ModGizmoSettings.GizmoQuadSectionNames.Default)]

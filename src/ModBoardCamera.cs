@@ -4,7 +4,7 @@ using UnityEngine;
 /// Exposes BoardCamera settings to the map editor. Every property passes straight through to the
 /// BoardCamera.
 /// </summary>
-[ModSerialized(typeof(BoardCamera), "Board Camera", "\uF03D", false, ModBehaviourLoadPriority.Default, ModBehaviour.ComponentIconColor.White, "Camera", ModHelper.PummelModTypeFlags.Map, true)]
+[ModSerialized(typeof(BoardCamera), "Board Camera", "\uF03D", false, ModBehaviourLoadPriority.Default, ComponentIconColor.White, "Camera", PummelModTypeFlags.Map, true)]
 public class ModBoardCamera : ModBehaviour
 {
 	private BoardCamera m_boardCamera

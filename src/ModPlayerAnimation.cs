@@ -5,7 +5,7 @@ using Pummel;
 /// Wraps a PlayerAnimation so its settings can be edited and saved as a mod component; every
 /// property below reads and writes straight through to that component.
 /// </summary>
-[ModSerialized(typeof(PlayerAnimation), "Player Animation", "\uF1C9", false, ModBehaviourLoadPriority.Default, ModBehaviour.ComponentIconColor.White, "Default", PummelModTypeFlags.All, true)]
+[ModSerialized(typeof(PlayerAnimation), "Player Animation", "\uF1C9", false, ModBehaviourLoadPriority.Default, ComponentIconColor.White, "Default", PummelModTypeFlags.All, true)]
 public class ModPlayerAnimation : ModBehaviour
 {
     /// <summary>

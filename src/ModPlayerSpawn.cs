@@ -5,7 +5,7 @@ using UnityEngine;
 
 [DisallowMultipleComponent]
 [ModWikiPageURL("https://workshop.gamewiki.example/wiki/Player_Spawn_Component")]
-[ModSerialized(typeof(ModPlayerSpawn), "Player Spawn", "\uF601", true, ModBehaviourLoadPriority.Default, ModBehaviour.ComponentIconColor.White, "Gameplay", PummelModTypeFlags.Minigame, true)]
+[ModSerialized(typeof(ModPlayerSpawn), "Player Spawn", "\uF601", true, ModBehaviourLoadPriority.Default, ComponentIconColor.White, "Gameplay", PummelModTypeFlags.Minigame, true)]
 [ModCustomGizmo(typeof(ModPlayerSpawnGizmo), true, false)]
 [ModCustomInspector(typeof(ModPlayerSpawnInspector))]
 [ModAPI(null)]

@@ -3,7 +3,7 @@ using UnityEngine;
 
 [DisallowMultipleComponent]
 [ModWikiPageURL("https://workshop.gamewiki.example/wiki/Prefab_Instance_Component")]
-[ModSerialized(typeof(ModPrefabInstance), "Prefab Instance", "\uF1B3", true, ModBehaviourLoadPriority.ModPrefabInstance, ModBehaviour.ComponentIconColor.Blue, "Gameplay", PummelModTypeFlags.All, false)]
+[ModSerialized(typeof(ModPrefabInstance), "Prefab Instance", "\uF1B3", true, ModBehaviourLoadPriority.ModPrefabInstance, ComponentIconColor.Blue, "Gameplay", PummelModTypeFlags.All, false)]
 [ModCustomInspector(typeof(ModPrefabInstanceInspector))]
 public class ModPrefabInstance : ModBehaviour
 {

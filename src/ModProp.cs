@@ -6,7 +6,7 @@ using UnityEngine.Rendering;
 
 [DisallowMultipleComponent]
 [ModWikiPageURL("https://workshop.gamewiki.example/wiki/Prop_Component")]
-[ModSerialized(typeof(ModProp), "Prop", "\uF1BB", true, ModBehaviourLoadPriority.Default, ModBehaviour.ComponentIconColor.Cyan, "Rendering", PummelModTypeFlags.All, true)]
+[ModSerialized(typeof(ModProp), "Prop", "\uF1BB", true, ModBehaviourLoadPriority.Default, ComponentIconColor.Cyan, "Rendering", PummelModTypeFlags.All, true)]
 [ModCustomGizmo(typeof(ModPropGizmo), false, true)]
 [ModCustomInspector(typeof(ModPropInspector))]
 [ModAPI(null)]
