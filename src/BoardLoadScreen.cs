@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using ZP.Levels;
 using I2.Loc;
 
 public class BoardLoadScreen : MonoBehaviour

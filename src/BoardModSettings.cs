@@ -1,7 +1,6 @@
 using UnityEngine;
 using ModSystem;
 using ModSystem.Logic;
-using ModSystem.Editor;
 using System;
 using System.Linq;
 
@@ -202,7 +201,7 @@ public class BoardModSettings : ModSettings
     /// </summary>
     private void UpdatePreviewCamera()
     {
-        if(EditorSystem.Instance.State == EditorState.Edit)
+        if(EditorSystem.Instance.State == EditorState.Editing)
         {
             CreatePreviewCamera();
         }
@@ -443,7 +442,7 @@ public class BoardModSettings : ModSettings
     private string m_lastCustomSpaceString;
     private void DrawCustomSpaceSettings()
     {
-        if(EditorSystem.Instance.State == EditorState.Edit)
+        if(EditorSystem.Instance.State == EditorState.Editing)
         {
             // A JSON compare is used because the prefab array can change in place through the
             // inspector.

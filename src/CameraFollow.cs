@@ -125,7 +125,7 @@ public class CameraFollow : MonoBehaviour
 
         var result = m_startPosition;
 
-        if (m_followType == CameraFollowType.Sphere)
+        if (m_followType == CameraFollowType.Circle)
         {
             //Calculate where the camera ray hits the map
             Ray cameraCenterRay = m_camera.ScreenPointToRay(new Vector3(m_camera.pixelWidth / 2f, m_camera.pixelHeight / 2f, 0f));

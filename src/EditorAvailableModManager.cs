@@ -30,9 +30,11 @@ public class EditorAvailableModManager
 
     public void UpdateLoadedModLastModifiedTime(PummelMod mod)
     {
-        // If no mod matches, Find returns a default struct with null name and folder, which is
-        // then added.
+        // A mod not in the list yet (a new mod is saved before it is added) has nothing to update;
+        // Find then returns a default struct with a null name.
         var modInList = m_availableMods.Find(t => t.ModName == mod.GetModName());
+        if (modInList.ModName == null)
+            return;
         // Entries are readonly structs, so the time is updated by adding a replacement and
         // removing the old one.
         m_availableMods.Add(new EditorAvailableMod(modInList.ModName, modInList.ModFolderName, modInList.ModType, mod.GetDateTimeLastModified()));

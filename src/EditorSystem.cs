@@ -223,7 +223,7 @@ public class EditorSystem : MonoBehaviour
     public bool backSpaceClicked;
     private ImGuizmoOperation m_curGizmoType = ImGuizmoOperation.TRANSLATE;
     private ImGuizmoMode m_curGizmoTransformMode = ImGuizmoMode.WORLD;
-    private ToolPosition m_curToolPosition = ToolPosition.Pivot;
+    private ToolPosition m_curToolPosition = ToolPosition.PIVOT;
 
     private bool m_showGrid = true;
     private bool m_showGizmoIcons = true;
@@ -1045,8 +1045,8 @@ public class EditorSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// Scene loads drive the editor state: the empty editor scene returns to editing and the named
-    /// map scene enters play mode.
+    /// Scene loads drive the editor state: the empty editor scene returns to editing and the play
+    /// scene a mod type opens in OnEditorPlay (item, board, minigame) enters play mode.
     /// </summary>
     private void SceneManager_sceneLoaded(Scene scene, LoadSceneMode mode)
     {
@@ -1055,7 +1055,7 @@ public class EditorSystem : MonoBehaviour
             SetEditorState(EditorState.Editing);
         }
 
-        if (scene.name == "PirateMap_Scene")
+        if (scene.name == "PirateMap_Scene" || scene.name == "WorkshopMap_Scene" || scene.name == "WorkshopMinigame_Scene")
         {
             SetEditorState(EditorState.PlayMode);
         }
@@ -1559,7 +1559,7 @@ public class EditorSystem : MonoBehaviour
                         // not clash with Ctrl+Z undo or other Ctrl shortcuts.
                         if (Input.GetKeyDown(KeyCode.Z) && leftControlDown == false)
                         {
-                            CurToolPosition = CurToolPosition == ToolPosition.Pivot ? ToolPosition.Center : ToolPosition.Pivot;
+                            CurToolPosition = CurToolPosition == ToolPosition.PIVOT ? ToolPosition.CENTER : ToolPosition.PIVOT;
                         }
 
                         if (Input.GetKeyDown(KeyCode.X) && leftControlDown == false)
@@ -1790,7 +1790,7 @@ public class EditorSystem : MonoBehaviour
                     // remains EnteringPlayMode.
                     if (WorkshopController.CurrentBackgroundLoadMod == null)
                     {
-                        ModLoadResult result = WorkshopController.Instance.AddModInBackground(CurrentMod.GetModPath(), false);
+                        ModLoadResult result = WorkshopController.Instance.AddModInBackground(CurrentMod.GetModPath());
                         if (result == ModLoadResult.Success)
                         {
                             FocusSceneView();
@@ -2527,8 +2527,8 @@ public class EditorSystem : MonoBehaviour
             case ObjectType.PointLight:
             case ObjectType.SpotLight:
                 ModLight ml = newObject.AddComponent<ModLight>();
-                ml.type = objectType == ObjectType.PointLight ? InternalLight.PointLight :
-                    objectType == ObjectType.DirectionalLight ? InternalLight.DirectionalLight : InternalLight.SpotLight;
+                ml.type = objectType == ObjectType.PointLight ? InternalLight.Point :
+                    objectType == ObjectType.DirectionalLight ? InternalLight.Directional : InternalLight.Spot;
                 newObject.name = objectType == ObjectType.PointLight ? "PointLight" : objectType == ObjectType.DirectionalLight
                     ? "DirectionalLight"
                     : "SpotLight";

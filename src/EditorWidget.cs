@@ -69,7 +69,7 @@ public class EditorWidget
 	protected void BeginDisabledWindow()
 	{
 		// Disabled in any state other than Editing, unless a subclass clears the flag.
-		bool disabled = m_disableWindowOnPlayMode && EditorSystem.Instance.State != EditorSystem.EditorState.Editing;
+		bool disabled = m_disableWindowOnPlayMode && EditorSystem.Instance.State != EditorState.Editing;
 		ImGui.PushItemFlag(ImGuiItemFlags.Disabled, disabled);
 		// Alpha 0.5 greys the content out; EndDisabledWindow sets it back to 1.
 		ImGui.SetStyleAlpha(disabled ? 0.5f : 1f);

@@ -45,6 +45,7 @@ public enum AntiAliasingType {
 
 [Flags]
 public enum AssetLocation {
+    None = 0,
     Internal = 1,
     External = 2,
     Runtime = 4,

@@ -14,6 +14,21 @@ using Vector2Parameter = UnityEngine.Rendering.PostProcessing.Vector2Parameter;
 
 public static class Extensions
 {
+    /// <summary>
+    /// Puts the object on the layer; with includeChildren, every object below it too.
+    /// </summary>
+    public static void SetLayer(this GameObject gameObject, int layer, bool includeChildren = false)
+    {
+        gameObject.layer = layer;
+        if (includeChildren)
+        {
+            foreach (Transform child in gameObject.transform)
+            {
+                child.gameObject.SetLayer(layer, true);
+            }
+        }
+    }
+
     public static string FilterProfanityInString(this string text)
     {
         return text;

@@ -98,7 +98,7 @@ public class ForkliftFlingPlayer : CharacterBase {
             }
             // m_playable feeds the car's drive and engine in FixedUpdate. Input is read only while
             // the controller reports Playable and the player is alive.
-            m_playable = m_minigameController != null && m_minigameController.State >= ForkliftFlingController.GameState.Minigame;
+            m_playable = m_minigameController != null && m_minigameController.IsMinigameRunning;
             if (m_minigameController.Playable && !IsDead) {
                 if (player.IsAI) {
                     DoAI();

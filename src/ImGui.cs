@@ -52,7 +52,7 @@ public class ImGui
 	/// Each view obtained here is expected to be released through ReleaseTextureShaderResourceView
 	/// with the same texture pointer.
 	/// </summary>
-	[DllImport(ModEditorDLL)] public static extern IntPtr GetTextureShaderResourceView(IntPtr texture, bool setFormat);
+	[DllImport(ModEditorDLL)] public static extern IntPtr GetTextureShaderResourceView(IntPtr texture, bool setFormat = false);
 	[DllImport(ModEditorDLL)] public static extern void ReleaseTextureShaderResourceView(IntPtr texture);
 
 	[DllImport(ModEditorDLL)] public static extern void SetViewMatrix(UnityEngine.Matrix4x4 matrix);
@@ -368,7 +368,7 @@ public class ImGui
 	/// The open flag is passed by value here, so a closed tab cannot report its state back to the
 	/// caller.
 	/// </summary>
-	[DllImport(ModEditorDLL)] public static extern bool BeginTabItem(string label, bool open, ImGuiTabItemFlags flags);
+	[DllImport(ModEditorDLL)] public static extern bool BeginTabItem(string label, bool open, ImGuiTabItemFlags flags = ImGuiTabItemFlags.None);
 	[DllImport(ModEditorDLL)] public static extern void EndTabItem();
 
 	[DllImport(ModEditorDLL)] public static extern void BeginToolbar();
@@ -452,7 +452,7 @@ public class ImGui
 	#endregion
 
 	#region Drag/Drop
-	[DllImport(ModEditorDLL)] public static extern bool BeginDragDropSource(ImGuiDragDropFlags flags);
+	[DllImport(ModEditorDLL)] public static extern bool BeginDragDropSource(ImGuiDragDropFlags flags = ImGuiDragDropFlags.None);
 	[DllImport(ModEditorDLL)] public static extern void EndDragDropSource();
 	[DllImport(ModEditorDLL)] public static extern bool BeginDragDropTarget();
 	[DllImport(ModEditorDLL)] public static extern void EndDragDropTarget();

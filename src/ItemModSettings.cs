@@ -76,7 +76,7 @@ public class ItemModSettings : ModSettings
         // this panel.
         ModEditorGui.minTextSize = 120;
 
-        ModEditorGui.InputText("Name", ref m_itemDetails.itemNameToken);
+        ModEditorGui.InputText("Name", ref m_itemDetails.itemNameToken, "");
         // The box is three lines of font height plus 8 pixels tall; at a 16 pixel font that is 56
         // pixels.
         ModEditorGui.InputTextMultiline("Description", ref m_itemDetails.descriptionToken, "", new Vector2(0f, ImGui.GetFontSize() * 3 + 8), true);
@@ -124,7 +124,7 @@ public class ItemModSettings : ModSettings
 
             // Renders a 512 by 512 image of the receive prefab into the current mod's textures
             // folder, then imports that file as an asset.
-            PummelTargetRenderer.Render(EditorSystem.Instance.CurrentMod.FullTexturesFolder + "ItemPreview.png", 512, 512, m_itemDetails.recievePrefab);
+            PummelTargetRenderer.Render(EditorSystem.Instance.CurrentMod.FullTexturesFolder + "ItemPreview.png", 512, 512, new GameObject[] { m_itemDetails.recievePrefab });
 
             EditorSystem.Instance.CurrentMod.ImportFile(new FileInfo(outputPath));
         }

@@ -106,7 +106,7 @@ public class LoadModPopup : ModSelectPopup
     /// </summary>
     private void LoadModIntoEditor(int modOptionIndex)
     {
-        if (EditorSystem.Instance.State == EditorState.WAITING)
+        if (EditorSystem.Instance.State == EditorState.Editing)
         {
             string selectedMod = m_loadModOptions[modOptionIndex].Path;
             // Popups are closed before opening so the open prompt can show its own popup on top.

@@ -9,7 +9,7 @@ public class LoadingSaveWarningUI : MonoBehaviour
 	{
 		bool active = false;
 		// Shown only in Normal party mode, while a map is set and a save is waiting to load.
-		if (GameManager.partyGameMode == PartyGameMode.Normal && GameManager.CurMap != null)
+		if (GameManager.partyGameMode == PartyGameMode.BoardGame && GameManager.CurMap != null)
 		{
 			active = GameManager.SaveToLoad != null;
 		}

@@ -16,7 +16,7 @@ public class LoadoutWindowManager : MonoBehaviour
     [SerializeField] private Image m_unlockedCounterStar = null;
     [SerializeField] private RectTransform m_connectorRect = null;
 
-    private CosmeticLoadout m_currentLoadout = null;
+    private CosmeticLoadout m_currentLoadout;
     private int m_currentLoadoutIndex = 0;
     private LoadoutSlotUI m_currentLoadoutSlot = null;
     private LoadoutSlotButton m_currentLoadoutSlotButton = null;

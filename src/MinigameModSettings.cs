@@ -75,7 +75,7 @@ public class MinigameModSettings : ModSettings
         // The preview camera exists only for top-down and twin-stick types while the editor is in
         // Edit state. In every other case it is destroyed, so the code below runs only when it
         // exists.
-        if((SimpleMinigameSettings.ChosenPlayerType == SimpleModPlayerType.TopDown || SimpleMinigameSettings.ChosenPlayerType == SimpleModPlayerType.TwinStick) && EditorSystem.Instance.State == EditorState.Edit) //If top-down and in edit mode (not editing the scene too)
+        if((SimpleMinigameSettings.ChosenPlayerType == SimpleModPlayerType.TopDown || SimpleMinigameSettings.ChosenPlayerType == SimpleModPlayerType.TwinStick) && EditorSystem.Instance.State == EditorState.Editing) //If top-down and in edit mode (not editing the scene too)
         {
             CreatePreviewCamera();
         }

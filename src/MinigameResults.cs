@@ -4,7 +4,6 @@ using System.Linq;
 using RTLTMPro;
 using UnityEngine;
 using DG.Tweening;
-using Sonic_Mania_Assets;
 using WELLAVIO.Utility;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using Sonic_Mania_Assets;
 using RTLTMPro;
 
 public class MinigameRoot : MonoBehaviour

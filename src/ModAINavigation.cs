@@ -110,7 +110,7 @@ public class ModAINavigation : ModBehaviour
 		{
 			return;
 		}
-		if (EditorSystem.Instance != null && EditorSystem.Instance.State == EditorSystem.EditorState.Editing)
+		if (EditorSystem.Instance != null && EditorSystem.Instance.State == EditorState.Editing)
 		{
 			// Neighbours are remembered in m_hiddenNodes, duplicates included, so re-enabling can
 			// relink them. The distinct list makes each neighbour get unlinked from both sides
@@ -135,7 +135,7 @@ public class ModAINavigation : ModBehaviour
 	protected override void OnEnable()
 	{
 		base.OnEnable();
-		if (EditorSystem.Instance != null && EditorSystem.Instance.State == EditorSystem.EditorState.Editing)
+		if (EditorSystem.Instance != null && EditorSystem.Instance.State == EditorState.Editing)
 		{
 			// This runs count passes with a separate read index, because a successful relink
 			// removes the entry and shifts the rest down. A neighbour that is still inactive stays

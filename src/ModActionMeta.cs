@@ -70,7 +70,7 @@ public class ModActionMeta : System.Attribute
     }
 
     public ModActionMeta(string uiName, IconType iconType, IconColor iconColor, string helpText, ActionCategory category,
-        PummelModTypeFlags modTypes = PummelModTypeFlags.All, AdditionalActionUsageFlags additionalUsageFlags = AdditionalActionUsageFlags.None)
+        PummelModTypeFlags modTypes = PummelModTypeFlags.All, AdditionalActionUsageFlags additionalActionUsageFlags = AdditionalActionUsageFlags.None)
     {
         m_uiName = uiName;
         m_iconType = iconType;
@@ -80,7 +80,7 @@ public class ModActionMeta : System.Attribute
         m_uiString = EditorIcons.GetIconString(iconColor, iconType) + " " + m_uiName;
         m_category = category;
         m_modTypes = modTypes;
-        m_additionalUsageFlags = additionalUsageFlags;
+        m_additionalUsageFlags = additionalActionUsageFlags;
     }
 
     //cached

@@ -508,6 +508,10 @@ public class ModAsset
         }
     }
 
+    /// <summary>
+    /// True when the asset is filtered out of a choice of assets: the custom filter refuses it, it
+    /// is not of the wanted type, or it is in none of the wanted locations.
+    /// </summary>
     public bool Filter(System.Type baseType, AssetLocation location, SerializableGuid locationGuid, CustomAssetFilterCallback filterCallback = null)
     {
         object obj = this;
@@ -547,7 +551,7 @@ public class ModAsset
                 !(location.HasFlag(AssetLocation.AllPrefabGuid) && prefabGuidMatches) && //check to see if this is any transform object that has the Pref component
                 !(location.HasFlag(AssetLocation.Guid) && this.assetLocation == locationGuid))
             {
-                return false;
+                return true;
             }
         }
         else
@@ -557,10 +561,10 @@ public class ModAsset
                 !(location.HasFlag(AssetLocation.Runtime) && RuntimeAsset) &&
                 !(location.HasFlag(AssetLocation.Guid) && this.assetLocation == locationGuid))
             {
-                return false;
+                return true;
             }
         }
-        return true;
+        return false;
     }
 
     public virtual void OnSceneDragAndDropUpdatePosition(GameObject curObject)

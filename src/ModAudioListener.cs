@@ -24,6 +24,6 @@ public class ModAudioListener : ModBehaviour
 	{
 		// The flag is true while editing or when this behaviour is disabled.
 		this.m_audioListener = base.gameObject.GetOrAddBehaviour<AudioListener>(this.GetIndex, WorkshopController.CurrentActiveMod.IsEditor || !base.enabled);
-		base.SetupComponents(new ModBehaviour.ModClickableColliderType?(ModBehaviour.ModClickableColliderType.Sphere));
+		base.SetupComponents(ModBehaviour.ModClickableColliderType.Sphere);
 	}
 }

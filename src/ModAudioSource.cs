@@ -27,7 +27,7 @@ public class ModAudioSource : ModBehaviour
 	public override void SetupComponents()
 	{
 		this.m_audioSource = base.gameObject.GetOrAddBehaviour<AudioSource>(this.GetIndex, WorkshopController.CurrentActiveMod.IsEditor || !base.enabled);
-		base.SetupComponents(new ModBehaviour.ModClickableColliderType?(ModBehaviour.ModClickableColliderType.Sphere));
+		base.SetupComponents(ModBehaviour.ModClickableColliderType.Sphere);
 	}
 
 	public ModAudioSource.AudioSourceType audioSourceType
@@ -43,7 +43,7 @@ public class ModAudioSource : ModBehaviour
 			if (this.m_audioSourceType != value || this.m_audioSource.outputAudioMixerGroup == null)
 			{
 				this.m_audioSourceType = value;
-				this.m_audioSource.outputAudioMixerGroup = AudioSystem.GetMixerGroup((this.m_audioSourceType == ModAudioSource.AudioSourceType.SFX) ? SoundType.SFX : SoundType.Music);
+				this.m_audioSource.outputAudioMixerGroup = AudioSystem.GetMixerGroup((this.m_audioSourceType == ModAudioSource.AudioSourceType.SFX) ? SoundType.Effect : SoundType.Music);
 			}
 		}
 	}

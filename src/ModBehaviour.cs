@@ -60,12 +60,14 @@ public class ModCustomGizmo : Attribute
     public Type gizmoType;
     public bool constant;
     public bool drawChildGizmo;
+    public bool isSettable;
 
-    public ModCustomGizmo( Type gizmoType, bool constant = false, bool drawChildGizmo = false )
+    public ModCustomGizmo( Type gizmoType, bool constant = false, bool drawChildGizmo = false, bool isSettable = true )
     {
         this.gizmoType = gizmoType;
         this.constant = constant;
         this.drawChildGizmo = drawChildGizmo;
+        this.isSettable = isSettable;
     }
 }
 
@@ -116,10 +118,10 @@ public class ModHeader : Attribute
     public string header;
     public bool separator;
 
-    public ModHeader( string header, bool separator = false )
+    public ModHeader( string header, bool includeHorizontalRule = false )
     {
         this.header = header;
-        this.separator = separator;
+        this.separator = includeHorizontalRule;
     }
 }
 
@@ -137,6 +139,16 @@ public class ModHideInInspector : Attribute
 /// </summary>
 public class ModBehaviour : MonoBehaviour
 {
+    /// <summary>
+    /// The collider added in the editor so that the object can be clicked.
+    /// </summary>
+    public enum ModClickableColliderType
+    {
+        None = 0,
+        Sphere = 1,
+        Mesh = 2,
+    }
+
     /// <summary>
     /// The AssetReference associated with this object instance. Can be null, especially with custom parts inside the editor.
     /// </summary>
@@ -478,7 +490,7 @@ public class ModBehaviour : MonoBehaviour
     }
 
     [ModIgnore]
-    protected bool IsPlayMode
+    protected static bool IsPlayMode
     {
         // Play mode means there is no editor system, or the active mod is running.
         get { return ( EditorSystem.Instance == null ) || WorkshopController.CurrentActiveMod.IsRunTime; }

@@ -462,7 +462,7 @@ public class ModBoardSpace : ModBehaviour, IEventReceiver, INetID
         // Connections are only hidden when the object itself is inactive or has been moved under
         // the undo system's deleted-object parent.
         if (gameObject.activeSelf && transform.parent.name != "UndoDeletedObjects") return;
-        if (EditorSystem.Instance != null && EditorSystem.Instance.State == EditState.MapEditor)
+        if (EditorSystem.Instance != null && EditorSystem.Instance.State == EditorState.Editing)
         {
             List<BoardNode> nodesHidden = new List<BoardNode>();
             foreach (var connection in m_boardNode.nodeConnections)
@@ -485,7 +485,7 @@ public class ModBoardSpace : ModBehaviour, IEventReceiver, INetID
     protected override void OnEnable()
     {
         base.OnEnable();
-        if (EditorSystem.Instance != null && EditorSystem.Instance.State == EditState.MapEditor)
+        if (EditorSystem.Instance != null && EditorSystem.Instance.State == EditorState.Editing)
         {
             int count = m_hiddenConnections.Count;
             // i counts the attempts and j the slot being checked. A restored connection is removed

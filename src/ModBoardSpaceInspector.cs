@@ -10,8 +10,6 @@ public class ModBoardSpaceInspector : ModInspector
     /// </summary>
     private static readonly int[] ignoreList =
     {
-        (int)BoardNodeType.Aftergame,
-        (int)BoardNodeType.Trapdoor,
         (int)BoardNodeType.Pathing
     };
 
@@ -21,9 +19,9 @@ public class ModBoardSpaceInspector : ModInspector
     /// </summary>
     public enum ModExposedBoardNodeTransitions
     {
-        Walk = BoardNodeTransition.Walk,
+        Walk = BoardNodeTransition.Walking,
         Teleport = BoardNodeTransition.Teleport,
-        Jump = BoardNodeTransition.Jump,
+        Jump = BoardNodeTransition.Jumping,
     }
 
     public void OnInspector(ModReflectedType component)

@@ -79,7 +79,7 @@ public class ModBoardValidator : ModValidationCallbackReceiver
 		foreach(var connection in currentNode.nodeConnections)
 		{
 			if(directed && (connection.connection_type != BoardNodeConnectionDirection.Forward
-				&& connection.connection_type != BoardNodeConnectionDirection.Backward))
+				&& connection.connection_type != BoardNodeConnectionDirection.Back))
 			{
 				continue;
 			}
@@ -204,7 +204,7 @@ public class ModBoardValidator : ModValidationCallbackReceiver
 				foreach(var nodeConnection in boardNode.nodeConnections)
 				{
 					if(nodeConnection.connection_type == BoardNodeConnectionDirection.Forward
-						|| nodeConnection.connection_type == BoardNodeConnectionDirection.Backward)
+						|| nodeConnection.connection_type == BoardNodeConnectionDirection.Back)
 					{
 						// A connection counts only when its target is active in the scene and not
 						// disabled at start; a board whose only exits start disabled is still a

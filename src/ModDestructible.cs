@@ -1,5 +1,4 @@
 using ModSystem.Logic;
-using Pummel.Net;
 using UnityEngine;
 
 [DisallowMultipleComponent]

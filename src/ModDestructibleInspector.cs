@@ -9,7 +9,7 @@ public class ModDestructibleInspector : ModInspector //Mustn't have the same nam
 
         ModEditorGui.HelpMarker("Define the shape and size of the trigger. You should set the trigger size here, rather than through the Transform component.");
         ModSystem.Logic.ModLogicTrigger triggerWall = destructible.OnHitActions;
-        ModEditorGui.InputModLogicTrigger("On Hit", ref triggerWall, "This (Destructible)", "Hitter", false, ModSystem.Logic.ModActionTargets.Custom, ModSystem.Logic.AdditionalActionUsageFlags.None, true, "On Hit", "Destructable");
+        ModEditorGui.InputModLogicTrigger("On Hit", ref triggerWall, "This (Destructible)", "Hitter", false, ModSystem.Logic.ModActionTargets.Advanced, AdditionalActionUsageFlags.None, true, "On Hit", "Destructable");
         // The cast back assumes the edited trigger is still a HitTrigger.
         destructible.OnHitActions = (ModSystem.Logic.HitTrigger)triggerWall;
     }

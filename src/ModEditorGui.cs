@@ -5,7 +5,6 @@ using System.Text;
 using Rewired;
 using ModSystem;
 using ModSystem.Logic;
-using ModSystem.VisualScripting;
 using UnityEngine;
 using VisualScripting;
 using Steamworks;
@@ -132,11 +131,11 @@ public static class ModEditorGui
 
     /// <summary>
     /// Takes the widest of the given labels and adds padding, border and the gap between label and
-    /// value. For example, a widest label of 90 px gives 90 + 8 + 1 + 16 = 115. Without reset, the
+    /// value. For example, a widest label of 90 px gives 90 + 8 + 1 + 16 = 115. With reset false, the
     /// previous result (padding included) takes part in the max, so padding can build up over
     /// repeated calls.
     /// </summary>
-    public static void CalcLabelMinWidth(string[] labels, bool reset)
+    public static void CalcLabelMinWidth(string[] labels, bool reset = true)
     {
         if (reset)
         {
@@ -307,7 +306,7 @@ public static class ModEditorGui
 
     /// <summary>
     /// Which asset sources the chooser offers for each reference kind. Scene-object kinds also get
-    /// Parent or Addressables added at draw time, depending on whether the component sits under a
+    /// the parent prefab's objects (Guid) or the internal ones added at draw time, depending on whether the component sits under a
     /// ModPrefab. A kind missing from this table makes the indexer throw when that field is drawn.
     /// </summary>
     private static Dictionary<ModReflectionType, AssetLocation> locations = new Dictionary<ModReflectionType, AssetLocation>
@@ -530,8 +529,8 @@ public static class ModEditorGui
                                     AssetLocation locationGui = locations[type];
                                     // A component inside a ModPrefab may pick objects from its
                                     // parent prefab, which is identified by the target prefab's
-                                    // guid. Otherwise Addressables are offered.
-                                    locationGui |= (parentModPrefab != null) ? AssetLocation.Parent : AssetLocation.Addressables;
+                                    // guid. Otherwise the internal (Addressables) assets are offered.
+                                    locationGui |= (parentModPrefab != null) ? AssetLocation.Guid : AssetLocation.Internal;
                                     InputObject(ref o, value, comp, locationGui, arrayIndex, (parentModPrefab != null && parentModPrefab.targetPrefab != null) ? parentModPrefab.targetPrefab.guid : SerializableGuid.Empty);
                                     if (!value.IsArray) break;
 
@@ -601,7 +600,7 @@ public static class ModEditorGui
                                 } break;
                             case ModReflectionType.BOARDNODECONNECTION:
                                 {
-                                    o = (ModSystem.VisualScripting.BoardNodeConnection)o;
+                                    o = (BoardNodeConnection)o;
                                     break;
                                 }
                             case ModReflectionType.QUATERNION:
@@ -690,7 +689,7 @@ public static class ModEditorGui
                         EndDisabled(i == 0);
 
                         ImGui.SameLine();
-                        ImGui.PushStyleColor(ImGuiCol.Button, EditorSystem.Red);
+                        ImGui.PushStyleColor(ImGuiCol.Button, (Color)EditorSystem.Red);
                         if (ImGui.Button("\uF057", new Vector2(30, 0)))
                         {
                             deleteElement = i;
@@ -815,7 +814,7 @@ public static class ModEditorGui
         string filly = "\uF0E7";
         // Draws the icon over the button's left padding after the button exists, so it is not part
         // of the button's text or ID.
-        ImGui.AddText(btnPos + ImGui.GetStyleVec2(ImGuiStyleVar.FramePadding), EditorIcons.IconColors[1], filly);
+        ImGui.AddText(btnPos + ImGui.GetStyleVec2(ImGuiStyleVar.FramePadding), (Color)EditorIcons.IconColors[1], filly);
         EndItem();
     }
 
@@ -1508,7 +1507,7 @@ public static class ModEditorGui
         EndItem();
     }
 
-    public static void InputObject(string label, string name, Type type, object o, object comp, AssetLocation location, int index, SerializableGuid guid, CustomAssetFilterCallback filterCallback = null)
+    public static void InputObject(string label, string name, Type type, object o, object comp, AssetLocation location, int index = 0, SerializableGuid guid = default, CustomAssetFilterCallback filterCallback = null)
     {
         StartItem(label);
         ReflectedProperty rp = new ReflectedProperty();
@@ -1520,7 +1519,7 @@ public static class ModEditorGui
         EndItem();
     }
 
-    public static void InputObject(string label, string name, Type type, object o, ChooseAssetCallback callback, AssetLocation location, int index, SerializableGuid guid, CustomAssetFilterCallback filterCallback = null)
+    public static void InputObject(string label, string name, Type type, object o, ChooseAssetCallback callback, AssetLocation location, int index = 0, SerializableGuid guid = default, CustomAssetFilterCallback filterCallback = null)
     {
         StartItem(label);
         if (callback == null)
@@ -1530,7 +1529,7 @@ public static class ModEditorGui
             rp.Initialize(type, null);
             // When no callback is given, the reflected property wraps the value with a write-back
             // callback.
-            StartObject(ref o, rp, callback, location, new Vector2(CurWidth, 0), index, guid, filterCallback);
+            StartObject(ref o, rp, callback, location, new Vector2(CurWidth, 0), index, guid, null, filterCallback);
         }
         else
         {

@@ -19,7 +19,7 @@ public class ModFireWeaponInspector : ModInspector
         fireWeapon.FireTime = Mathf.Max(0.1f, fireWeapon.FireTime);
         fireWeapon.weaponComp.WeaponInfo.DrawInspector();
         ModSystem.Logic.ModLogicTrigger onHitTrigger = fireWeapon.WeaponHitTrigger;
-        ModEditorGui.InputModLogicTrigger("On Hit", ref onHitTrigger, "Weapon", "Hit Object", false, ModSystem.Logic.ModActionTargets.Custom, ModSystem.Logic.AdditionalActionUsageFlags.None, true, "On Hit", $"\uf1b2 {fireWeapon.gameObject.name} \uf71c Weapon");
+        ModEditorGui.InputModLogicTrigger("On Hit", ref onHitTrigger, "Weapon", "Hit Object", false, ModSystem.Logic.ModActionTargets.Advanced, AdditionalActionUsageFlags.None, true, "On Hit", $"\uf1b2 {fireWeapon.gameObject.name} \uf71c Weapon");
         // No cast is needed here, since the trigger is stored as the base type.
         fireWeapon.WeaponHitTrigger = onHitTrigger;
     }

@@ -4,11 +4,8 @@ using UnityEngine;
 using UnityEngine.AddressableAssets;
 using ModSystem;
 using ModSystem.Logic;
-using ModSystem.Visual;
-using ModSystem.Logic.ObjectLibraryLogic;
 using Rewired;
 using WELLAVIO.Net;
-using WELLAVIO.Net.Objects;
 
 [DisallowMultipleComponent]
 [ModWikiPageURL("https://workshop.partygame.example/wiki/Item_Component")]

@@ -67,7 +67,7 @@ public class ModItemInspector : ModInspector //Mustn't have the same name as ano
             if (ImGui.CollapsingHeader("Weapon Settings"))
             {
                 ModEditorGui.DrawValue("WeaponType", component);
-                if (item.WeaponType == WeaponType.Melee)
+                if (item.WeaponType == WeaponItemUsage.Melee)
 				{
                     item.WeaponInfo.DrawMeleeInspector();
 				}
@@ -98,7 +98,7 @@ public class ModItemInspector : ModInspector //Mustn't have the same name as ano
                 item.ItemPickupPriority = 0;
             }
             ModSystem.Logic.ModLogicTrigger triggerPickup = item.OnPickupTrigger;
-            ModEditorGui.InputModLogicTrigger("'On Pickup' Actions", ref triggerPickup, "Item", "Player", false, ModSystem.Logic.ModActionTargets.Custom, ModSystem.Logic.AdditionalActionUsageFlags.None, true, "On Pickup", uniqueActionLabel);
+            ModEditorGui.InputModLogicTrigger("'On Pickup' Actions", ref triggerPickup, "Item", "Player", false, ModSystem.Logic.ModActionTargets.Advanced, AdditionalActionUsageFlags.None, true, "On Pickup", uniqueActionLabel);
             item.OnPickupTrigger = triggerPickup;
             ImGui.Unindent(16);
         }
@@ -118,7 +118,7 @@ public class ModItemInspector : ModInspector //Mustn't have the same name as ano
                 // action can't fire every frame.
                 item.SecondsBetweenHeldAction = Mathf.Max(0.1f, argVal);
                 ModSystem.Logic.ModLogicTrigger triggerHeld = item.OnWhileHeldTrigger;
-                ModEditorGui.InputModLogicTrigger("'While held' Actions", ref triggerHeld, "Item", "Player", false, ModSystem.Logic.ModActionTargets.Custom, ModSystem.Logic.AdditionalActionUsageFlags.None, true, "While Held", uniqueActionLabel);
+                ModEditorGui.InputModLogicTrigger("'While held' Actions", ref triggerHeld, "Item", "Player", false, ModSystem.Logic.ModActionTargets.Advanced, AdditionalActionUsageFlags.None, true, "While Held", uniqueActionLabel);
                 item.OnWhileHeldTrigger = triggerHeld;
                 ImGui.Unindent(16);
             }
@@ -141,7 +141,7 @@ public class ModItemInspector : ModInspector //Mustn't have the same name as ano
                         ImGui.Unindent(16);
                     }
                     ModSystem.Logic.ModLogicTrigger triggerUse = item.OnUseTrigger;
-                    ModEditorGui.InputModLogicTrigger("'On Use' Actions", ref triggerUse, "Item", "Player", false, ModSystem.Logic.ModActionTargets.Custom, ModSystem.Logic.AdditionalActionUsageFlags.None, true, "On Use", uniqueActionLabel);
+                    ModEditorGui.InputModLogicTrigger("'On Use' Actions", ref triggerUse, "Item", "Player", false, ModSystem.Logic.ModActionTargets.Advanced, AdditionalActionUsageFlags.None, true, "On Use", uniqueActionLabel);
                     item.OnUseTrigger = triggerUse;
                     ImGui.Unindent(16);
                 }
@@ -175,7 +175,7 @@ public class ModItemInspector : ModInspector //Mustn't have the same name as ano
                 ModEditorGui.HelpMarker("Force the item to be dropped when the player holding it is killed.");
                 ModEditorGui.DrawValue("DropOnDeath", component);
                 ModSystem.Logic.ModLogicTrigger triggerDrop = item.OnDropTrigger;
-                ModEditorGui.InputModLogicTrigger("'On Drop' Actions", ref triggerDrop, "Item", "Player", false, ModSystem.Logic.ModActionTargets.Custom, ModSystem.Logic.AdditionalActionUsageFlags.None, true, "On Drop", uniqueActionLabel);
+                ModEditorGui.InputModLogicTrigger("'On Drop' Actions", ref triggerDrop, "Item", "Player", false, ModSystem.Logic.ModActionTargets.Advanced, AdditionalActionUsageFlags.None, true, "On Drop", uniqueActionLabel);
                 item.OnDropTrigger = triggerDrop;
                 ImGui.Unindent(16);
             }

@@ -46,7 +46,7 @@ public class ModItemTrigger : MonoBehaviour
 
         Color beaconColor = Color.white;
         float alpha = 38.0f / 255.0f;
-        if (m_item.ItemBeaconColor == ModItemBeaconColor.Default)
+        if (m_item.ItemBeaconColor == ItemBeaconColorMode.Default)
         {
             switch (m_item.ItemType)
             {

@@ -9,14 +9,9 @@ public class ModLogicInspector : ModInspector //Mustn't have the same name as an
     /// <summary>
     /// These values list the trigger events hidden from each mod type's event dropdown.
     /// </summary>
-    private static readonly int[] MinigameModHideEnumValues = { (int)ModSystem.Logic.ModTriggerType.Start, (int)ModSystem.Logic.ModTriggerType.Stop };
+    private static readonly int[] MinigameModHideEnumValues = { (int)ModSystem.Logic.ModTriggerType.Start };
     private static readonly int[] BoardModHideEnumValues = {
-        (int)ModSystem.Logic.ModTriggerType.Start,
-        (int)ModSystem.Logic.ModTriggerType.Stop,
-        (int)ModSystem.Logic.ModTriggerType.TurnStart,
-        (int)ModSystem.Logic.ModTriggerType.TurnEnd,
-        (int)ModSystem.Logic.ModTriggerType.GameOver,
-        (int)ModSystem.Logic.ModTriggerType.FakeExplosion
+        (int)ModSystem.Logic.ModTriggerType.Start
     };
 
     public void OnInspector(ModReflectedType component)
@@ -86,7 +81,7 @@ public class ModLogicInspector : ModInspector //Mustn't have the same name as an
 
             // Hit and WeaponHit triggers have a fixed target, so it can't be edited.
             bool hasEditableTarget = modTrigger.TriggerType != ModSystem.Logic.ModTriggerType.Hit && modTrigger.TriggerType != ModSystem.Logic.ModTriggerType.WeaponHit;
-            ModEditorGui.InputModLogicTrigger("Actions", ref modTrigger, "This Object", "Activator", hasEditableTarget, ModSystem.Logic.ModActionTargets.Custom, ModSystem.Logic.AdditionalActionUsageFlags.None, true, $"On {modTrigger.TriggerType}", $"\uf1b2 {logic.gameObject.name} \uf808 Logic");
+            ModEditorGui.InputModLogicTrigger("Actions", ref modTrigger, "This Object", "Activator", hasEditableTarget, ModSystem.Logic.ModActionTargets.Advanced, AdditionalActionUsageFlags.None, true, $"On {modTrigger.TriggerType}", $"\uf1b2 {logic.gameObject.name} \uf808 Logic");
             ImGui.Unindent(16);
         }
 

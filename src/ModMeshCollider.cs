@@ -1,4 +1,3 @@
-using ModCSharpComponents;
 using UnityEngine;
 
 [ModWikiPageURL("https://workshop.gamemods.example/wiki/Mesh_Collider_Component")]

@@ -100,9 +100,9 @@ public class ModMinigameValidator : ModValidationCallbackReceiver
 		{
 			Vector3 testPosition1 = Vector3.zero;
 			Quaternion testRotation1 = Quaternion.identity;
-			// Player index 0 is probed first; OutOfRoom there is taken to mean there are no
+			// Player index 0 is probed first; None there is taken to mean there are no
 			// respawn points at all.
-			bool success1 = ModPlayerSpawn.DetermineRespawnPoint(ref testPosition1, ref testRotation1, 0, respawns, 0) != ModPlayerSpawn.DetermineRespawnPointResult.OutOfRoom;
+			bool success1 = ModPlayerSpawn.DetermineRespawnPoint(ref testPosition1, ref testRotation1, 0, respawns, 0) != ModPlayerSpawn.DetermineRespawnPointResult.None;
 			if(!success1)
 			{
 				m_result.AddError("Respawning is enabled but you have no respawn points", "Check the 'Spawn Usage Type' of your spawn points and ensure that at least one has 'Respawn' checked.");
@@ -114,7 +114,7 @@ public class ModMinigameValidator : ModValidationCallbackReceiver
 				for(int i = 0; i < 8; ++i)
 				{
 					var result = ModPlayerSpawn.DetermineRespawnPoint(ref testPosition1, ref testRotation1, i, respawns, 0);
-					if(result == ModPlayerSpawn.DetermineRespawnPointResult.OutOfRoom || result == ModPlayerSpawn.DetermineRespawnPointResult.NoneForPlayer)
+					if(result == ModPlayerSpawn.DetermineRespawnPointResult.None || result == ModPlayerSpawn.DetermineRespawnPointResult.NoneForPlayer)
 					{
 						m_result.AddError($"Respawning is enabled but you have no respawn points for player {i+1}", "Check the 'Spawn Usage Type' and 'Allowed Players Mask' of your spawn points.");
 					}

@@ -7,7 +7,7 @@ public class ModNavMeshAgentInspector : ModInspector {
 		// so register this inspector only for that type.
 		ModNavMeshAgent navMeshAgent = (ModNavMeshAgent)component.GetTarget();
 
-		ModEditorGui.InputCombo("Agent Type", GameManager.NavMeshAgentTypeNames, navMeshAgent.agentTypeID, false);
+		navMeshAgent.agentTypeID = ModEditorGui.InputCombo("Agent Type", GameManager.NavMeshAgentTypeNames, navMeshAgent.agentTypeID, false);
 		// Immediate-mode UI: each field is read, drawn and written back on every call, so an edit
 		// takes effect the same frame.
 		navMeshAgent.baseOffset = ModEditorGui.InputFloat("Base Offset", navMeshAgent.baseOffset, false);
@@ -25,14 +25,14 @@ public class ModNavMeshAgentInspector : ModInspector {
 
 		navMeshAgent.radius = ModEditorGui.InputFloat("Radius", navMeshAgent.radius, false);
 		navMeshAgent.height = ModEditorGui.InputFloat("Height", navMeshAgent.height, false);
-		navMeshAgent.agentTypeID = ModEditorGui.InputEnum("Quality", typeof(UnityEngine.AI.ObstacleAvoidanceType), navMeshAgent.agentTypeID, true);
+		navMeshAgent.obstacleAvoidanceType = (UnityEngine.AI.ObstacleAvoidanceType)ModEditorGui.InputEnum("Quality", typeof(UnityEngine.AI.ObstacleAvoidanceType), (int)navMeshAgent.obstacleAvoidanceType, true);
 		navMeshAgent.radius = ModEditorGui.InputFloat("Radius", navMeshAgent.radius, false);
 		navMeshAgent.priority = ModEditorGui.InputInt("Priority", navMeshAgent.priority);
 
 		ImGui.Separator();
 		ImGui.Text("Path Finding");
 
-		navMeshAgent.autoBraking = ModEditorGui.InputBool("Auto Traverse Off Mesh Link", navMeshAgent.autoBraking, false);
+		navMeshAgent.autoTraverseOffMeshLink = ModEditorGui.InputBool("Auto Traverse Off Mesh Link", navMeshAgent.autoTraverseOffMeshLink, false);
 		navMeshAgent.autoRepath = ModEditorGui.InputBool("Auto Repath", navMeshAgent.autoRepath, false);
 		// The area mask is a bit field; each name in NavMeshAreaMaskNames maps to one bit.
 		navMeshAgent.areaMask = ModEditorGui.StartFlags("Area Mask", GameManager.NavMeshAreaMaskNames, navMeshAgent.areaMask, false, false);

@@ -110,12 +110,13 @@ public static class ModReflectionSystem
             props.AddRange(typeof(ModBehaviour).GetProperties(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public));
         }
 
-        // Drops overrides so each property is kept only at its base definition. A property without
-        // a public getter gives a null method here.
+        // Keeps each property once, where it is first declared: overrides and inherited copies are
+        // dropped (ModBehaviour's own come from the list added above), and so are properties
+        // without a public getter.
         for (int i = 0; i < props.Count;)
         {
             var method = props[i].GetGetMethod();
-            if (method.GetBaseDefinition() != method)
+            if (method == null || method.GetBaseDefinition().DeclaringType != props[i].ReflectedType)
                 props.RemoveAt(i);
             else
                 i++;

@@ -3,7 +3,7 @@ using UnityEngine;
 [DisallowMultipleComponent]
 public class ModRigidbody : ModBehaviour
 {
-    private Rigidbody m_body { get { return Component; } set { Component = value; } }
+    private Rigidbody m_body { get { return (Rigidbody)Component; } set { Component = value; } }
 
     public bool mod_isKinematic;
 

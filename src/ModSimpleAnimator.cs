@@ -7,10 +7,10 @@ using UnityEngine;
 [ModCustomInspector(typeof(ModSimpleAnimatorInspector))]
 [DisallowMultipleComponent]
 
-[ModAPIAttribute(null)]
+[ModAPI(null)]
 public class ModSimpleAnimator : ModBehaviour
 {
-    private SimpleAnimator m_simpleAnimator { get { return Component; } set { Component = value; } }
+    private SimpleAnimator m_simpleAnimator { get { return (SimpleAnimator)Component; } set { Component = value; } }
 
     public bool UseLocalPosition { get => m_simpleAnimator.UseLocalPosition; set => m_simpleAnimator.UseLocalPosition = value; }
 

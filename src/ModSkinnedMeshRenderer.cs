@@ -5,7 +5,7 @@ using UnityEngine.Rendering;
 [DisallowMultipleComponent]
 public class ModSkinnedMeshRenderer : ModBehaviour
 {
-    private SkinnedMeshRenderer m_skinnedMeshRenderer { get { return Component; } set { Component = value; } }
+    private SkinnedMeshRenderer m_skinnedMeshRenderer { get { return (SkinnedMeshRenderer)Component; } set { Component = value; } }
 
     private void OnPostDuplicate()
     {

@@ -12,7 +12,7 @@ using WELLAVIO.Net;
 [DisallowMultipleComponent]
 public class ModSpawner : ModBehaviour, INetID, IEventReceiver
 {
-    private ModSpawner m_spawner { get { return Component; } set { Component = value; } }
+    private ModSpawner m_spawner { get { return (ModSpawner)Component; } set { Component = value; } }
 
 #region Variables Exposed In Editor
 

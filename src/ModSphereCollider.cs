@@ -5,7 +5,7 @@ using UnityEngine;
 [ModCustomGizmo(typeof(ModSphereColliderGizmo), false, true)]
 public class ModSphereCollider : ModBehaviour
 {
-    private SphereCollider m_sphereCollider { get { return Component; } set { Component = value; } }
+    private SphereCollider m_sphereCollider { get { return (SphereCollider)Component; } set { Component = value; } }
 
     public override void SetupComponents()
     {

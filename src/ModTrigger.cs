@@ -381,7 +381,7 @@ public class ModTrigger : ModBehaviour, INetID, IEventReceiver
                     break;
                 }
                 // No collider is created for this shape.
-                case ModTriggerShape.CustomCollider:
+                case ModTriggerShape.Custom:
 
                     break;
             }

@@ -94,7 +94,7 @@ public class ModValidationPopup : EditorPopup
                 {
                     // From the editor this starts play mode; otherwise the game was presumably
                     // paused at timeScale 0 while the popup showed, and this resumes it.
-                    if (EditorSystem.Instance.State == EditorState.Off)
+                    if (EditorSystem.Instance.State == EditorState.Editing)
                         EditorSystem.Instance.SetEditorState(EditorState.EnteringPlayMode);
                     else
                         Time.timeScale = 1;

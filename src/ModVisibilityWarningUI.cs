@@ -2,7 +2,6 @@ using I2.Loc;
 using Rewired;
 using Steamworks;
 using UnityEngine;
-using ZP;
 using WELLAVIO.Net;
 
 /// <summary>
@@ -13,7 +12,7 @@ public class ModVisibilityWarningUI : MonoBehaviour
 	private void Update()
 	{
 		bool active = false;
-		if (NetSystem.IsServer && !NetGameServer.IsLocal && GameManager.partyGameMode == PartyOptionsMenuScreenUI.PartyGameMode.None && GameManager.CurMap != null && GameManager.CurMap.IsWorkshopNotInternal)
+		if (NetSystem.IsServer && !NetGameServer.IsLocal && GameManager.partyGameMode == PartyGameMode.BoardGame && GameManager.CurMap != null && GameManager.CurMap.IsWorkshopNotInternal)
 		{
 			if (this.m_lastCheckedModId != GameManager.CurMap.publishedFileId)
 			{

@@ -31,7 +31,7 @@ public class NodeEditor
     /// Pins share the id rule of nodes; begin and end calls nest inside a node and must pair up.
     /// </summary>
     [DllImport("ModEditorPlugin", CallingConvention = CallingConvention.Cdecl)]
-    public static extern void neBeginPin(int uniqueID, PinKind kind);
+    public static extern void neBeginPin(int uniqueID, nePinKind kind);
     [DllImport("ModEditorPlugin", CallingConvention = CallingConvention.Cdecl)]
     public static extern void neEndPin();
     [DllImport("ModEditorPlugin", CallingConvention = CallingConvention.Cdecl)]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -24,5 +25,18 @@ public class PlatformMultiplayerManager {
     }
 
     public virtual void Update () {
+    }
+
+    /// <summary>
+    /// The online users in the current lobby. The base has no lobby and returns null.
+    /// </summary>
+    public virtual List<IPlatformOnlineUser> GetUsersInLobby () {
+        return null;
+    }
+
+    /// <summary>
+    /// Shows the platform's profile card of an online user to a local user; the base has none.
+    /// </summary>
+    public virtual void ShowSystemProfileUI (IPlatformUser localUser, IPlatformOnlineUser onlineUser) {
     }
 }

@@ -25,4 +25,11 @@ public class PlatformUserManager {
 
     public virtual void Update () {
     }
+
+    /// <summary>
+    /// The platform user signed in on a local slot. The base has no users and returns null.
+    /// </summary>
+    public virtual IPlatformUser GetUserInSlot (int slot) {
+        return null;
+    }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using Object = UnityEngine.Object;
@@ -11,6 +12,11 @@ using Rewired.Integration.UnityUI;
 
 public partial class PostProcessWidgetLogic
 {
+	/// <summary>
+	/// The grey of a setting whose override is off.
+	/// </summary>
+	private static readonly Color DisabledTextColor = new Color(0.5f, 0.5f, 0.5f, 1f);
+
 	int checkboxid = 0;
 	int mixerColor = 0;
 
@@ -142,6 +148,77 @@ public partial class PostProcessWidgetLogic
 
 				ImGui.EndPopup();
 			}
+		}
+	}
+
+	void DrawAmbientOcclusionInspector()
+	{
+		AmbientOcclusion ao;
+		m_customPostProcessProfile.TryGetSettings(out ao);
+
+		if (ao != null)
+		{
+			bool opened = true;
+
+			ImGui.PushID("AmbientOcclusion");
+			ImGui.Checkbox("##AmbientOcclusionHeader", ref ao.enabled.value);
+			ImGui.SameLine(0.0f);
+
+			if (ImGui.CloseableCollapsingHeader("Ambient Occlusion", ref opened))
+			{
+				ao.mode.value = (AmbientOcclusionMode)EnumParam("Mode", typeof(AmbientOcclusionMode), ref ao.mode.overrideState, (int)ao.mode.value);
+				FloatParam(ao.intensity, typeof(AmbientOcclusion), "Intensity", "intensity", true);
+				ColorParam(ao.color, "Color");
+				BoolParam(ao.ambientOnly, "Ambient Only");
+				// Thickness belongs to the multi-scale mode and radius to the scalable one.
+				if (ao.mode.value == AmbientOcclusionMode.MultiScaleVolumetricObscurance)
+				{
+					FloatParam(ao.thicknessModifier, typeof(AmbientOcclusion), "Thickness Modifier", "thicknessModifier", true);
+				}
+				else
+				{
+					FloatParam(ao.radius, typeof(AmbientOcclusion), "Radius", "radius", true);
+				}
+			}
+
+			if (!opened)
+			{
+				m_customPostProcessProfile.RemoveSettings(typeof(AmbientOcclusion));
+			}
+
+			ImGui.Separator();
+			ImGui.PopID();
+		}
+	}
+
+	void DrawDepthOfFieldInspector()
+	{
+		DepthOfField dof;
+		m_customPostProcessProfile.TryGetSettings(out dof);
+
+		if (dof != null)
+		{
+			bool opened = true;
+
+			ImGui.PushID("DepthOfField");
+			ImGui.Checkbox("##DepthOfFieldHeader", ref dof.enabled.value);
+			ImGui.SameLine(0.0f);
+
+			if (ImGui.CloseableCollapsingHeader("Depth of Field", ref opened))
+			{
+				FloatParam(dof.focusDistance, typeof(DepthOfField), "Focus Distance", "focusDistance");
+				FloatParam(dof.aperture, typeof(DepthOfField), "Aperture", "aperture", true);
+				FloatParam(dof.focalLength, typeof(DepthOfField), "Focal Length", "focalLength", true);
+				dof.kernelSize.value = (KernelSize)EnumParam("Max Blur Size", typeof(KernelSize), ref dof.kernelSize.overrideState, (int)dof.kernelSize.value);
+			}
+
+			if (!opened)
+			{
+				m_customPostProcessProfile.RemoveSettings(typeof(DepthOfField));
+			}
+
+			ImGui.Separator();
+			ImGui.PopID();
 		}
 	}
 
@@ -416,6 +493,85 @@ public partial class PostProcessWidgetLogic
 		ImGui.Checkbox("", ref overrideState);
 		ImGui.PopID();
 		ImGui.SameLine(0.0f);
+	}
+
+	/// <summary>
+	/// A float setting behind its override checkbox. The effect's field (found by name on its type)
+	/// gives the limits: with slider, the field's Range is the slider's; without, the value is held
+	/// inside the field's Range or above its Min, where it has one.
+	/// </summary>
+	void FloatParam(FloatParameter param, Type type, string label, string fieldName, bool slider = false)
+	{
+		CheckBox(ref param.overrideState);
+
+		if (param.overrideState)
+		{
+			FieldInfo field = type.GetField(fieldName);
+			RangeAttribute range = field.GetCustomAttribute<RangeAttribute>();
+			if (slider)
+			{
+				param.value = ModEditorGui.InputSliderFloat(label, param.value, range.min, range.max);
+			}
+			else
+			{
+				param.value = ModEditorGui.InputFloat(label, param.value);
+				UnityEngine.Rendering.PostProcessing.MinAttribute min = field.GetCustomAttribute<UnityEngine.Rendering.PostProcessing.MinAttribute>();
+				if (range != null)
+				{
+					param.value = Mathf.Clamp(param.value, range.min, range.max);
+				}
+				else if (min != null)
+				{
+					param.value = Mathf.Max(param.value, min.min);
+				}
+			}
+		}
+		else
+		{
+			ModEditorGui.Text(label, param.value.ToString("0.###"), true, DisabledTextColor);
+		}
+	}
+
+	void ColorParam(ColorParameter param, string label)
+	{
+		CheckBox(ref param.overrideState);
+
+		if (param.overrideState)
+		{
+			param.value = ModEditorGui.InputColorPicker4(label, param.value);
+		}
+		else
+		{
+			ModEditorGui.Text(label, param.value.ToString(), true, DisabledTextColor);
+		}
+	}
+
+	void BoolParam(BoolParameter param, string label)
+	{
+		CheckBox(ref param.overrideState);
+
+		if (param.overrideState)
+		{
+			param.value = ModEditorGui.InputBool(label, param.value);
+		}
+		else
+		{
+			ModEditorGui.Text(label, param.value.ToString(), true, DisabledTextColor);
+		}
+	}
+
+	void Vector2Param(Vector2Parameter param, string label)
+	{
+		CheckBox(ref param.overrideState);
+
+		if (param.overrideState)
+		{
+			ModEditorGui.InputVec2(label, ref param.value);
+		}
+		else
+		{
+			ModEditorGui.Text(label, param.value.ToString(), true, DisabledTextColor);
+		}
 	}
 
 	int EnumParam(string label, Type type, ref bool overrideState, int val)

@@ -207,7 +207,7 @@ public class PummelPreviewRenderer
         // Registers the texture with ImGui so the editor can draw previews from it using this
         // pointer.
         IntPtr atlasPtr = ImGui.GetTextureShaderResourceView(atlas.GetNativeTexturePtr(), true);
-        runtimeAtlas = new RuntimeAtlas(atlas, atlasPtr, gridElements);
+        runtimeAtlas = new RuntimeAtlas(atlas, atlasPtr, gridElements, int.MaxValue);
 
         createdAtlas = true;
         EditorSystem.Instance.MREF = atlas;

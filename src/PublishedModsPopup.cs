@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ImGuiNET;
 using Steamworks;
 using System.IO;
-using PummelPartyEditor.ModData;
 using UnityEngine;
 
 /// <summary>
@@ -286,7 +285,7 @@ public class PublishedModsPopup : EditorPopup
                     {
 
                     },
-                yesNoButtons:
+                options:
                     new string[] { "Ok" }));
                 m_disableAllButtons = false;
             }
@@ -317,7 +316,7 @@ public class PublishedModsPopup : EditorPopup
                     {
 
                     },
-                yesNoButtons:
+                options:
                     new string[] { "Ok" }));
         }
 
@@ -555,7 +554,7 @@ public class PublishedModsPopup : EditorPopup
 
     void LoadModIntoEditor(string path)
     {
-        if (EditorSystem.Instance.State == EEditorState.Default)
+        if (EditorSystem.Instance.State == EditorState.Editing)
         {
             EditorPopupManager.CloseAllPopups();
             EditorSystem.Instance.OpenModWithPopupPrompt(path);

@@ -37,7 +37,7 @@ public class PummelImageImporter : PummelAssetImporter
 
         if (pummelTexture != null)
         {
-            if (GameManager.IsMainThread())
+            if (GameManager.IsMainThread)
             {
                 if (pummelTexture != null)
                 {

@@ -252,7 +252,7 @@ public class PummelMaterial : ModAssetExternal
         if (UnityMaterial == null)
             return;
 
-        ModEditorGui.InputObject("Shader", "shader", typeof(Material), UnityMaterial.shader, UnityMaterial);
+        ModEditorGui.InputObject("Shader", "shader", typeof(Material), UnityMaterial.shader, UnityMaterial, AssetLocation.Internal);
 
         ImGui.Separator();
 

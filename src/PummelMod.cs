@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using Pummel.Compiler;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 

@@ -537,7 +537,7 @@ public class PummelVisualScript : ModAssetExternal
 
         try
         {
-            string json = File.ReadAllText(filePath);
+            string json = File.ReadAllText(filepath);
             saveData = JsonUtility.FromJson<PummelVisualScriptSaveData>(json);
         }
         catch(Exception e)

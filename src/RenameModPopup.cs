@@ -1,6 +1,5 @@
 using System.IO;
 using ImGuiNET;
-using PummelPartyEditor.ModData;
 using UnityEngine;
 
 public class RenameModPopup : ModSelectPopup

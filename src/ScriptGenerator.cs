@@ -71,7 +71,7 @@ public class ScriptGenerator {
         m_namespaces.Add("UnityEngine");
         m_namespaces.Add("System.Collections");
         m_namespaces.Add("System.Collections.Generic");
-        m_namespaces.Add("ZP.Net");
+        m_namespaces.Add("WELLAVIO.Net");
     }
 
     /// <summary>
@@ -105,10 +105,10 @@ public class ScriptGenerator {
             code.Append("VisualScriptInstance m_scriptInstance = new VisualScriptInstance();\n\n");
         }
 
-        // The generated Awake only hands the component to its ModVisualScriptReference. A graph's
-        // own Awake event becomes CustomAwake below.
+        // The generated Awake only hands the component to its ModScriptReference. A graph's own
+        // Awake event becomes CustomAwake below.
         code.Append("public void Awake()\n{\n");
-        code.Append("GetComponent<ModVisualScriptReference>().SetupRuntimeComponent(this);\n\n");
+        code.Append("GetComponent<ModScriptReference>().scriptObject = this;\n\n");
         code.Append("}\n");
 
         if (m_script != null) {
@@ -133,7 +133,7 @@ public class ScriptGenerator {
                     string netTypeName = "";
                     string sendFlags = variable.AlwaysSend ? "ALWAYS_SEND" : "NONE";
                     // Any owner other than OWNER maps to SERVER.
-                    string sendOwner = variable.Owner == NetSendOwner.OWNER ? "OWNER" : "SERVER";
+                    string sendOwner = variable.Owner == VisualScripting.GraphVariableNetworkOwner.Owner ? "OWNER" : "SERVER";
 
                     if (systemType == typeof(Vector2)) {
                         netTypeName = "NetVec2";
@@ -212,9 +212,9 @@ public class ScriptGenerator {
                         code.Append("}\n\n");
                     }
 
-                    // The Main graph always ends up with exactly one CustomAwake, so callers can
+                    // The class graph always ends up with exactly one CustomAwake, so callers can
                     // invoke it without checking.
-                    if (graph.GraphType == VisualScripting.VisualScriptingGraphType.Main && !hasCustomAwake) {
+                    if (graph.GraphType == VisualScripting.VisualScriptingGraphType.Class && !hasCustomAwake) {
                         code.Append("public void CustomAwake() { }\n\n");
                     }
                 } else {

@@ -6,7 +6,7 @@ using UnityEngine;
 /// from string and Guid, compares by value and can be used as a dictionary key.
 /// </summary>
 [Serializable]
-public struct SerializableGuid : IEquatable<SerializableGuid>, ISerializationCallbackReceiver
+public struct SerializableGuid : IEquatable<SerializableGuid>, IComparable<SerializableGuid>, ISerializationCallbackReceiver
 {
     public static readonly SerializableGuid Empty = new SerializableGuid(Guid.Empty);
 
@@ -35,6 +35,7 @@ public struct SerializableGuid : IEquatable<SerializableGuid>, ISerializationCal
     public bool Equals(SerializableGuid other) => Guid == other.Guid;
     public override bool Equals(object obj) => obj is SerializableGuid other && Equals(other);
     public override int GetHashCode() => Guid.GetHashCode();
+    public int CompareTo(SerializableGuid other) => Guid.CompareTo(other.Guid);
 
     public static bool operator ==(SerializableGuid a, SerializableGuid b) => a.Equals(b);
     public static bool operator !=(SerializableGuid a, SerializableGuid b) => !a.Equals(b);

@@ -151,7 +151,7 @@ public class ShopListingUI : MonoBehaviour, ICosmeticPreviewer
 			m_currencyImageGradient = m_currencyImage.GetComponent<UIGradient>();
 		}
 
-		if (m_cost.Currency == UnlockableCurrency.Free) {
+		if (m_cost.Currency == UnlockableCurrency.None) {
 			m_costText.text = I2.Loc.LocalizationManager.GetTranslation("ShopFree");
 			// A zero size and position lets the text fill its parent, centred, with no currency
 			// icon.
@@ -198,7 +198,7 @@ public class ShopListingUI : MonoBehaviour, ICosmeticPreviewer
 	{
 		bool canAfford = false;
 
-		if (m_cost.Currency == UnlockableCurrency.Free) {
+		if (m_cost.Currency == UnlockableCurrency.None) {
 			canAfford = true;
 		} else if (m_cost.Currency == UnlockableCurrency.Trophy && m_cost.Amount <= UnlocksManager.Instance.TrophyBalance) {
 			canAfford = true;
@@ -218,7 +218,7 @@ public class ShopListingUI : MonoBehaviour, ICosmeticPreviewer
 		}
 
 		// The button is only usable when the cost is affordable and the cosmetic is still locked.
-		m_unlockButton.SetState (this.CanAffordUnlock() && !UnlocksManager.Instance.IsCosmeticUnlocked(m_cosmeticIdentifier) ? BasicButtonBase.BasicButtonState.Normal : BasicButtonBase.BasicButtonState.Disabled);
+		m_unlockButton.SetState (this.CanAffordUnlock() && !UnlocksManager.Instance.IsCosmeticUnlocked(m_cosmeticIdentifier) ? BasicButtonBase.BasicButtonState.Enabled : BasicButtonBase.BasicButtonState.Disabled);
         m_nameText.text = m_translatedCosmeticName;
 
         if (UnlocksManager.Instance.IsCosmeticUnlocked(m_cosmeticIdentifier)) {

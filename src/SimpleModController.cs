@@ -441,11 +441,9 @@ public class SimpleModController : MinigameController
                     players[i].GamePlayer.MinigameScore = -players[i].Score;
                 }
             return;
-            case SimpleMinigamePlacementCondition.HighestTime:
-                break;
             case SimpleMinigamePlacementCondition.LastManStanding:
                 break;
-            case SimpleMinigamePlacementCondition.FinishedOrder:
+            case SimpleMinigamePlacementCondition.FinishOrder:
                 break;
         }
 

@@ -62,7 +62,7 @@ public class SimpleModPlayerSettings {
     public bool respawnEnabled                      = true;
     public float respawnTime                        = 3;
     public float respawnInvulnerableTime            = 1;
-    public SimpleModPlayerRespawnAnimationType respawnAnimationType = SimpleModPlayerRespawnAnimationType.Disappear;
+    public SimpleModPlayerRespawnAnimationType respawnAnimationType = SimpleModPlayerRespawnAnimationType.Instant;
 
     [Header("Health and Hit Area")]
     public bool useHealth                           = false;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
-using WELLAVIO.Input;
-using WELLAVIO.Minigame;
 using WELLAVIO.Net;
 using WELLAVIO.Utility;
 

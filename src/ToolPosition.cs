@@ -2,4 +2,4 @@
 /// Upper-case members; PIVOT is 0 and is the default.
 /// </summary>
 public enum ToolPosition{
-PIVOT, CENTER}
+PIVOT, CENTER, LAST_SELECTED}

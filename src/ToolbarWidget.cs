@@ -142,7 +142,7 @@ public class ToolbarWidget : EditorWidget
         bool noModPlaying = EditorSystem.Instance.CurrentMod == null;
         // Play is allowed in edit mode, or in play mode only while paused (timeScale 0), where it
         // acts as resume. It is never allowed during a background install.
-        bool disableMinPlayButton = noModPlaying || (EditorSystem.Instance.State != EditorState.EditMode && Time.timeScale > 0.0f) || IsDoingBackgroundModLoad();
+        bool disableMinPlayButton = noModPlaying || (EditorSystem.Instance.State != EditorState.Editing && Time.timeScale > 0.0f) || IsDoingBackgroundModLoad();
         ImGui.PushStyleColor(ImGuiCol.Text, disableMinPlayButton ? disabledCol : enabledCol);
         ImGui.PushItemFlag(ImGuiItemFlags.Disabled, disableMinPlayButton);
         if (ImGui.Button("\uF04B", m_buttonSize))
@@ -156,7 +156,7 @@ public class ToolbarWidget : EditorWidget
             // even if the mod is now invalid.
             if(modValidation.IsModValid || EditorSystem.Instance.State == EditorState.PlayMode)
             {
-                if (EditorSystem.Instance.State == EditorState.EditMode)
+                if (EditorSystem.Instance.State == EditorState.Editing)
                 {
                     EditorSystem.Instance.SetEditorState(EditorState.EnteringPlayMode);
                 }
@@ -224,7 +224,7 @@ public class ToolbarWidget : EditorWidget
 
         // Test setup can only change in edit mode with a mod open. The same flag gates the AI Only
         // checkbox.
-        bool disablePlayerCountDropdown = noModPlaying || EditorSystem.Instance.State != EditorState.EditMode;
+        bool disablePlayerCountDropdown = noModPlaying || EditorSystem.Instance.State != EditorState.Editing;
         ModEditorGui.BeginDisabled(disablePlayerCountDropdown);
         var oldPlayerCount = m_playerCountChoice;
         m_playerCountChoice = ModEditorGui.StartCombo("", m_playerCount, m_playerCountChoice, ImGuiComboFlags.None);

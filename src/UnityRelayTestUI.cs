@@ -32,7 +32,7 @@ public class UnityRelayTestUI : MonoBehaviour
         // read once IsCompleted is true.
         var initTask = NetUnityRelay.Instance.InitializeRelayInterface((result) =>
         {
-            if (result == UnityRelayResultType.UnityRelayResultSuccess)
+            if (result == UnityRelayResultType.Success)
             {
                 initSuccess = true;
             }
@@ -48,7 +48,7 @@ public class UnityRelayTestUI : MonoBehaviour
             bool serverCreationSuccess = false;
             var createServerTask = NetUnityRelay.Instance.CreateRelayServer((result) =>
             {
-                if (result == UnityRelayResultType.UnityRelayResultSuccess)
+                if (result == UnityRelayResultType.Success)
                 {
                     serverCreationSuccess = true;
                 }
@@ -78,7 +78,7 @@ public class UnityRelayTestUI : MonoBehaviour
 
         var initTask = NetUnityRelay.Instance.InitializeRelayInterface((result) =>
         {
-            if (result == UnityRelayResultType.UnityRelayResultSuccess)
+            if (result == UnityRelayResultType.Success)
             {
                 initSuccess = true;
             }
@@ -92,7 +92,7 @@ public class UnityRelayTestUI : MonoBehaviour
             bool joinSuccess = false;
             var joinTask = NetUnityRelay.Instance.ConnectWithJoinCode(joinCode, (result) =>
             {
-                if (result == UnityRelayResultType.UnityRelayResultSuccess)
+                if (result == UnityRelayResultType.Success)
                 {
                     joinSuccess = true;
                 }

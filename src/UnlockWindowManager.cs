@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using I2.Loc;
-using PummelPartyNet;
 using UnityEngine;
 using UnityEngine.UI;
 

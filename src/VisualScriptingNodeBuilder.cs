@@ -116,7 +116,7 @@ public class VisualScriptingNodeBuilder
         if (hasOtherPins)
             ImGui.Spring(0.0f, -1.0f);
 
-        Pin(id, PinKind.Input);
+        Pin(id, nePinKind.Input);
 
         ImGui.BeginHorizontal(id);
     }
@@ -147,7 +147,7 @@ public class VisualScriptingNodeBuilder
         if (hasOtherPins)
             ImGui.Spring(0.0f, -1.0f);
 
-        Pin(id, PinKind.Output);
+        Pin(id, nePinKind.Output);
 
         ImGui.BeginHorizontal(id);
     }
@@ -267,6 +267,6 @@ public class VisualScriptingNodeBuilder
         return true;
     }
 
-    public void Pin(int id, PinKind kind) { NodeEditor.neBeginPin(id, kind); }
+    public void Pin(int id, nePinKind kind) { NodeEditor.neBeginPin(id, kind); }
     public void EndPin() { NodeEditor.neEndPin(); }
 }

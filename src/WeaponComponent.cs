@@ -348,7 +348,7 @@ public class WeaponComponent : MonoBehaviour
 
 	private Vector3 ApplyWeaponSpread(Vector3 forward, Vector3 up, Vector3 right)
 	{
-		if (m_weaponInfo.scanInfo.weaponSpreadType == WeaponSpreadType.Accurate)
+		if (m_weaponInfo.scanInfo.weaponSpreadType == WeaponSpreadType.None)
 		{
 			return forward;
 		}
@@ -473,7 +473,7 @@ public class WeaponComponent : MonoBehaviour
 			simpleModPlayer.ChangeHealth(amount, ModActionOperation.Subtract, damageSource);
 			if (hitEvent.StunDuration > 0)
 			{
-				simpleModPlayer.StunPlayer(hitEvent.StunDuration, force: true);
+				simpleModPlayer.StunPlayer(hitEvent.StunDuration, relay: true);
 			}
 		}
 		if (damageSource is SimpleModPlayer simpleModPlayer3)

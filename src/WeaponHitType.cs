@@ -2,4 +2,4 @@
 /// HitScan is 0 and is the default hit type.
 /// </summary>
 public enum WeaponHitType{
-HitScan, Beam}
+HitScan, Beam, Projectile}

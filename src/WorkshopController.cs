@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Ruleset;
-using SteamGames;
 using WELLAVIO.Net;
 using System.Threading;
 using System;
@@ -240,7 +238,7 @@ public class WorkshopController : MonoBehaviour
                     GameManager.RunOnMainThread(delegate ()
                     {
                         GameManager.LoadScreen.SetStatus(I2.Loc.LocalizationManager.GetTranslation("LoadingMinigameMods", true, 0, true, false, null, null, true));
-                        GameManager.LoadScreen.PrimaryLoadingBar.SetProgress(GameManager.partyGameMode == PartyGameMode.BOARD ? 3 : 2);
+                        GameManager.LoadScreen.PrimaryLoadingBar.SetProgress(GameManager.partyGameMode == PartyGameMode.BoardGame ? 3 : 2);
                     });
                 }
 
@@ -254,7 +252,7 @@ public class WorkshopController : MonoBehaviour
                     });
                 }
 
-                if (GameManager.partyGameMode == PartyGameMode.BOARD)
+                if (GameManager.partyGameMode == PartyGameMode.BoardGame)
                 {
                     PrepareBoardMod();
                 }
@@ -264,7 +262,7 @@ public class WorkshopController : MonoBehaviour
                     GameManager.RunOnMainThread(delegate ()
                     {
                         GameManager.LoadScreen.SetStatus(I2.Loc.LocalizationManager.GetTranslation("DoingFinalPreparations", true, 0, true, false, null, null, true));
-                        GameManager.LoadScreen.PrimaryLoadingBar.SetProgress(GameManager.partyGameMode == PartyGameMode.BOARD ? 5 : 3);
+                        GameManager.LoadScreen.PrimaryLoadingBar.SetProgress(GameManager.partyGameMode == PartyGameMode.BoardGame ? 5 : 3);
                     });
                 }
 
@@ -275,11 +273,14 @@ public class WorkshopController : MonoBehaviour
                     SetupNetPrefabs();
                 });
 
-                // Set from the worker thread without waiting for SetupNetPrefabs to finish on the
-                // main thread.
+                // Set from the worker thread once SetupNetPrefabs has run: RunOnMainThread waits
+                // for the main thread.
                 m_isDonePreparingMods = true;
             });
 
+        // It waits on the main thread, so it runs in the background and does not keep the process
+        // alive once the frames stop.
+        modPrepareThread.IsBackground = true;
         modPrepareThread.Start();
     }
 
@@ -311,13 +312,13 @@ public class WorkshopController : MonoBehaviour
                     if (curMod is MinigameMod)
                     {
                         //if the minigame isn't enabled locally, then don't load it.
-                        if (GameManager.RulesetManager.ActiveRuleset.Minigames.IsMinigameEnabled(((MinigameMod)curMod).GetMinigameDefinition()) == false)
+                        if (GameManager.RulesetManager.ActiveRuleset.Minigames.IsMinigameEnabled((curMod as MinigameMod).GetMinigameDefinition()) == false)
                             continue;
                     }
                     else if (curMod is BoardMod)
                     {
                         //only prepare the board mod of the current map.
-                        if (GameManager.CurMap == null || GameManager.CurMap != ((BoardMod)curMod).GetMapDetails())
+                        if (GameManager.CurMap == null || GameManager.CurMap != (curMod as BoardMod).GetMapDetails())
                             continue;
                     }
                 }

@@ -3,7 +3,6 @@ using Steamworks;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UI;
 using UnityEngine;
 using System.IO;
 
@@ -387,7 +386,7 @@ public class WorkshopPopup : EditorPopup {
                 float buttonWidths = (contentIndent - ImGui.GetStyleVec2(ImGuiStyleVar.ItemSpacing).x) / 2f;
 
                 if (ImGui.Button("\uf03e Add Image", new Vector2(buttonWidths, 0f))) {
-                    pm.workshopItem.previewFiles.Add(new WorkshopPreviewFile(EItemPreviewType.k_EItemPreviewType_Image, null));
+                    pm.workshopItem.previewFiles.Add(new WorkshopPreviewFile(EItemPreviewType.k_EItemPreviewType_Image, (string)null));
                 }
 
                 ImGui.SameLine();
@@ -705,7 +704,7 @@ public class WorkshopPopup : EditorPopup {
             BoardNode[] spawnedNodes = UnityEngine.Object.FindObjectsOfType<BoardNode>();
 
             foreach (BoardNode node in spawnedNodes) {
-                if ((node.BaseNodeType != BoardNodeType.Graveyard) && (node.BaseNodeType != BoardNodeType.None)) {
+                if (node.BaseNodeType != BoardNodeType.Graveyard) {
                     spaces++;
                 }
             }

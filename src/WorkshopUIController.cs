@@ -33,10 +33,10 @@ public class WorkshopUIController : MonoBehaviour
 	public bool IsInStartGameCountdown;
 
 	/// <summary>
-	/// Mods are installed only on the status screen with no mod active; a server must also not be
+	/// Mods are installed only in the main menu with no mod active; a server must also not be
 	/// in its start-game countdown.
 	/// </summary>
-	private bool CanInstallMods => GameManager.CurState == GameState.STATUS_SCREEN && WorkshopController.CurrentActiveMod == null
+	private bool CanInstallMods => GameManager.CurState == GameState.MainMenu && WorkshopController.CurrentActiveMod == null
 		&& (!NetSystem.IsServer || (NetSystem.IsServer && !IsInStartGameCountdown));
 
 	// Visual display for when mods are installing
@@ -261,7 +261,9 @@ public class WorkshopUIController : MonoBehaviour
 		if (SteamManager.Initialized)
 			UpdateFavorites();
 
-		m_installThread = new Thread(() => { InstallLoop(); });
+		// A background thread, so the endless loop does not keep the process alive when the game
+		// quits.
+		m_installThread = new Thread(() => { InstallLoop(); }) { IsBackground = true };
 		m_installThread.Start();
 	}
 
@@ -396,13 +398,15 @@ public class WorkshopUIController : MonoBehaviour
 			Callback_DownloadItemResult =
 				Callback<DownloadItemResult_t>.Create(OnDownloadItemResult);
 
-			// Inbuilt mods are loaded on a separate thread so Setup does not block the frame.
+			// Inbuilt mods are loaded on a separate thread so Setup does not block the frame. It
+			// waits on the main thread for each step, so it runs in the background and does not
+			// keep the process alive once the frames stop.
 			Thread t = new Thread(() =>
 			{
 				string[] paths = GetInternalModPaths();
 				foreach (string path in paths)
 					WorkshopController.Instance.AddModInBackground(path);
-			});
+			}) { IsBackground = true };
 			t.Start();
 
 			UpdateSubscribedItems();

@@ -16,7 +16,7 @@ public class YesNoPopup : EditorPopup
     /// </summary>
     string[] options = new string[] { "Ok", "Cancel" };
 
-    public YesNoPopup(string title, string message, YesNoPopupEvent yesNoEvent, string[] options)
+    public YesNoPopup(string title, string message, YesNoPopupEvent yesNoEvent, params string[] options)
     {
         this.m_title = title;
         this.message = message;
@@ -31,7 +31,7 @@ public class YesNoPopup : EditorPopup
     {
         if (ImGui.BeginPopupModal(m_title, ImGuiWindowFlags.AlwaysAutoResize | ImGuiWindowFlags.NoSavedSettings))
         {
-            Mod currentMod = EditorSystem.Instance.CurrentMod;
+            PummelMod currentMod = EditorSystem.Instance.CurrentMod;
 
             ImGui.TextParse(this.message, true);
             ImGui.Separator();

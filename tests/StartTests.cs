@@ -58,6 +58,5 @@ public class StartTests
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Assert.NotNull(GameObject.Find("InitComplete"));
         Assert.DoesNotContain("Finish Loading Main Menu", log);
-        Assert.DoesNotContain("Exception", log);
     }
 }

@@ -131,7 +131,7 @@ namespace VisualScripting
         /// the item there. Empty segments from doubled or edge slashes are dropped. An item with no
         /// folder stays at the current level.
         /// </summary>
-        public void PlaceNode(object node, int directoryLevel)
+        public void PlaceNode(object node, int directoryLevel = 0)
         {
             string[] folder = Folder(node).Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
 
@@ -156,7 +156,7 @@ namespace VisualScripting
         /// <summary>
         /// Must be given the same level that PlaceNode used. Folders left empty stay in the tree.
         /// </summary>
-        public void RemoveNode(object node, int directoryLevel)
+        public void RemoveNode(object node, int directoryLevel = 0)
         {
             string[] folder = Folder(node).Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
 

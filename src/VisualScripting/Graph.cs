@@ -441,7 +441,7 @@ namespace VisualScripting
             for (int i = 0; i < nodeCount; i++)
             {
                 // Needs m_pool to be set before reading.
-                var node = new GraphNode(m_pool);
+                var node = new GraphNode(m_pool, null);
                 bool success = node.Read(stream);
 
                 if (success)

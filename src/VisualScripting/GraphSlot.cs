@@ -192,7 +192,7 @@ namespace VisualScripting
         {
             // Flow slots and input slots take a single connection; every other data slot may
             // connect to many.
-            if (m_baseSlot.isFlow || BaseSlot.slotType == SlotType.In)
+            if (m_baseSlot.isFlow || BaseSlot.slotType == SlotType.Input)
             {
                 return false;
             }

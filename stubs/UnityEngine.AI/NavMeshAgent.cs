@@ -24,6 +24,20 @@ namespace UnityEngine.AI
             set { m_NextPosition = value; }
         }
 
+        public int agentTypeID { get; set; }
+        public float baseOffset { get; set; }
+        public float angularSpeed { get; set; } = 120f;
+        public float acceleration { get; set; } = 8f;
+        public float stoppingDistance { get; set; }
+        public bool autoBraking { get; set; } = true;
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
+        public int avoidancePriority { get; set; } = 50;
+        public bool autoTraverseOffMeshLink { get; set; } = true;
+        public bool autoRepath { get; set; } = true;
+        public int areaMask { get; set; } = -1;
+
         public bool isOnOffMeshLink
         {
             get { return false; }

@@ -195,7 +195,7 @@ public class BoardPopupAction : BoardPlayerTargetAction
 		if (HasACostlessChoice())
 		{
 			ModEditorGui.HelpMarker("This button is an orange button that closes the popup. Use this when you want to allow players to not make a choice and to just exit from the interaction. Or you should use this as the 'Do Nothing' option.");
-			ModEditorGui.InputBool("Show Close Button", ref m_showCloseButton, defaultValue: false);
+			ModEditorGui.InputBool("Show Close Button", ref m_showCloseButton, false);
 			if (ShouldShowCloseButton())
 			{
 				ImGui.Indent();
@@ -226,7 +226,7 @@ public class BoardPopupAction : BoardPlayerTargetAction
 		ModEditorGui.InputText($"Choice {index + 1} Label", ref choiceLabel, "");
 		choice.ChoiceLabel = choiceLabel;
 		ModEditorGui.HelpMarker("Setting a cost will force the user spend a resource to select this popup choice.\nIf they don't have the required amount of the chosen resource then the choice will be disabled.\n\nThe button will change color and show an icon to reflect what reosurce must be spent, and how much.");
-		choice.CostType = (InteractionCostType)ModEditorGui.InputEnum($"Cost of Choice {index + 1}", typeof(InteractionCostType), (int)choice.CostType, onlyUseNamesWithoutType: true);
+		choice.CostType = (InteractionCostType)ModEditorGui.InputEnum($"Cost of Choice {index + 1}", typeof(InteractionCostType), (int)choice.CostType);
 		if (choice.HasACost)
 		{
 			ImGui.Indent();
@@ -249,7 +249,7 @@ public class BoardPopupAction : BoardPlayerTargetAction
 		}
 		choice.DrawIconInput(index);
 		ModLogicTrigger outputTrigger = choice.OnSelectTrigger;
-		ModEditorGui.InputModLogicTrigger("On Select", ref outputTrigger, "This Board Space", "This Player", onlyOneEvent: false, default(ModActionTargets), AdditionalActionUsageFlags.BoardSpaceOnly, isEmbossed: false, "On Select", $"\uF2D0Display Popup Choice {index + 1}");
+		ModEditorGui.InputModLogicTrigger("On Select", ref outputTrigger, "This Board Space", "This Player", hideSourceFlag: false, default(ModActionTargets), AdditionalActionUsageFlags.BoardSpaceOnly, clearHistory: false, "On Select", $"\uF2D0Display Popup Choice {index + 1}");
 	}
 
 	/// <summary>
@@ -415,7 +415,7 @@ public class BoardPopupAction : BoardPlayerTargetAction
 		ImGui.PushStyleColor(ImGuiCol.Border, color);
 		ImGui.PushStyleColor(ImGuiCol.Button, color2);
 		ImGui.PushStyleVar(ImGuiStyleVar.FrameRounding, 0f);
-		ImGui.PushItemFlag(ImGuiItemFlags.Disabled, value: true);
+		ImGui.PushItemFlag(ImGuiItemFlags.Disabled, enabled: true);
 		ImGui.Button(text, size);
 		ImGui.PopItemFlag();
 		ImGui.PopStyleVar();

@@ -35,7 +35,7 @@ public class ChangeHealthAction : TargetAction
 	public override void DrawInspector()
 	{
 		base.DrawInspector();
-		m_operation = (ModActionOperation)ModEditorGui.InputEnum("Operation", typeof(ModActionOperation), (int)m_operation, onlyUseNamesWithoutType: true);
+		m_operation = (ModActionOperation)ModEditorGui.InputEnum("Operation", typeof(ModActionOperation), (int)m_operation);
 		ModEditorGui.InputInt("Value", ref m_value, 0, 0);
 	}
 

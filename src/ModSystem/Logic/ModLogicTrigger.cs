@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Events;
-
-using Minigames.Board;
-
 using UnityEngine;
 
 namespace ModSystem.Logic {

@@ -70,7 +70,7 @@ namespace ModSystem.Logic
                     forwardConnections.Clear();
                     foreach (var connection in node.nodeConnections)
                     {
-                        if(connection.connection_type == BoardNodeConnectionDirection.Forward  || connection.connection_type == BoardNodeConnectionDirection.None) 
+                        if(connection.connection_type == BoardNodeConnectionDirection.Forward  || connection.connection_type == BoardNodeConnectionDirection.Both) 
                         {
                             forwardConnections.Add(connection);
                         }
@@ -126,7 +126,7 @@ namespace ModSystem.Logic
                         BoardNodeConnection connection = node.nodeConnections[j];
                         ImGui.Indent(16f);
 
-                        if(connection.connection_type == BoardNodeConnectionDirection.Forward || connection.connection_type == BoardNodeConnectionDirection.None)
+                        if(connection.connection_type == BoardNodeConnectionDirection.Forward || connection.connection_type == BoardNodeConnectionDirection.Both)
                         {
                             ImGui.Text($"{node.name} -> {connection.node.name}");
 

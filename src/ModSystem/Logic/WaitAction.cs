@@ -48,7 +48,7 @@ namespace ModSystem.Logic
         public override void DrawInspector()
         {
             base.DrawInspector();
-            ModEditorGui.InputComplexFloat( m_seconds.valueType == ModComplexFloat.ValueType.Constant ? "Duration (s)" : "Duration Min/Max (s)", ref m_seconds );
+            ModEditorGui.InputComplexFloat( m_seconds.valueType == ComplexValueType.Constant ? "Duration (s)" : "Duration Min/Max (s)", ref m_seconds );
             // Both ends stay within 0 to 3600 seconds, and max is never below min.
             m_seconds.min = Mathf.Clamp( m_seconds.min, 0f, 3600f );
             m_seconds.max = Mathf.Clamp( m_seconds.max, m_seconds.min, 3600f );

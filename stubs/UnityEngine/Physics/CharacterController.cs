@@ -64,6 +64,22 @@ namespace UnityEngine
             set { m_DetectCollisions = value; }
         }
 
+        public bool isGrounded { get; private set; }
+
+        public CollisionFlags collisionFlags { get; private set; }
+
+        /// <summary>
+        /// Moves the transform by motion. Collisions are not simulated, so nothing is hit and the
+        /// controller is never grounded.
+        /// </summary>
+        public CollisionFlags Move(Vector3 motion)
+        {
+            transform.position += motion;
+            isGrounded = false;
+            collisionFlags = CollisionFlags.None;
+            return collisionFlags;
+        }
+
         internal override Bounds ComputeWorldBounds()
         {
             return LocalCapsuleToWorld(transform, m_Center, m_Radius, m_Height, 1);

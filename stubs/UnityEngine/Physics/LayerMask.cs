@@ -2,20 +2,31 @@
 namespace UnityEngine
 {
     /// <summary>
-    /// A bit mask of layers. The names table holds the engine's built-in layer names; the
-    /// project's own layer names are project settings that are not here.
+    /// A bit mask of layers. The names table is the project's layer settings, read from
+    /// Assets/ProjectSettings/TagManager.json beside the assemblies ({"layers": [32 names]}); without
+    /// that file only the engine's built-in layer names are known.
     /// </summary>
     public partial struct LayerMask
     {
         [SerializeField] private int m_Mask;
 
-        static readonly string[] s_LayerNames =
+        static readonly string[] s_LayerNames = LoadLayerNames();
+
+        private static string[] LoadLayerNames()
         {
-            "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
-            "", "", "", "", "", "", "", "",
-            "", "", "", "", "", "", "", "",
-            "", "", "", "", "", "", "", ""
-        };
+            string path = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Assets", "ProjectSettings", "TagManager.json");
+            if (System.IO.File.Exists(path))
+            {
+                return Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(path))["layers"].ToObject<string[]>();
+            }
+            return new[]
+            {
+                "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+                "", "", "", "", "", "", "", "",
+                "", "", "", "", "", "", "", "",
+                "", "", "", "", "", "", "", ""
+            };
+        }
 
         public int value
         {

@@ -1,6 +1,15 @@
 // Stand-in for UnityEngine's physics enums (the engine is not here).
 namespace UnityEngine
 {
+    [System.Flags]
+    public enum CollisionFlags
+    {
+        None = 0,
+        Sides = 1,
+        Above = 2,
+        Below = 4
+    }
+
     public enum ForceMode
     {
         Force = 0,

@@ -7,8 +7,19 @@ namespace UnityEngine
         ForceSoftware = 1
     }
 
+    public enum CursorLockMode
+    {
+        None = 0,
+        Locked = 1,
+        Confined = 2
+    }
+
     public partial class Cursor
     {
+        public static CursorLockMode lockState { get; set; }
+
+        public static bool visible { get; set; } = true;
+
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
         {
         }

@@ -39,6 +39,12 @@ namespace UnityEngine
             CopyFrom(source);
         }
 
+        /// <summary>Nothing renders here; the pass is reported as set.</summary>
+        public bool SetPass(int pass)
+        {
+            return true;
+        }
+
         private void CopyFrom(Material source)
         {
             m_floats = new Dictionary<int, float>(source.m_floats);

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// The minigames that come with the game: the asset keys of their definitions.
+/// </summary>
+public class MinigameList : ScriptableObject
+{
+    public string[] minigames = new string[0];
+}
