@@ -25,19 +25,6 @@ public class AudioSystem : MonoBehaviour
 
 	private static Coroutine s_musicFade;
 
-	public static AudioSystem Instance
-	{
-		get { return s_instance; }
-	}
-
-	/// <summary>
-	/// The source the music plays on, or null before any music played.
-	/// </summary>
-	public static AudioSource MusicSource
-	{
-		get { return s_musicSource; }
-	}
-
 	private void Awake()
 	{
 		s_instance = this;

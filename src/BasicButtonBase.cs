@@ -6,8 +6,9 @@ using UnityEngine.UI;
 /// <summary>
 /// Base of the game's menu buttons. A button is pressed by a click (through its Button's onClick)
 /// or, when pollAction is set, by its Rewired action on the player it belongs to; a press calls
-/// OnSubmit, and holding the action for holdTime calls OnHoldSubmit. While a modal dialog shows,
-/// only buttons that override the modal dialog take presses.
+/// OnSubmit, and holding the action for holdTime calls OnHoldSubmit. A button in a menu window
+/// takes presses only while the window takes input; while a modal dialog shows, only buttons that
+/// override the modal dialog take presses.
 /// </summary>
 public class BasicButtonBase : MonoBehaviour
 {
@@ -40,11 +41,6 @@ public class BasicButtonBase : MonoBehaviour
 	public BasicButtonState CurState
 	{
 		get { return m_curState; }
-	}
-
-	public Player RewiredPlayer
-	{
-		get { return m_player; }
 	}
 
 	protected virtual void Start()
@@ -161,9 +157,18 @@ public class BasicButtonBase : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// A button takes presses while it is enabled, the menu window it sits in (if any) is visible
+	/// and takes input, and no modal dialog is up unless the button overrides it.
+	/// </summary>
 	private bool CanTakeInput()
 	{
 		if (m_curState != BasicButtonState.Enabled || !isActiveAndEnabled)
+		{
+			return false;
+		}
+		MainMenuWindow window = GetComponentInParent<MainMenuWindow>();
+		if (window != null && window.CurState != MainMenuWindowState.NotInitialized && !window.IsInteractable)
 		{
 			return false;
 		}

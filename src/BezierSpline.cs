@@ -21,7 +21,7 @@ public class BezierSpline : MonoBehaviour
 		get { return points.Length; }
 	}
 
-	public int CurveCount
+	private int CurveCount
 	{
 		get { return (points.Length - 1) / 3; }
 	}

@@ -2665,11 +2665,14 @@ public class EditorSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// Layout is saved first, owned objects and textures are destroyed, queued views released, then
-    /// the ImGui context destroyed last so releases still have a context.
+    /// Open popups are closed and the layout saved first, owned objects and textures are destroyed,
+    /// queued views released, then the ImGui context destroyed last so releases still have a context.
     /// </summary>
     public void OnDestroy()
     {
+        // Popups left open (e.g. the welcome screen's "Return to main menu") belong to this
+        // editor; they are closed while the editor instance still exists for their Close.
+        EditorPopupManager.CloseAllPopups();
         ImGui.SaveIniSettingsToDisk(m_imGuiLastUsedLayoutFilePath);
         if (m_playModeUICamera != null)
         {

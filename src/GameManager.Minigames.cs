@@ -202,11 +202,19 @@ public static partial class GameManager
 
     #region Minigames
     /// <summary>
-    /// At start, the minigames that come with the game join the minigame list.
+    /// At start the game has no players and plays no minigame, and the minigames that come with
+    /// the game make up the minigame list.
     /// </summary>
     [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
-    private static void LoadBuiltInMinigames()
+    private static void InitializeMinigames()
     {
+        ClearPlayers();
+        Minigame = null;
+        CurrentMinigameDef = null;
+        LastMinigameResults = null;
+        s_minigames.Clear();
+        s_psuedoRandomMinigames.Clear();
+
         MinigameList list = Resources.Load<MinigameList>(BuiltInMinigameListKey);
         foreach (string key in list.minigames)
         {

@@ -195,6 +195,7 @@ public class LoadoutWindowManager : MonoBehaviour
         // Saved under m_currentLoadoutIndex, which ShowLoadout sets together with
         // m_currentLoadout.
         Settings.LoadoutManager.UpdateLoadout(m_currentLoadoutIndex, m_currentLoadout);
+        Settings.LoadoutManager.SaveLoadouts();
     }
 
     public void StartRotation(bool clockwise)

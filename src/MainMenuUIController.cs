@@ -28,21 +28,6 @@ public class MainMenuUIController : UIController
 	[SerializeField]
 	private WorkshopWindowManager m_workshopWindowManager;
 
-	public MainMenuWindow MainWindow
-	{
-		get { return m_mainWindow; }
-	}
-
-	public MainMenuWindow LoadoutWindow
-	{
-		get { return m_loadoutWindow; }
-	}
-
-	public WorkshopWindowManager WorkshopWindowManager
-	{
-		get { return m_workshopWindowManager; }
-	}
-
 	protected override void Awake()
 	{
 		base.Awake();

@@ -2,7 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// A window of the menus. Visible shows it and lets it take input, Disabled keeps it shown without
-/// input (another window or the on-screen keyboard is on top), Hidden deactivates its GameObject.
+/// input (another window or the on-screen keyboard is on top), Hidden makes it invisible and
+/// without input. The states go through the window's CanvasGroup; a hidden window's GameObject
+/// stays active, so its scripts keep listening for what shows it again.
 /// </summary>
 public class MainMenuWindow : MonoBehaviour
 {
@@ -34,7 +36,7 @@ public class MainMenuWindow : MonoBehaviour
 		{
 			m_canvasGroup = gameObject.AddComponent<CanvasGroup>();
 		}
-		m_curState = gameObject.activeSelf ? MainMenuWindowState.Visible : MainMenuWindowState.Hidden;
+		m_curState = gameObject.activeSelf && m_canvasGroup.alpha > 0f ? MainMenuWindowState.Visible : MainMenuWindowState.Hidden;
 	}
 
 	public virtual void SetState(MainMenuWindowState state)
@@ -50,18 +52,20 @@ public class MainMenuWindow : MonoBehaviour
 		{
 			case MainMenuWindowState.Visible:
 				gameObject.SetActive(true);
+				m_canvasGroup.alpha = 1f;
 				m_canvasGroup.interactable = true;
 				m_canvasGroup.blocksRaycasts = true;
 				break;
 			case MainMenuWindowState.Disabled:
 				gameObject.SetActive(true);
+				m_canvasGroup.alpha = 1f;
 				m_canvasGroup.interactable = false;
 				m_canvasGroup.blocksRaycasts = false;
 				break;
 			case MainMenuWindowState.Hidden:
+				m_canvasGroup.alpha = 0f;
 				m_canvasGroup.interactable = false;
 				m_canvasGroup.blocksRaycasts = false;
-				gameObject.SetActive(false);
 				break;
 		}
 	}

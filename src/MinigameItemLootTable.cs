@@ -26,7 +26,7 @@ public class MinigameItemLootTable : IEnumerable<LootTableItem<int>>
         {
             return true;
         }
-        if (itemID >= player.inventory.Length)
+        if (itemID >= player.inventory.GetData().Length)
         {
             return false;
         }

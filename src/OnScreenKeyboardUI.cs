@@ -26,11 +26,6 @@ public class OnScreenKeyboardUI : MonoBehaviour
 		get { return m_text; }
 	}
 
-	public bool IsOpen
-	{
-		get { return m_helper != null; }
-	}
-
 	public void Show(ControllerTextInputHelper helper)
 	{
 		m_helper = helper;

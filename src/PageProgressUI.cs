@@ -24,15 +24,8 @@ public class PageProgressUI : MonoBehaviour
 
 	private readonly System.Collections.Generic.List<Image> m_pips = new System.Collections.Generic.List<Image>();
 
-	public int PageIndex { get; private set; }
-
-	public int PageCount { get; private set; }
-
 	public void RefreshUI(int pageIndex, int pageCount)
 	{
-		PageIndex = pageIndex;
-		PageCount = pageCount;
-
 		if (m_pipPrefab != null)
 		{
 			while (m_pips.Count < pageCount)

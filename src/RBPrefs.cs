@@ -4,15 +4,18 @@ using UnityEngine;
 
 /// <summary>
 /// The game's saved preferences: typed key/value pairs kept in memory and written as RBJSONPrefs
-/// JSON to a file under the persistent data path by Save. The file is read on first use.
+/// JSON to a file under the persistent data path by Save. The file is read on first use (and again
+/// when the persistent data path has moved).
 /// </summary>
 public static class RBPrefs
 {
-	public const string FileName = "RBPrefs.json";
+	private const string FileName = "RBPrefs.json";
 
 	private static Dictionary<string, PrefValue> s_values;
 
-	public static string FilePath
+	private static string s_loadedPath;
+
+	private static string FilePath
 	{
 		get { return Path.Combine(Application.persistentDataPath, FileName); }
 	}
@@ -21,7 +24,8 @@ public static class RBPrefs
 	{
 		get
 		{
-			if (s_values == null)
+			// The values belong to the file they were read from; a moved data folder reads its own.
+			if (s_values == null || s_loadedPath != FilePath)
 			{
 				Load();
 			}
@@ -35,6 +39,7 @@ public static class RBPrefs
 	public static void Load()
 	{
 		s_values = new Dictionary<string, PrefValue>();
+		s_loadedPath = FilePath;
 		if (!File.Exists(FilePath))
 		{
 			return;

@@ -59,9 +59,15 @@ public static class Settings
 		QualitySettings.shadowProjection = s_shadowProjection;
 	}
 
+	/// <summary>
+	/// At start the localization's settings (the chosen language) are put in the game's saved
+	/// preferences, and the game's graphics quality is taken.
+	/// </summary>
 	[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
-	private static void TakeGraphicsQualitySettings()
+	private static void Initialize()
 	{
+		PersistentStorage.mStorage = new I2CustomPersistentStorage();
+
 		s_shadowDistance = QualitySettings.shadowDistance;
 		s_shadowCascades = QualitySettings.shadowCascades;
 		s_shadowCascade2Split = QualitySettings.shadowCascade2Split;

@@ -41,7 +41,6 @@ public class UIController : MonoBehaviour
 
 	private readonly Queue<LargeTextRequest> m_largeTextQueue = new Queue<LargeTextRequest>();
 	private Coroutine m_largeTextRoutine;
-	private bool m_inputEnabled = true;
 	private readonly List<KeyValuePair<UIWorldText, int>> m_worldTextOrder = new List<KeyValuePair<UIWorldText, int>>();
 
 	private struct LargeTextRequest
@@ -73,19 +72,6 @@ public class UIController : MonoBehaviour
 		get { return m_minigameLoadScreen; }
 	}
 
-	/// <summary>
-	/// False while SetInputStatus(false) holds the UI's input off.
-	/// </summary>
-	public bool InputEnabled
-	{
-		get { return m_inputEnabled; }
-	}
-
-	/// <summary>
-	/// The message shown now, or null when none is.
-	/// </summary>
-	public string CurrentLargeText { get; private set; }
-
 	protected virtual void Awake()
 	{
 		GameManager.UIController = this;
@@ -116,7 +102,6 @@ public class UIController : MonoBehaviour
 	/// </summary>
 	public void SetInputStatus(bool enabled)
 	{
-		m_inputEnabled = enabled;
 		if (m_inputGroup != null)
 		{
 			m_inputGroup.interactable = enabled;
@@ -154,8 +139,6 @@ public class UIController : MonoBehaviour
 		while (m_largeTextQueue.Count > 0)
 		{
 			LargeTextRequest request = m_largeTextQueue.Dequeue();
-			CurrentLargeText = request.text;
-
 			if (m_largeText != null)
 			{
 				m_largeText.text = request.text;
@@ -180,7 +163,6 @@ public class UIController : MonoBehaviour
 			{
 				m_largeText.gameObject.SetActive(false);
 			}
-			CurrentLargeText = null;
 		}
 		m_largeTextRoutine = null;
 	}

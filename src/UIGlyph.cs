@@ -17,11 +17,6 @@ public class UIGlyph : MonoBehaviour
 
 	private ControllerType m_shownControllerType = (ControllerType)(-1);
 
-	/// <summary>
-	/// The action the glyph shows now.
-	/// </summary>
-	public string ShownAction { get; private set; }
-
 	public void SetPlayer(Player player)
 	{
 		m_player = player;
@@ -40,10 +35,9 @@ public class UIGlyph : MonoBehaviour
 	{
 		m_shownControllerType = CurrentControllerType();
 		bool joystick = m_shownControllerType == ControllerType.Joystick || m_shownControllerType == ControllerType.Custom;
-		ShownAction = joystick ? inputDetails.joystickAction : inputDetails.keyboardAction;
 		if (m_label != null)
 		{
-			m_label.text = ShownAction;
+			m_label.text = joystick ? inputDetails.joystickAction : inputDetails.keyboardAction;
 		}
 	}
 

@@ -58,6 +58,7 @@ namespace ModSystem.Logic
             m_queuedActions.Enqueue(new KeyValuePair<ushort, ModEvent>(actionIndex, modEvent));
             if (!m_isRunningQueue)
             {
+                m_isRunningQueue = true;
                 GameManager.DoCoroutine(RunQueueRoutine());
             }
         }
@@ -67,7 +68,7 @@ namespace ModSystem.Logic
             for (int i = 0; i < m_actions.Length; i++)
             {
                 ModAction action = m_actions[i];
-                if (action == null || !ShouldRunHere(action))
+                if (!ShouldRunHere(action))
                 {
                     continue;
                 }
@@ -92,14 +93,9 @@ namespace ModSystem.Logic
 
         private IEnumerator RunQueueRoutine()
         {
-            m_isRunningQueue = true;
             while (m_queuedActions.Count > 0)
             {
                 KeyValuePair<ushort, ModEvent> queued = m_queuedActions.Dequeue();
-                if (queued.Key >= m_actions.Length || m_actions[queued.Key] == null)
-                {
-                    continue;
-                }
                 ModAction action = m_actions[queued.Key];
                 YieldInstruction wait = ExecuteAction(action, queued.Key, queued.Value);
                 if (action.IsCoroutine() && wait != null)

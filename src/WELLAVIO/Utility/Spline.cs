@@ -23,8 +23,6 @@ namespace WELLAVIO.Utility
 
 		public int PointCount => m_points.Count;
 
-		public float Length => m_totalLength;
-
 		/// <summary>The cursor's place along the path, 0 to 1.</summary>
 		public float CurrentStepT => m_totalLength > 0f ? Mathf.Clamp01(m_stepDistance / m_totalLength) : 1f;
 

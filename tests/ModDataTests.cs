@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class ModDataTests
+{
+    /// <summary>
+    /// Starts the game, goes from the main menu to the mod editor and returns what the editor
+    /// logged (the start has its own tests).
+    /// </summary>
+    internal static string OpenEditor()
+    {
+        StartTests.Start(Scenes.FirstScene, 600);
+        GameManager.OpenScene(MainMenuUIController.ModEditorSceneName);
+        return Run(10);
+    }
+
+    internal static string Run(int frames)
+    {
+        return Capture(() => Runtime.Run(frames));
+    }
+
+    /// <summary>
+    /// Runs the action and returns what the game logged meanwhile.
+    /// </summary>
+    internal static string Capture(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
+    /// <summary>
+    /// Runs frames until the editor has finished loading its mod.
+    /// </summary>
+    internal static string RunUntilLoaded()
+    {
+        string log = "";
+        for (int i = 0; i < 200 && (EditorSystem.Instance.IsLoading || i < 5); i++)
+        {
+            log += Run(5);
+        }
+        Assert.False(EditorSystem.Instance.IsLoading);
+        return log;
+    }
+
+    [Fact]
+    public void SavedModLoadsBackWithItsHierarchyAndValues()
+    {
+        string log = OpenEditor();
+        string modPath = Path.Combine(Application.persistentDataPath, "WorkshopMods", "SaveTest");
+        EditorSystem.Instance.CreateNewMod(modPath, PummelModType.Minigame);
+        log += RunUntilLoaded();
+
+        GameObject light = EditorSystem.Instance.AddGameObject(ObjectType.PointLight, EditorSystem.Instance.Root());
+        light.name = "Lamp";
+        light.GetComponent<ModLight>().intensity = 3.5f;
+        light.transform.position = new Vector3(1, 2, 3);
+        EditorSystem.Instance.SaveCurrentMod();
+        log += Run(5);
+
+        foreach (string file in new[] { "Meta.json", "WorkshopItem.json", "Lighting.json", "PostProcessing.data", "MainScene.scene" })
+        {
+            Assert.True(File.Exists(Path.Combine(modPath, "Data", file)), file + "\n" + log);
+        }
+
+        EditorSystem.Instance.OpenMod(modPath);
+        log += RunUntilLoaded();
+
+        ModLight loaded = EditorSystem.Instance.m_hierarchyRoot.GetComponentsInChildren<ModLight>().Single();
+        Assert.True(loaded != light.GetComponent<ModLight>());
+        Assert.Equal("Lamp", loaded.gameObject.name);
+        Assert.Equal(3.5f, loaded.intensity);
+        Assert.Equal(new Vector3(1, 2, 3), loaded.transform.position);
+        Assert.DoesNotContain("Exception", log);
+    }
+
+    private static byte[] Wav(int samples)
+    {
+        MemoryStream stream = new MemoryStream();
+        BinaryWriter w = new BinaryWriter(stream);
+        w.Write("RIFF".ToCharArray()); w.Write(36 + samples * 2); w.Write("WAVE".ToCharArray());
+        w.Write("fmt ".ToCharArray()); w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16);
+        w.Write("data".ToCharArray()); w.Write(samples * 2);
+        for (int i = 0; i < samples; i++) w.Write((short)(i * 100));
+        return stream.ToArray();
+    }
+
+    [Fact]
+    public void ImportedAssetsGetMetaFilesAndLoadBackWithTheirGuids()
+    {
+        string log = OpenEditor();
+        string modPath = Path.Combine(Application.persistentDataPath, "WorkshopMods", "ImportTest");
+        EditorSystem.Instance.CreateNewMod(modPath, PummelModType.Minigame);
+        log += RunUntilLoaded();
+        PummelMod mod = EditorSystem.Instance.CurrentMod;
+
+        string inputs = Path.Combine(Application.persistentDataPath, "Inputs");
+        Directory.CreateDirectory(inputs);
+        Texture2D texture = new Texture2D(4, 4);
+        File.WriteAllBytes(Path.Combine(inputs, "Tile.png"), texture.EncodeToPNG());
+        File.WriteAllBytes(Path.Combine(inputs, "Beep.wav"), Wav(100));
+        File.WriteAllText(Path.Combine(inputs, "Tri.obj"), "v 0 0 0\nv 1 0 0\nv 0 1 0\nf 1 2 3\n");
+        File.WriteAllText(Path.Combine(inputs, "Broken.png"), "not an image");
+
+        var imported = new[] { "Tile.png", "Beep.wav", "Tri.obj" }.Select(f => mod.AddAsset(Path.Combine(inputs, f), "Imported")).ToList();
+        Assert.All(imported, assets => Assert.NotEmpty(assets));
+        Assert.IsType<PummelTexture>(imported[0][0]);
+        Assert.IsType<PummelAudioClip>(imported[1][0]);
+        Assert.IsType<PummelProp>(imported[2][0]);
+        Assert.True(File.Exists(Path.Combine(mod.FullAssetsFolder, "Imported", "Tile.png.pmeta")));
+        PummelMaterial material = EditorSystem.Instance.CreateNewMaterial();
+        PummelPrefab prefab = EditorSystem.Instance.CreateNewPrefab(EditorSystem.Instance.AddGameObject(ObjectType.Empty, EditorSystem.Instance.Root()).GetComponent<ModTransform>());
+        log += Run(5);
+
+        List<ModAssetExternal> broken = null;
+        Assert.Contains("Couldn't import", Capture(() => broken = mod.AddAsset(Path.Combine(inputs, "Broken.png"), "Imported")));
+        Assert.Null(broken);
+        Assert.False(File.Exists(Path.Combine(mod.FullAssetsFolder, "Imported", "Broken.png")));
+
+        EditorSystem.Instance.SaveCurrentMod();
+        log += Run(5);
+        EditorSystem.Instance.OpenMod(modPath);
+        log += RunUntilLoaded();
+        ModAssetList assets = EditorSystem.Instance.CurrentMod.Assets;
+        foreach (ModAsset asset in imported.Select(a => a[0]).Concat(new ModAsset[] { material, prefab }))
+        {
+            Assert.True(assets.GetAssetWithGuid(asset.guid) != null, asset.name + "\n" + log);
+        }
+    }
+}
