@@ -21,11 +21,26 @@ public static class Prefabs
         "Weapon/FX_Mod_BeamHit",
     };
 
+    /// <summary>
+    /// Prefabs whose meshes the editor's gizmos draw: a blank mesh.
+    /// </summary>
+    private static readonly string[] MeshPrefabKeys =
+    {
+        "ModItemDefaultPrefab",
+        "ModPrefabDefaultGizmo",
+    };
+
     public static void Register()
     {
         foreach (string key in BlankPrefabKeys)
         {
             Runtime.RegisterAsset(key, new GameObject(key.Substring(key.LastIndexOf('/') + 1)));
+        }
+        foreach (string key in MeshPrefabKeys)
+        {
+            GameObject prefab = new GameObject(key, typeof(MeshFilter), typeof(MeshRenderer));
+            prefab.GetComponent<MeshFilter>().sharedMesh = new Mesh { name = key };
+            Runtime.RegisterAsset(key, prefab);
         }
     }
 }

@@ -141,4 +141,75 @@ public class ModDataTests
             Assert.True(assets.GetAssetWithGuid(asset.guid) != null, asset.name + "\n" + log);
         }
     }
+
+    [Fact]
+    public void ValidationReportsByTheSeverityAndFixesWhatItCan()
+    {
+        OpenEditor();
+        EditorSystem.Instance.CreateNewMod(Path.Combine(Application.persistentDataPath, "WorkshopMods", "ValidateTest"), PummelModType.Minigame);
+        RunUntilLoaded();
+
+        ModValidationResult result = ModValidationSystem.ValidateCurrentMod();
+        Assert.False(result.IsModValid);
+        Assert.Contains(result.Errors, issue => issue.Title == "There are no player spawns in your map." && issue.HasFixAction());
+        Assert.Contains(result.Warnings, issue => issue.Title == "Missing minigame preview image.");
+        Assert.True(result.HasFixableIssues);
+
+        result.FixAllIssues();
+        Assert.NotEmpty(EditorSystem.Instance.m_hierarchyRoot.GetComponentsInChildren<ModPlayerSpawn>());
+        Assert.DoesNotContain(ModValidationSystem.ValidateCurrentMod().Errors, issue => issue.Title == "There are no player spawns in your map.");
+    }
+
+    [Fact]
+    public void ALightingAndScreenEffectPresetIsUsedInsteadOfTheModsOwnSettings()
+    {
+        OpenEditor();
+        string modPath = Path.Combine(Application.persistentDataPath, "WorkshopMods", "PresetTest");
+        EditorSystem.Instance.CreateNewMod(modPath, PummelModType.Minigame);
+        RunUntilLoaded();
+        PummelMod mod = EditorSystem.Instance.CurrentMod;
+        mod.CustomLighting.haloStrength = 0.25f;
+        mod.SetSelectedLightingPreset("Default");
+        mod.SetSelectedPostProcessingPreset("Default");
+        EditorSystem.Instance.SaveCurrentMod();
+        Run(5);
+
+        EditorSystem.Instance.OpenMod(modPath);
+        string log = RunUntilLoaded();
+        mod = EditorSystem.Instance.CurrentMod;
+        Assert.Equal("Default", mod.lighting.PresetName);
+        Assert.Equal(1f, mod.lighting.haloStrength);
+        Assert.Equal(0.25f, mod.CustomLighting.haloStrength);
+        Assert.Equal("Default", mod.postProcess.PresetName);
+        Assert.DoesNotContain("Exception", log);
+    }
+
+    [Fact]
+    public void SceneReferencesRangesFlagsAndArraysSurviveASave()
+    {
+        OpenEditor();
+        string modPath = Path.Combine(Application.persistentDataPath, "WorkshopMods", "ValuesTest");
+        EditorSystem.Instance.CreateNewMod(modPath, PummelModType.Minigame);
+        RunUntilLoaded();
+        GameObject target = EditorSystem.Instance.AddGameObject(ObjectType.Empty, EditorSystem.Instance.Root());
+        target.name = "Target";
+        ModSpawner spawner = EditorSystem.Instance.AddGameObject(ObjectType.Empty, EditorSystem.Instance.Root()).AddComponent<ModSpawner>();
+        spawner.SpawnPoints = new[] { target.transform };
+        spawner.Delay = new ModComplexFloat { valueType = ComplexValueType.RandomBetweenTwoValues, min = 2f, max = 4f, maxClamp = 10f };
+        spawner.LocationType = ModSpawnerLocationType.OnSpawner | ModSpawnerLocationType.OnTargets;
+        Run(2);
+        EditorSystem.Instance.SaveCurrentMod();
+        Run(5);
+
+        EditorSystem.Instance.OpenMod(modPath);
+        string log = RunUntilLoaded();
+        ModSpawner loaded = EditorSystem.Instance.m_hierarchyRoot.GetComponentsInChildren<ModSpawner>().Single();
+        Assert.Equal(ModSpawnerLocationType.OnSpawner | ModSpawnerLocationType.OnTargets, loaded.LocationType);
+        Assert.Equal(ComplexValueType.RandomBetweenTwoValues, loaded.Delay.valueType);
+        Assert.Equal(4f, loaded.Delay.max);
+        Transform loadedTarget = Assert.Single(loaded.SpawnPoints);
+        Assert.Equal("Target", loadedTarget.name);
+        Assert.True(loadedTarget != target.transform);
+        Assert.True(!log.Contains("Exception"), log);
+    }
 }
