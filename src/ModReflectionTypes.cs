@@ -1,5 +1,5 @@
 using System;
-using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using ModSystem.Logic;
 using UnityEngine;
@@ -13,6 +13,27 @@ using UnityEngine;
 /// </summary>
 public static class ModReflectionTypes
 {
+    /// <summary>
+    /// Kinds saved as the guid of the asset that holds them.
+    /// </summary>
+    private static readonly HashSet<ModReflectionType> ReferenceKinds = new HashSet<ModReflectionType>
+    {
+        ModReflectionType.GAMEOBJECT, ModReflectionType.TRANSFORM, ModReflectionType.RECTTRANSFORM, ModReflectionType.COMPONENT,
+        ModReflectionType.MODSCRIPT, ModReflectionType.TEXTURE2D, ModReflectionType.MATERIAL, ModReflectionType.MESH,
+        ModReflectionType.AUDIOCLIP, ModReflectionType.SHADER, ModReflectionType.AVATAR, ModReflectionType.ANIMATORCONTROLLER,
+        ModReflectionType.PROP, ModReflectionType.PUMMELPREFAB, ModReflectionType.PUMMELVISUALSCRIPT,
+    };
+
+    /// <summary>
+    /// Kinds saved as their type name and JSON.
+    /// </summary>
+    private static readonly HashSet<ModReflectionType> JsonKinds = new HashSet<ModReflectionType>
+    {
+        ModReflectionType.BOARDNODECONNECTION, ModReflectionType.SIMPLEMODHITACTION, ModReflectionType.SIMPLEANIMATION,
+        ModReflectionType.SIMPLEANIMATIONLAYER, ModReflectionType.MODWEAPONINFO, ModReflectionType.MODLOGICTRIGGER,
+        ModReflectionType.MODCOMPLEXFLOAT, ModReflectionType.MODACTION,
+    };
+
     public static ModReflectionType GetReflectionType(Type type)
     {
         if (type == null) return ModReflectionType.None;
@@ -194,7 +215,22 @@ public static class ModReflectionTypes
             return;
         }
 
-        switch (GetReflectionType(systemType))
+        ModReflectionType kind = GetReflectionType(systemType);
+        if (ReferenceKinds.Contains(kind))
+        {
+            w.WriteObject(value is UnityEngine.Object unityObject && unityObject == null ? null : value);
+            return;
+        }
+        if (JsonKinds.Contains(kind))
+        {
+            // The runtime type goes first, so subclasses of actions and triggers come back as
+            // themselves.
+            w.Write(value == null ? "" : value.GetType().AssemblyQualifiedName);
+            w.WriteJson(value);
+            return;
+        }
+
+        switch (kind)
         {
             case ModReflectionType.BOOL: w.Write((bool)value); break;
             case ModReflectionType.BYTE: w.Write((byte)value); break;
@@ -239,36 +275,6 @@ public static class ModReflectionTypes
                 }
                 break;
             case ModReflectionType.SERIALIZABLEGUID: w.Write((string)(SerializableGuid)value); break;
-            case ModReflectionType.GAMEOBJECT:
-            case ModReflectionType.TRANSFORM:
-            case ModReflectionType.RECTTRANSFORM:
-            case ModReflectionType.COMPONENT:
-            case ModReflectionType.MODSCRIPT:
-            case ModReflectionType.TEXTURE2D:
-            case ModReflectionType.MATERIAL:
-            case ModReflectionType.MESH:
-            case ModReflectionType.AUDIOCLIP:
-            case ModReflectionType.SHADER:
-            case ModReflectionType.AVATAR:
-            case ModReflectionType.ANIMATORCONTROLLER:
-            case ModReflectionType.PROP:
-            case ModReflectionType.PUMMELPREFAB:
-            case ModReflectionType.PUMMELVISUALSCRIPT:
-                w.WriteObject(value is UnityEngine.Object unityObject && unityObject == null ? null : value);
-                break;
-            case ModReflectionType.BOARDNODECONNECTION:
-            case ModReflectionType.SIMPLEMODHITACTION:
-            case ModReflectionType.SIMPLEANIMATION:
-            case ModReflectionType.SIMPLEANIMATIONLAYER:
-            case ModReflectionType.MODWEAPONINFO:
-            case ModReflectionType.MODLOGICTRIGGER:
-            case ModReflectionType.MODCOMPLEXFLOAT:
-            case ModReflectionType.MODACTION:
-                // The runtime type goes first, so subclasses of actions and triggers come back as
-                // themselves.
-                w.Write(value == null ? "" : value.GetType().AssemblyQualifiedName);
-                w.WriteJson(value);
-                break;
             default:
                 break;
         }
@@ -291,7 +297,20 @@ public static class ModReflectionTypes
             return Enum.ToObject(systemType, br.ReadInt32());
         }
 
-        switch (GetReflectionType(systemType))
+        ModReflectionType kind = GetReflectionType(systemType);
+        if (ReferenceKinds.Contains(kind))
+        {
+            return ToReferenceType(br.ReadObject(), systemType);
+        }
+        if (JsonKinds.Contains(kind))
+        {
+            string typeName = br.ReadString();
+            Type type = string.IsNullOrEmpty(typeName) ? null : Type.GetType(typeName);
+            object value = br.ReadJson(type);
+            return value == null && systemType.IsValueType ? Activator.CreateInstance(systemType) : value;
+        }
+
+        switch (kind)
         {
             case ModReflectionType.BOOL: return br.ReadBoolean();
             case ModReflectionType.BYTE: return br.ReadByte();
@@ -329,36 +348,6 @@ public static class ModReflectionTypes
                     probability = br.ReadSingle(),
                 };
             case ModReflectionType.SERIALIZABLEGUID: return br.ReadSerializableGuid();
-            case ModReflectionType.GAMEOBJECT:
-            case ModReflectionType.TRANSFORM:
-            case ModReflectionType.RECTTRANSFORM:
-            case ModReflectionType.COMPONENT:
-            case ModReflectionType.MODSCRIPT:
-            case ModReflectionType.TEXTURE2D:
-            case ModReflectionType.MATERIAL:
-            case ModReflectionType.MESH:
-            case ModReflectionType.AUDIOCLIP:
-            case ModReflectionType.SHADER:
-            case ModReflectionType.AVATAR:
-            case ModReflectionType.ANIMATORCONTROLLER:
-            case ModReflectionType.PROP:
-            case ModReflectionType.PUMMELPREFAB:
-            case ModReflectionType.PUMMELVISUALSCRIPT:
-                return ToReferenceType(br.ReadObject(), systemType);
-            case ModReflectionType.BOARDNODECONNECTION:
-            case ModReflectionType.SIMPLEMODHITACTION:
-            case ModReflectionType.SIMPLEANIMATION:
-            case ModReflectionType.SIMPLEANIMATIONLAYER:
-            case ModReflectionType.MODWEAPONINFO:
-            case ModReflectionType.MODLOGICTRIGGER:
-            case ModReflectionType.MODCOMPLEXFLOAT:
-            case ModReflectionType.MODACTION:
-                {
-                    string typeName = br.ReadString();
-                    Type type = string.IsNullOrEmpty(typeName) ? null : Type.GetType(typeName);
-                    object value = br.ReadJson(type);
-                    return value == null && systemType.IsValueType ? Activator.CreateInstance(systemType) : value;
-                }
             default:
                 return systemType.IsValueType ? Activator.CreateInstance(systemType) : null;
         }
