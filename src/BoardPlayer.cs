@@ -64,11 +64,6 @@ public class BoardPlayer : MonoBehaviour
     public int LastRoll { get; private set; }
 
     /// <summary>
-    /// Number of turns the player has started.
-    /// </summary>
-    public int TurnsTaken { get; private set; }
-
-    /// <summary>
     /// Health as the server holds it. The board game runs on the server, so it is the same as
     /// LocalHealth.
     /// </summary>
@@ -347,12 +342,13 @@ public class BoardPlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// One turn: a dead player comes back, then the player rolls, moves that many steps along the
-    /// spaces (passing spaces runs their pass interactions and picks up keys), and lands.
+    /// One turn: a dead player comes back, an AI player uses the first item it holds, then the
+    /// player rolls, moves that many steps along the spaces (passing spaces runs their pass
+    /// interactions, picks up keys and buys at goals), lands, and waits for the interactions the
+    /// turn started.
     /// </summary>
     public IEnumerator DoTurn(System.Random rand)
     {
-        TurnsTaken++;
         HasRunModdedOnLandEventThisTurn = false;
         m_sessionInteractions.Clear();
         if (IsDead)

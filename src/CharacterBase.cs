@@ -48,7 +48,6 @@ public class CharacterBase : NetBehaviour
     /// </summary>
     protected void ScoreRecieve(object value)
     {
-        score.Value = (short)value;
         ShowScore();
     }
 
@@ -88,6 +87,10 @@ public class CharacterBase : NetBehaviour
     public override void OnNetInitialize()
     {
         base.OnNetInitialize();
+        if (!NetSystem.IsServer)
+        {
+            score.Recieve = ScoreRecieve;
+        }
         if (playerAnim == null)
         {
             playerAnim = GetComponentInChildren<PlayerAnimation>();

@@ -133,6 +133,11 @@ public class CharacterMover : MonoBehaviour
         if (m_bufferedJump)
         {
             bool fromGround = m_grounded || Time.time - m_lastGroundedTime <= jumpLeewayTime;
+            if (!fromGround && m_jumpsUsed == 0)
+            {
+                // Walked off an edge: the jump from the ground is gone.
+                m_jumpsUsed = 1;
+            }
             if ((fromGround && maxJumps > 0) || m_jumpsUsed < maxJumps)
             {
                 if (fromGround)

@@ -16,8 +16,6 @@ public class ChooseAssetPopup : EditorPopup
     private readonly int m_index;
     private readonly CustomAssetFilterCallback m_filterCallback;
 
-    private string m_searchInput = "";
-
     public ChooseAssetPopup(string title, Type type, ChooseAssetCallback callback, AssetLocation location, SerializableGuid locationGuid, int index, CustomAssetFilterCallback filterCallback)
     {
         m_title = title;
@@ -70,24 +68,16 @@ public class ChooseAssetPopup : EditorPopup
         ImGui.SetNextWindowSize(new Vector2(420f, 480f), ImGuiCond.Appearing);
         if (ImGui.BeginPopup(m_title))
         {
-            ImGui.InputTextField("##ChooseAssetSearch", ref m_searchInput, "Search...");
-            ImGui.Separator();
-
             ImGui.BeginChild("ChooseAssetList", Vector2.zero, false, ImGuiWindowFlags.None);
             if (ImGui.Selectable("\uF192 None"))
             {
                 Choose(null);
             }
 
-            string search = m_searchInput.ToLower();
             List<ModAsset> choices = GetChoices();
             for (int i = 0; i < choices.Count; i++)
             {
                 ModAsset asset = choices[i];
-                if (search != "" && !asset.name.ToLower().Contains(search))
-                {
-                    continue;
-                }
                 if (ImGui.Selectable(asset.IconWithColorNameType() + "##" + i))
                 {
                     Choose(asset);

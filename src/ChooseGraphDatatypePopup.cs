@@ -9,7 +9,6 @@ using VisualScripting;
 public class ChooseGraphDatatypePopup : EditorPopup
 {
     private readonly DataTypeCallback m_callback;
-    private string m_searchInput = "";
 
     public ChooseGraphDatatypePopup(DataTypeCallback callback)
     {
@@ -22,18 +21,14 @@ public class ChooseGraphDatatypePopup : EditorPopup
         ImGui.SetNextWindowSize(new Vector2(360f, 480f), ImGuiCond.Appearing);
         if (ImGui.BeginPopup(m_title))
         {
-            ImGui.InputTextField("##ChooseDataTypeSearch", ref m_searchInput, "Search...");
-            ImGui.Separator();
-
             ImGui.BeginChild("ChooseDataTypeList", Vector2.zero, false, ImGuiWindowFlags.None);
-            string search = m_searchInput.ToLower();
             List<BaseDataType> dataTypes = GraphDefinitionSystem.instance.GetAllDataTypes();
             dataTypes.Sort((a, b) => string.CompareOrdinal(a.simpleTypeName, b.simpleTypeName));
             for (int i = 0; i < dataTypes.Count; i++)
             {
                 BaseDataType dataType = dataTypes[i];
-                // Internal types are the graph's own and cannot be chosen for a variable.
-                if (dataType.isInternal || (search != "" && !dataType.simpleTypeName.ToLower().Contains(search)))
+                // Internal types stay out of the choice, as they stay out of the type search folder.
+                if (dataType.isInternal)
                 {
                     continue;
                 }

@@ -104,35 +104,15 @@ public class GameBoardController : NetBehaviour
         get { return m_goalNodes; }
     }
 
-    public BoardNode[] Nodes
-    {
-        get { return m_nodes; }
-    }
 
     public List<BoardPlayer> Players
     {
         get { return m_players; }
     }
 
-    public List<BoardPlayer> TurnOrder
-    {
-        get { return m_turnOrder; }
-    }
 
-    public List<BoardModifier> Modifiers
-    {
-        get { return m_modifiers; }
-    }
 
-    public List<PersistentItem> PersistentItems
-    {
-        get { return m_persistentItems; }
-    }
 
-    public List<WeaponCacheSave> WeaponCaches
-    {
-        get { return m_weaponCaches; }
-    }
 
     /// <summary>
     /// The round being played, from 1.
@@ -170,10 +150,12 @@ public class GameBoardController : NetBehaviour
         {
             GameManager.BoardRoot = gameObject;
         }
-        if (GameManager.KeyController == null)
+        KeyController keys = FindObjectOfType<KeyController>();
+        if (keys == null)
         {
-            GameManager.KeyController = gameObject.AddComponent<KeyController>();
+            keys = gameObject.AddComponent<KeyController>();
         }
+        GameManager.KeyController = keys;
     }
 
     private IEnumerator Start()
@@ -200,10 +182,7 @@ public class GameBoardController : NetBehaviour
         {
             GameManager.BoardRoot = null;
         }
-        if (GameManager.KeyController != null && GameManager.KeyController.gameObject == gameObject)
-        {
-            GameManager.KeyController = null;
-        }
+        GameManager.KeyController = null;
     }
 
     #region Game flow

@@ -52,11 +52,6 @@ public static partial class GameManager
         get { return s_itemList; }
     }
 
-    public static List<MapDetails> MapList
-    {
-        get { return s_maps; }
-    }
-
     public static void AddMap(MapDetails map)
     {
         if (!s_maps.Contains(map))

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using WELLAVIO.Utility;
 
 /// <summary>
 /// The players and teams of the game, the minigames it knows, the minigame being played and the
@@ -13,6 +14,9 @@ public static partial class GameManager
     /// <summary>Resources key of the list of the minigames that come with the game.</summary>
     public const string BuiltInMinigameListKey = "Minigames/MinigameList";
 
+    /// <summary>Resources key of the data of team n, without n.</summary>
+    public const string TeamDataKeyPrefix = "Teams/Team";
+
     /// <summary>The scene that plays minigame mods.</summary>
     public const string WorkshopMinigameSceneName = "WorkshopMinigame_Scene";
 
@@ -21,6 +25,8 @@ public static partial class GameManager
     private static readonly List<MinigameDefinition> s_minigames = new List<MinigameDefinition>();
     private static readonly List<MinigameDefinition> s_psuedoRandomMinigames = new List<MinigameDefinition>();
     private static bool s_captureInput;
+    /// <summary>The players are the play-test's, made anew for each play-test.</summary>
+    private static bool s_playingWithTestPlayers;
 
     /// <summary>Fired when the minigame being played has been left (after its results).</summary>
     public static event System.Action OnMinigameEnded;
@@ -118,6 +124,7 @@ public static partial class GameManager
     /// </summary>
     public static void ClearPlayers()
     {
+        s_playingWithTestPlayers = false;
         for (int i = 0; i < s_teams.Count; i++)
         {
             s_teams[i].ClearPlayers();
@@ -215,7 +222,7 @@ public static partial class GameManager
         s_minigames.Clear();
         s_psuedoRandomMinigames.Clear();
 
-        MinigameList list = Resources.Load<MinigameList>(BuiltInMinigameListKey);
+        BuiltInMinigameList list = Resources.Load<BuiltInMinigameList>(BuiltInMinigameListKey);
         foreach (string key in list.minigames)
         {
             AddMinigame(Resources.Load<MinigameDefinition>(key));
@@ -289,7 +296,8 @@ public static partial class GameManager
     /// <summary>
     /// Called by a minigame's controller when its scene has loaded. A minigame opened without a
     /// definition (the editor's play-test) plays the active minigame mod's, and one started
-    /// without players gets the test players.
+    /// without players gets the test players (made anew with the present test settings for each
+    /// play-test).
     /// </summary>
     public static void OnMinigameLoaded(MinigameController minigame)
     {
@@ -298,7 +306,7 @@ public static partial class GameManager
         {
             CurrentMinigameDef = minigameMod.GetMinigameDefinition();
         }
-        if (s_players.Count == 0)
+        if (s_players.Count == 0 || s_playingWithTestPlayers)
         {
             AddTestPlayers();
         }
@@ -312,6 +320,7 @@ public static partial class GameManager
     public static void AddTestPlayers()
     {
         ClearPlayers();
+        s_playingWithTestPlayers = true;
         for (int i = 0; i < NumTestPlayers; i++)
         {
             bool isAI = AIOnlyTest || i > 0;
@@ -326,7 +335,7 @@ public static partial class GameManager
                 int teamIndex = TestPlayersTeamComposition[i];
                 while (s_teams.Count <= teamIndex)
                 {
-                    AddTeam(Resources.Load<GameTeamData>("Teams/Team" + s_teams.Count));
+                    AddTeam(Resources.Load<GameTeamData>(TeamDataKeyPrefix + s_teams.Count));
                 }
                 s_teams[teamIndex].AddTeamMember(s_players[i]);
             }
@@ -334,9 +343,9 @@ public static partial class GameManager
     }
 
     /// <summary>
-    /// Ends the minigame being played: its results are built (placements by score, and in a board
-    /// game gold and items by placement), kept in LastMinigameResults, and the result screen shows
-    /// them.
+    /// Server: ends the minigame being played. Its results are built (placements by score, and
+    /// in a board game gold and items by placement), sent to the clients, kept in
+    /// LastMinigameResults, and the result screen shows them.
     /// </summary>
     public static void ShowResultScreen()
     {
@@ -350,8 +359,27 @@ public static partial class GameManager
             results.SetTeamGoldPerPlacement();
             results.CalculateItemsForTeams();
         }
-        LastMinigameResults = results;
 
+        ZPBitStream stream = new ZPBitStream();
+        results.WriteResultsToStream(stream);
+        Minigame.SendResults(stream.ToArray());
+
+        ShowResults(results);
+    }
+
+    /// <summary>
+    /// Client: shows the results the server sent (see ShowResultScreen).
+    /// </summary>
+    public static void ShowResultScreen(byte[] resultData)
+    {
+        MinigameResults results = new MinigameResults(s_players.Count);
+        results.ReadResultsFromStream(new ZPBitStream(resultData));
+        ShowResults(results);
+    }
+
+    private static void ShowResults(MinigameResults results)
+    {
+        LastMinigameResults = results;
         MinigameResultsScreen screen = Object.Instantiate(Resources.Load<GameObject>(MinigameResultsPrefabKey), UIController.MinigameUIRoot, false).GetComponent<MinigameResultsScreen>();
         screen.Show(results);
     }

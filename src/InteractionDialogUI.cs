@@ -21,14 +21,6 @@ public class InteractionDialogUI : MonoBehaviour
 
     private Interaction m_interaction;
 
-    /// <summary>
-    /// The interaction whose choices are shown.
-    /// </summary>
-    public Interaction CurrentInteraction
-    {
-        get { return m_interaction; }
-    }
-
     public void Setup(Interaction interaction, GamePlayer player, InteractionUIData data)
     {
         m_interaction = interaction;

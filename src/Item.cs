@@ -27,14 +27,6 @@ public class Item : NetBehaviour
     }
 
     /// <summary>
-    /// True once the item's effect is over.
-    /// </summary>
-    public bool IsFinished
-    {
-        get { return m_finished; }
-    }
-
-    /// <summary>
     /// Called when the player equips the item.
     /// </summary>
     public virtual void Setup()

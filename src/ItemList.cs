@@ -13,11 +13,6 @@ public class ItemList
     /// </summary>
     public ItemDetails[] enabledItems = new ItemDetails[0];
 
-    public List<ItemDetails> AllItems
-    {
-        get { return m_items; }
-    }
-
     public void Add(ItemDetails item)
     {
         if (!m_items.Contains(item))

@@ -59,19 +59,6 @@ public class KeyController : MonoBehaviour
         m_keys.Add(new DroppedKey { KeyID = keyID, Node = node, PlayerID = playerID, Seed = seed });
     }
 
-    public int GetKeyCount(BoardNode node)
-    {
-        int count = 0;
-        foreach (DroppedKey key in m_keys)
-        {
-            if (key.Node == node)
-            {
-                count++;
-            }
-        }
-        return count;
-    }
-
     /// <summary>
     /// The player picks up every key lying on the space; returns how many.
     /// </summary>

@@ -33,7 +33,8 @@ public class MinigameController : NetBehaviour
     /// <summary>The root of the minigame's world in its scene.</summary>
     public GameObject minigame_root;
     /// <summary>The camera that shows the minigame, when it has one shared camera.</summary>
-    public Camera minigameCamera;
+    [SerializeField]
+    private Camera m_minigameCamera;
     /// <summary>Where the players are placed, one per slot.</summary>
     public Transform[] spawnPoints;
 
@@ -61,6 +62,7 @@ public class MinigameController : NetBehaviour
     private bool m_lastRound;
     private bool m_started;
     private bool m_initialized;
+    private bool m_timerHiddenForReset;
 
     /// <summary>Fired when a round starts playing.</summary>
     public event Action OnNewRoundStart;
@@ -69,7 +71,21 @@ public class MinigameController : NetBehaviour
 
     public MinigameControllerState State => controllerState;
     public GameObject Root => minigame_root;
-    public Camera MinigameCamera => minigameCamera;
+    /// <summary>
+    /// The camera that shows the minigame: the one set in the scene, else the first camera of the
+    /// minigame's world.
+    /// </summary>
+    public Camera MinigameCamera
+    {
+        get
+        {
+            if (m_minigameCamera == null)
+            {
+                m_minigameCamera = (Root != null ? Root : gameObject).GetComponentInChildren<Camera>();
+            }
+            return m_minigameCamera;
+        }
+    }
     public Transform[] SpawnPoints => spawnPoints;
 
     /// <summary>True while a round is being played: players may move and score.</summary>
@@ -102,7 +118,7 @@ public class MinigameController : NetBehaviour
 
     #region Life cycle
     /// <summary>
-    /// Called once the minigame's scene is loaded, before any player spawns.
+    /// Called in the minigame's first frame; the derived controllers spawn their players here.
     /// </summary>
     public virtual void InitializeMinigame()
     {
@@ -114,10 +130,23 @@ public class MinigameController : NetBehaviour
     }
 
     /// <summary>
-    /// Called once every player has registered: the first round starts after the start delay.
+    /// Called once every player has registered: the minigame's music and ambience start, and the
+    /// first round starts after the start delay.
     /// </summary>
     public virtual void StartMinigame()
     {
+        if (music != null)
+        {
+            AudioSystem.PlayMusic(music, 1f, musicVolume);
+        }
+        if (ambience != null)
+        {
+            AudioSource ambienceSource = gameObject.AddComponent<AudioSource>();
+            ambienceSource.clip = ambience;
+            ambienceSource.volume = ambienceVolume;
+            ambienceSource.loop = true;
+            ambienceSource.Play();
+        }
         m_started = true;
         round = 0;
         TimeRemaining = roundLength;
@@ -147,10 +176,15 @@ public class MinigameController : NetBehaviour
     }
 
     /// <summary>
-    /// Called when a round begins to play.
+    /// Called when a round begins to play: the timer that the reset hid shows again.
     /// </summary>
     public virtual void StartNewRound()
     {
+        if (m_timerHiddenForReset)
+        {
+            ui_timer.Show();
+            m_timerHiddenForReset = false;
+        }
         SetState(MinigameControllerState.Playing, 0f);
         OnNewRoundStart?.Invoke();
     }
@@ -168,24 +202,26 @@ public class MinigameController : NetBehaviour
     }
 
     /// <summary>
-    /// Called after the round-end wait: the next round is set up, or after the last round the
-    /// score screen is shown.
+    /// Called after the round-end wait: the timer hides, and the next round is set up (players
+    /// back at their spawn points, the full round time) or after the last round the score screen
+    /// is shown.
     /// </summary>
     public virtual void ResetRound()
     {
-        if (ui_timer != null)
+        if (ui_timer != null && ui_timer.IsShown)
         {
             ui_timer.Hide();
+            m_timerHiddenForReset = true;
         }
 
         round++;
         if (round >= rounds || m_lastRound)
         {
+            controllerState = MinigameControllerState.ShowScoreScreen;
             if (NetSystem.IsServer)
             {
                 GameManager.ShowResultScreen();
             }
-            controllerState = MinigameControllerState.ShowScoreScreen;
         }
         else
         {
@@ -198,6 +234,7 @@ public class MinigameController : NetBehaviour
                 }
                 players[i].ResetPlayer();
             }
+            TimeRemaining = roundLength;
             SetState(MinigameControllerState.RoundStartWait, m_roundStartDelay);
         }
 
@@ -295,6 +332,8 @@ public class MinigameController : NetBehaviour
                 m_stateTimer -= Time.deltaTime;
                 if (m_stateTimer <= 0f)
                 {
+                    // The start wait of the next round, for a reset that moves on to it.
+                    m_stateTimer = m_roundStartDelay;
                     ResetRound();
                 }
                 break;
@@ -323,9 +362,9 @@ public class MinigameController : NetBehaviour
     #endregion
 
     /// <summary>
-    /// Ends the current round (the server tells the clients): the players stop, and after roundResetDelay seconds the round is
-    /// reset; the next round starts roundStartDelay seconds after that. With lastRound the
-    /// minigame ends after this round whatever the round count.
+    /// Ends the current round (the server tells the clients): the players stop, and after
+    /// roundResetDelay seconds the round is reset; the next round starts roundStartDelay seconds
+    /// after that. With lastRound the minigame ends after this round whatever the round count.
     /// </summary>
     public void EndRound(float roundResetDelay = 1f, float roundStartDelay = 1f, bool lastRound = false)
     {
@@ -352,6 +391,21 @@ public class MinigameController : NetBehaviour
         return Instantiate(prefab, position, rotation);
     }
 
+    /// <summary>
+    /// Server: sends the minigame's results (MinigameResults.WriteResultsToStream) to the clients,
+    /// which show them.
+    /// </summary>
+    public void SendResults(byte[] resultData)
+    {
+        SendRPC(nameof(RPCShowResults), NetRPCDelivery.RELIABLE_ORDERED, resultData);
+    }
+
+    [NetRPC(false, NetRPCSecurity.SERVER, NetRPCSecurity.ALL)]
+    private void RPCShowResults(NetPlayer sender, byte[] resultData)
+    {
+        GameManager.ShowResultScreen(resultData);
+    }
+
     [NetRPC(false, NetRPCSecurity.SERVER, NetRPCSecurity.ALL)]
     private void RPCEndRound(NetPlayer sender, float roundResetDelay, float roundStartDelay, bool lastRound)
     {
@@ -368,11 +422,16 @@ public class MinigameController : NetBehaviour
     /// <summary>
     /// Makes one player object from the prefab named prefabName for each player of the game, at
     /// its spawn point: the given points, else the controller's spawnPoints, else the mod's player
-    /// spawns under the minigame root. Each one registers itself with AddPlayer when it starts on
-    /// the network.
+    /// spawns under the minigame root. The server tells the clients to make the same players.
+    /// Each one registers itself with AddPlayer when it starts on the network.
     /// </summary>
     public void SpawnPlayers(string prefabName, Transform[] points = null)
     {
+        if (NetSystem.IsServer)
+        {
+            SendRPC(nameof(RPCSpawnPlayers), NetRPCDelivery.RELIABLE_ORDERED, prefabName);
+        }
+
         List<GamePlayer> gamePlayers = GameManager.PlayerList;
         Vector3[] positions = new Vector3[gamePlayers.Count];
         Quaternion[] rotations = new Quaternion[gamePlayers.Count];
@@ -399,10 +458,18 @@ public class MinigameController : NetBehaviour
         for (int i = 0; i < gamePlayers.Count; i++)
         {
             GameObject playerObject = Instantiate(prefab, positions[i], rotations[i]);
+            // A name of its own gives each player its own network id.
+            playerObject.name = prefabName + " " + gamePlayers[i].GlobalID;
             playerObject.SetActive(true);
             playerObject.GetComponent<CharacterBase>().Spawned(gamePlayers[i]);
         }
         OnSpawnPlayers();
+    }
+
+    [NetRPC(false, NetRPCSecurity.SERVER, NetRPCSecurity.ALL)]
+    private void RPCSpawnPlayers(NetPlayer sender, string prefabName)
+    {
+        SpawnPlayers(prefabName);
     }
 
     /// <summary>
@@ -505,9 +572,9 @@ public class MinigameController : NetBehaviour
         minigameCameras.Clear();
         GameObject root = Root != null ? Root : gameObject;
         minigameCameras.AddRange(root.GetComponentsInChildren<Camera>(true));
-        if (minigameCamera == null && minigameCameras.Count > 0)
+        if (m_minigameCamera == null && minigameCameras.Count > 0)
         {
-            minigameCamera = minigameCameras[0];
+            m_minigameCamera = minigameCameras[0];
         }
     }
     #endregion

@@ -221,6 +221,12 @@ public static class ModReflectionTypes
             w.WriteObject(value is UnityEngine.Object unityObject && unityObject == null ? null : value);
             return;
         }
+        if (kind == ModReflectionType.BOARDNODECONNECTION && value != null)
+        {
+            // A board link is saved as a BoardNodeConnectionContainer, naming its node by the node's
+            // asset guid, so a loaded copy of the board links to its own nodes.
+            value = new BoardNodeConnectionContainer((BoardNodeConnection)value);
+        }
         if (JsonKinds.Contains(kind))
         {
             // The runtime type goes first, so subclasses of actions and triggers come back as
@@ -307,6 +313,10 @@ public static class ModReflectionTypes
             string typeName = br.ReadString();
             Type type = string.IsNullOrEmpty(typeName) ? null : Type.GetType(typeName);
             object value = br.ReadJson(type);
+            if (value is BoardNodeConnectionContainer container)
+            {
+                value = container.GetConnection();
+            }
             return value == null && systemType.IsValueType ? Activator.CreateInstance(systemType) : value;
         }
 

@@ -22,7 +22,7 @@ public class Movement : CharacterBase
     [NetSend(-1, NetSendOwner.OWNER, NetSendFlags.CHANGES_OFTEN)]
     public NetVec3 velocity = new NetVec3(Vector3.zero);
     [NetSend(-1, NetSendOwner.OWNER, NetSendFlags.CHANGES_OFTEN)]
-    public NetVec3 position = new NetVec3(Vector3.zero);
+    public NetVec3 netPosition = new NetVec3(Vector3.zero);
     [NetSend(-1, NetSendOwner.OWNER, NetSendFlags.CHANGES_OFTEN)]
     public NetVar<float> rotation = new NetVar<float>(0f);
     [NetSend(-1, NetSendOwner.OWNER, NetSendFlags.NONE)]
@@ -64,7 +64,7 @@ public class Movement : CharacterBase
         }
         else
         {
-            transform.position = position.Value;
+            transform.position = netPosition.Value;
             transform.rotation = Quaternion.Euler(0f, rotation.Value, 0f);
         }
 
@@ -80,7 +80,7 @@ public class Movement : CharacterBase
     /// </summary>
     protected virtual void DoMovement()
     {
-        position.Value = transform.position;
+        netPosition.Value = transform.position;
         rotation.Value = transform.eulerAngles.y;
     }
 

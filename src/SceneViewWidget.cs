@@ -59,6 +59,8 @@ public class SceneViewWidget : EditorWidget
         m_camera = camera;
         CurEditorCamera = camera != null ? camera.GetComponent<EditorCamera>() : null;
         WidgetName = WindowName;
+        // In play mode the window shows the game, which must not be greyed out.
+        m_disableWindowOnPlayMode = false;
     }
 
     /// <summary>
@@ -198,7 +200,7 @@ public class SceneViewWidget : EditorWidget
     public override void Draw()
     {
         ImGui.PushStyleVarVec2(ImGuiStyleVar.WindowPadding, Vector2.zero);
-        bool visible = BeginCloseableWindow(ImGuiWindowFlags.NoScrollbar | ImGuiWindowFlags.NoScrollWithMouse);
+        bool visible = BeginWindow(ImGuiWindowFlags.NoScrollbar | ImGuiWindowFlags.NoScrollWithMouse);
         ImGui.PopStyleVar(1);
 
         IsFocused = ImGui.IsWindowFocused(ImGuiFocusedFlags.RootAndChildWindows);

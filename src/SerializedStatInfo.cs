@@ -1,12 +1,9 @@
 using System;
 
 /// <summary>
-/// One player's statistic as a saved game stores it: the player, the statistic's name and its value.
+/// One player statistic as a saved game's turn stores it (TurnSave.PlayerStatistics).
 /// </summary>
 [Serializable]
 public class SerializedStatInfo
 {
-    public byte PlayerID;
-    public string StatName;
-    public int Value;
 }

@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Third-person camera of a minigame player: the player's look input turns it around the player
 /// (yaw) and tilts it up and down (pitch); the camera sits behind the target at a distance and
-/// looks past it. The pitch also tells the animation how far to bend the spine.
+/// looks past it. The pitch also tells the animation how far to bend the spine. With aim assist
+/// on (a player holding a gun) a joystick's look input is pulled towards the nearest target.
 /// </summary>
 public class ThirdPersonCamera : MonoBehaviour
 {
@@ -17,6 +18,7 @@ public class ThirdPersonCamera : MonoBehaviour
     private CharacterBase m_character;
     private float m_pitch;
     private bool m_useAimAssist;
+    private readonly ControllerAimAssist m_aimAssist = new ControllerAimAssist();
 
     /// <summary>What the camera follows; the player itself unless it spectates another.</summary>
     public Transform PositionalTargetTransform { get; set; }
@@ -74,7 +76,7 @@ public class ThirdPersonCamera : MonoBehaviour
         return new Ray(transform.position + targetOffset, GetLookPos());
     }
 
-    /// <summary>Turns the camera by this frame's look input.</summary>
+    /// <summary>Turns the camera by this frame's look input (with aim assist on a joystick).</summary>
     public void RotateCamera()
     {
         if (m_character == null)
@@ -86,10 +88,19 @@ public class ThirdPersonCamera : MonoBehaviour
             return;
         }
         Rewired.Player input = m_character.player.RewiredPlayer;
-        float yaw = input.GetAxis(InputActions.ThirdPersonLookHorizontal);
-        float pitch = input.GetAxis(InputActions.ThirdPersonLookVertical);
-        YRotation += yaw * lookSensitivity * Time.deltaTime;
-        m_pitch = Mathf.Clamp(m_pitch - pitch * lookSensitivity * Time.deltaTime, minPitch, maxPitch);
+        Vector2 look = new Vector2(input.GetAxis(InputActions.ThirdPersonLookHorizontal), input.GetAxis(InputActions.ThirdPersonLookVertical));
+        float degreesThisFrame = lookSensitivity * Time.deltaTime;
+
+        Rewired.Controller controller = input.controllers.GetLastActiveController();
+        if (m_useAimAssist && m_camera != null && controller != null && controller.type == Rewired.ControllerType.Joystick)
+        {
+            m_aimAssist.Camera = m_camera;
+            m_aimAssist.FindAimAssistTarget(m_character);
+            look = m_aimAssist.ApplyAimAssistToInput(look, degreesThisFrame, degreesThisFrame);
+        }
+
+        YRotation += look.x * degreesThisFrame;
+        m_pitch = Mathf.Clamp(m_pitch - look.y * degreesThisFrame, minPitch, maxPitch);
     }
 
     /// <summary>Places the camera behind its target.</summary>
