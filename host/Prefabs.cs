@@ -5,7 +5,7 @@ using UnityEngine.StandIn;
 /// The prefabs that the game's code loads by Addressables key, built in code because the engine's
 /// prefab files are not here. Effects and other art are blank objects.
 /// </summary>
-public static class Prefabs
+public static partial class Prefabs
 {
     private static readonly string[] BlankPrefabKeys =
     {
@@ -14,9 +14,6 @@ public static class Prefabs
         "Effects/MOD_FX_Explosion",
         "Effects/MOD_FX_Confetti",
         "Effects/MOD_FX_Sparkles",
-        "Effects/MOD_FX_LootSignal",
-        "Prefabs/ModBoardProjectionArrow",
-        "Prefabs/ModBoardProjectionLine",
         "Weapon/FX_Hitscan_Impact_Generic",
         "Weapon/FX_Mod_BeamHit",
     };
@@ -32,6 +29,7 @@ public static class Prefabs
 
     public static void Register()
     {
+        RegisterBoard();
         foreach (string key in BlankPrefabKeys)
         {
             Runtime.RegisterAsset(key, new GameObject(key.Substring(key.LastIndexOf('/') + 1)));

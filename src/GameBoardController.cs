@@ -73,6 +73,15 @@ public class GameBoardController : NetBehaviour
     private System.Random m_rand;
     private int m_seed;
     private BoardPlayer m_winner;
+    private GameSave m_gameSave;
+
+    /// <summary>
+    /// The file the board writes its saved game to at the end of every round.
+    /// </summary>
+    public static string SaveFilePath
+    {
+        get { return Path.Combine(Application.persistentDataPath, "GameSaves.json"); }
+    }
 
     public GameBoardState BoardState
     {
@@ -211,6 +220,7 @@ public class GameBoardController : NetBehaviour
             SetBoardState(GameBoardState.LoadingSave);
             GameSave save = GameManager.SaveToLoad;
             GameManager.SaveToLoad = null;
+            m_gameSave = save;
             LoadTurnSave(save.TurnSaves[save.TurnSaves.Count - 1]);
         }
         else
@@ -235,6 +245,7 @@ public class GameBoardController : NetBehaviour
         {
             m_currentTurn++;
             yield return PlayRound();
+            SaveTurnCheckpoint();
         }
         EndGame();
     }
@@ -1134,6 +1145,23 @@ public class GameBoardController : NetBehaviour
                 m_persistentItems.Add(item);
             }
         }
+    }
+
+    /// <summary>
+    /// The end of a round is a checkpoint: its turn is added to the game's save (a new one for a
+    /// new game, the loaded one for a loaded game) and the save is written to SaveFilePath.
+    /// </summary>
+    private void SaveTurnCheckpoint()
+    {
+        if (m_gameSave == null)
+        {
+            m_gameSave = CreateGameSave();
+        }
+        else
+        {
+            m_gameSave.TurnSaves.Add(CreateTurnSave());
+        }
+        WriteSaveFile(SaveFilePath, new List<GameSave> { m_gameSave });
     }
 
     /// <summary>

@@ -279,9 +279,10 @@ public static partial class GameManager
     }
 
     /// <summary>
-    /// Starts a minigame: its scene opens (for a minigame mod the workshop minigame scene, where
-    /// SimpleModController plays the mod), and the MinigameController in it runs the rounds with
-    /// the players of the game.
+    /// Starts a minigame. With local human players and a minigame loading screen, the screen shows
+    /// first and its Ready button goes on (Skip leaves the minigame out). Then its scene opens
+    /// (for a minigame mod the workshop minigame scene, where SimpleModController plays the mod),
+    /// and the MinigameController in it runs the rounds with the players of the game.
     /// </summary>
     public static void StartMinigame(MinigameDefinition minigame)
     {
@@ -290,7 +291,36 @@ public static partial class GameManager
         {
             s_players[i].MinigameScore = 0;
         }
-        OpenScene(minigame.isWorkshop ? WorkshopMinigameSceneName : minigame.sceneName);
+
+        MinigameLoadingScreen loadScreen = UIController != null ? UIController.MinigameLoadScreen : null;
+        if (loadScreen != null && GetLocalNonAIPlayers().Count > 0)
+        {
+            loadScreen.gameObject.SetActive(true);
+            loadScreen.ButtonEvent += OnMinigameLoadScreenButton;
+            return;
+        }
+        OpenMinigameScene();
+    }
+
+    private static void OnMinigameLoadScreenButton(MinigameLoadingScreenButtonEvent buttonEvent)
+    {
+        MinigameLoadingScreen loadScreen = UIController.MinigameLoadScreen;
+        loadScreen.ButtonEvent -= OnMinigameLoadScreenButton;
+        loadScreen.gameObject.SetActive(false);
+        if (buttonEvent == MinigameLoadingScreenButtonEvent.Ready)
+        {
+            OpenMinigameScene();
+        }
+        else
+        {
+            CurrentMinigameDef = null;
+            OnMinigameEnded?.Invoke();
+        }
+    }
+
+    private static void OpenMinigameScene()
+    {
+        OpenScene(CurrentMinigameDef.isWorkshop ? WorkshopMinigameSceneName : CurrentMinigameDef.sceneName);
     }
 
     /// <summary>

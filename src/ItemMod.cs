@@ -180,6 +180,11 @@ public class ItemMod : PummelMod
 
     public override void OnRuntimeLoadSuccessful() 
     {
+        // A loaded mod knows its prefabs by the guids saved in its item details.
+        m_itemDetails.PummelPrefab ??= Assets.GetAssetWithGuid(m_itemDetails.prefabGuid) as PummelPrefab;
+        m_itemDetails.PummelRecievePrefab ??= Assets.GetAssetWithGuid(m_itemDetails.recievePrefabGuid) as PummelPrefab;
+        m_itemDetails.PummelHeldPrefab ??= Assets.GetAssetWithGuid(m_itemDetails.heldPrefabGuid) as PummelPrefab;
+
         // Copies the underlying GameObject out of each assigned prefab asset; unassigned slots
         // keep whatever object they held before.
         if (m_itemDetails.PummelPrefab != null)

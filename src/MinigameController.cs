@@ -52,6 +52,7 @@ public class MinigameController : NetBehaviour
     protected UIMinigameScoreTeam[] uiScoreTeam = new UIMinigameScoreTeam[0];
     /// <summary>The team panel of each player's card, by GlobalID (team mode only).</summary>
     private UIMinigameScoreTeam[] m_playerTeamScore = new UIMinigameScoreTeam[0];
+    private readonly Dictionary<CharacterBase, UIPlayerName> m_nameTags = new Dictionary<CharacterBase, UIPlayerName>();
 
     protected List<ModPlayerSpawn> m_modSpawnPoints = new List<ModPlayerSpawn>();
     protected List<ModPlayerSpawn> m_modRespawnPoints = new List<ModPlayerSpawn>();
@@ -63,6 +64,7 @@ public class MinigameController : NetBehaviour
     private bool m_started;
     private bool m_initialized;
     private bool m_timerHiddenForReset;
+    private bool m_released;
 
     /// <summary>Fired when a round starts playing.</summary>
     public event Action OnNewRoundStart;
@@ -257,7 +259,8 @@ public class MinigameController : NetBehaviour
     }
 
     /// <summary>
-    /// Called when the minigame is left: its UI goes and it stops running.
+    /// Called when the minigame is left: its UI (timer, score cards, name tags) goes and its life
+    /// cycle stops.
     /// </summary>
     public virtual void ReleaseMinigame()
     {
@@ -283,7 +286,13 @@ public class MinigameController : NetBehaviour
         uiScore = new UIMinigameScore[0];
         uiScoreTeam = new UIMinigameScoreTeam[0];
         m_playerTeamScore = new UIMinigameScoreTeam[0];
+        foreach (UIPlayerName nameTag in m_nameTags.Values)
+        {
+            UIPlayerNameManager.RemovePlayerName(nameTag);
+        }
+        m_nameTags.Clear();
         m_started = false;
+        m_released = true;
         controllerState = MinigameControllerState.ShowScoreScreen;
     }
 
@@ -296,10 +305,17 @@ public class MinigameController : NetBehaviour
     }
 
     /// <summary>
-    /// Advances the life cycle by one frame: the waits between rounds and the round timer.
+    /// Advances the life cycle by one frame: the players' name tags, the waits between rounds and
+    /// the round timer.
     /// </summary>
     public virtual void UpdateBase()
     {
+        if (m_released)
+        {
+            return;
+        }
+        UpdateNameTags();
+
         switch (controllerState)
         {
             case MinigameControllerState.WaitingForPlayers:
@@ -337,6 +353,33 @@ public class MinigameController : NetBehaviour
                     ResetRound();
                 }
                 break;
+        }
+    }
+
+    /// <summary>
+    /// Gives each player a name tag (when the game has a name tag manager) and keeps it over the
+    /// player, shown while the player wants it shown.
+    /// </summary>
+    private void UpdateNameTags()
+    {
+        if (UIPlayerNameManager.Instance == null)
+        {
+            return;
+        }
+        Camera camera = GameManager.CurrentCamera();
+        for (int i = 0; i < players.Count; i++)
+        {
+            CharacterBase player = players[i];
+            UIPlayerName nameTag;
+            if (!m_nameTags.TryGetValue(player, out nameTag))
+            {
+                UIPlayerNameTagType tagType = player.GetPlayerNameTagType();
+                nameTag = UIPlayerNameManager.CreatePlayerName(tagType);
+                nameTag.Setup(player.GamePlayer, tagType);
+                m_nameTags.Add(player, nameTag);
+            }
+            nameTag.SetDesiredVisibility(player.ShouldShowPlayerNameTag());
+            nameTag.UpdatePosition(camera, player.GetPlayerPosition(), player.GetPlayerNameTagWorldOffset(), player.GetPlayerNameTagUIOffset());
         }
     }
 

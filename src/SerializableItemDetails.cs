@@ -46,9 +46,10 @@ public class SerializableItemDetails
         this.IconOffset = itemDetails.iconOffset;
         this.IconSize = itemDetails.iconSize;
 
-        this.PrefabGuid = itemDetails.prefabGuid;
-        this.ReceivePrefabGuid = itemDetails.recievePrefabGuid;
-        this.HeldPrefabGuid = itemDetails.heldPrefabGuid;
+        // The prefabs chosen in the editor are saved by their asset's guid.
+        this.PrefabGuid = itemDetails.PummelPrefab != null ? (string)itemDetails.PummelPrefab.guid : itemDetails.prefabGuid;
+        this.ReceivePrefabGuid = itemDetails.PummelRecievePrefab != null ? (string)itemDetails.PummelRecievePrefab.guid : itemDetails.recievePrefabGuid;
+        this.HeldPrefabGuid = itemDetails.PummelHeldPrefab != null ? (string)itemDetails.PummelHeldPrefab.guid : itemDetails.heldPrefabGuid;
     }
 
     /// <summary>

@@ -21,7 +21,9 @@ namespace UnityEngine
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                 NullValueHandling = NullValueHandling.Include,
                 TypeNameHandling = TypeNameHandling.None,
-                MetadataPropertyHandling = MetadataPropertyHandling.Ignore,
+                // The "$type" written for [SerializeReference] fields is read back (the contract
+                // resolver turns type names on for those fields only).
+                MetadataPropertyHandling = MetadataPropertyHandling.ReadAhead,
                 FloatParseHandling = FloatParseHandling.Double,
                 DateParseHandling = DateParseHandling.None,
                 Culture = CultureInfo.InvariantCulture,
