@@ -280,4 +280,34 @@ public class BoardTests
         Assert.Equal(victim.maxHealth, victim.ServerHealth);
         Assert.Same(Space(7), victim.CurrentNode);
     }
+
+    [Fact]
+    public void BoardModValidationFindsMissingStartsAndDeadEndsAndFixesAnEmptyBoard()
+    {
+        ModDataTests.OpenEditor();
+        EditorSystem.Instance.CreateNewMod(Path.Combine(Application.persistentDataPath, "WorkshopMods", "BoardCheck"), PummelModType.Board);
+        ModDataTests.RunUntilLoaded();
+
+        ModValidationResult result = ModValidationSystem.ValidateCurrentMod();
+        Assert.False(result.IsModValid);
+        Assert.Contains(result.Errors, issue => issue.Title == "Your map has no board nodes!" && issue.HasFixAction());
+        result.FixAllIssues();
+        ModDataTests.Run(2);
+        result = ModValidationSystem.ValidateCurrentMod();
+        Assert.True(result.Errors.Count == 0, string.Join("\n", result.Errors.Select(e => e.Title)));
+        Assert.Equal(3, EditorSystem.Instance.m_hierarchyRoot.GetComponentsInChildren<ModBoardSpace>().Length);
+
+        // A space without links is a dead end and cut off from the board; a board without a start
+        // space gets one from the fix.
+        List<ModBoardSpace> spaces = EditorSystem.Instance.m_hierarchyRoot.GetComponentsInChildren<ModBoardSpace>().ToList();
+        EditorSystem.Instance.AddGameObject(ObjectType.BoardSpace, EditorSystem.Instance.Root()).GetComponent<ModBoardSpace>().baseNodeType = BoardNodeType.Gold;
+        spaces.Single(s => s.baseNodeType == BoardNodeType.Start).baseNodeType = BoardNodeType.Gold;
+        ModDataTests.Run(2);
+        result = ModValidationSystem.ValidateCurrentMod();
+        Assert.Contains(result.Errors, issue => issue.Title == "You have one or more board spaces that have no outgoing connections!");
+        Assert.Contains(result.Errors, issue => issue.Title == "You have disconnected board spaces!");
+        Assert.Contains(result.Errors, issue => issue.Title == "You are missing a \"Start\" board space!" && issue.HasFixAction());
+        result.FixAllIssues();
+        Assert.Single(EditorSystem.Instance.m_hierarchyRoot.GetComponentsInChildren<ModBoardSpace>(), s => s.baseNodeType == BoardNodeType.Start);
+    }
 }
