@@ -40,5 +40,6 @@ public static partial class Prefabs
             prefab.GetComponent<MeshFilter>().sharedMesh = new Mesh { name = key };
             Runtime.RegisterAsset(key, prefab);
         }
+        Runtime.RegisterAsset("AutomatedTestSystem_Obj", new GameObject("AutomatedTestSystem", typeof(AutomatedTestSystem)));
     }
 }

@@ -84,4 +84,20 @@ public class EditorTests
         Assert.Single(root.GetComponentsInChildren<ModTrigger>());
         Assert.True(!log.Contains("Exception"), log);
     }
+
+    [Fact]
+    public void TheAutomatedTestsDriveTheEditor()
+    {
+        ModDataTests.OpenEditor();
+        EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "AutomatedTest"), PummelModType.Minigame);
+        ModDataTests.RunUntilLoaded();
+
+        AutomatedTestSystem.RunTests(AutomatedTestSystem.CreateTestInstances()
+            .Where(t => t is AT_SaveMod || t is AT_RenameMod || t is AT_NewMod || t is AT_SelectAsset).ToList());
+        string log = ModDataTests.Run(1200);
+        Assert.True(AutomatedTestSystem.IsRunning);
+        Assert.Contains("Running Automated Test", log);
+        Assert.NotNull(EditorSystem.Instance.CurrentMod);
+        Assert.True(!log.Contains("Exception"), log);
+    }
 }
