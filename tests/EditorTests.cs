@@ -100,4 +100,21 @@ public class EditorTests
         Assert.NotNull(EditorSystem.Instance.CurrentMod);
         Assert.True(!log.Contains("Exception"), log);
     }
+
+    [Fact]
+    public void TheMainMenuOpensTheEditorAndExitReturnsToIt()
+    {
+        StartTests.Start(Scenes.FirstScene, 600);
+        GameManager.MainMenuUIController.DoButtonEvent(MainMenuButtonEventType.GoModEditorScene);
+        string log = ModDataTests.Run(10);
+        Assert.Equal(MainMenuUIController.ModEditorSceneName, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.NotNull(EditorSystem.Instance);
+
+        EditorSystem.Instance.ExitModEditor();
+        log += ModDataTests.Run(10);
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.True(EditorSystem.Instance == null);
+        Assert.NotNull(GameManager.MainMenuUIController);
+        Assert.True(!log.Contains("Exception"), log);
+    }
 }
