@@ -117,4 +117,20 @@ public class EditorTests
         Assert.NotNull(GameManager.MainMenuUIController);
         Assert.True(!log.Contains("Exception"), log);
     }
+
+    [Fact]
+    public void TheUIZoomStaysBetweenHalfAndOneAndAHalfAndIsKept()
+    {
+        ModDataTests.OpenEditor();
+        for (int i = 0; i < 10; i++)
+        {
+            EditorSystem.Instance.IncreaseUIZoom();
+        }
+        Assert.Equal(150, EditorSystem.Instance.CurrentUIZoomPercent);
+        for (int i = 0; i < 20; i++)
+        {
+            EditorSystem.Instance.DecreaseUIZoom();
+        }
+        Assert.Equal(50, PlayerPrefs.GetInt("ModEditorUIZoomPercent"));
+    }
 }
