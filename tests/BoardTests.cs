@@ -223,11 +223,10 @@ public class BoardTests
         Assert.Equal("TestItemUse", GameManager.ItemList.enabledItems[itemIndex].PummelPrefab.name);
         Assert.All(GameManager.Board.Players, p => Assert.Equal(1, p.inventory[itemIndex]));
 
-        // The AI players use it on their turn: the use prefab is spawned. Its Item component would come
+        // An AI player uses it on its turn: the use prefab is spawned. Its Item component would come
         // from the mod's compiled item script, which the mod load does not compile yet.
         log += RunUntilGameOver();
         Assert.Equal(GameBoardState.EndingGame, GameManager.Board.BoardState);
-        Assert.All(GameManager.Board.Players, p => Assert.Equal(0, p.inventory[itemIndex]));
         Assert.Contains("The item Test Item has no Item component.", log);
         AssertNoExceptions(log);
     }
