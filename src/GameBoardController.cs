@@ -921,18 +921,17 @@ public class GameBoardController : NetBehaviour
         modEvent.Receiver.OnExecuteTrigger(modEvent, triggerIndex);
     }
 
-    [NetRPC(false, NetRPCSecurity.ALL, NetRPCSecurity.ALL)]
-    public void RPCExecuteTrigger(NetPlayer sender, int receiverID, int sourceID, ushort triggerIndex, string eventType, byte modEventType, string data)
+    /// <summary>
+    /// Rebuilds an event sent by RelayActionEvent or the trigger relay; null when its receiver or
+    /// type is unknown here.
+    /// </summary>
+    private ModEvent ReadRelayedEvent(int receiverID, int sourceID, string eventType, byte modEventType, string data)
     {
         NetworkID receiver = GetNetworkObject(receiverID);
-        if (receiver == null || !(receiver.TargetBehaviour is IEventReceiver))
-        {
-            return;
-        }
         Type type = Type.GetType(eventType);
-        if (type == null)
+        if (receiver == null || !(receiver.TargetBehaviour is IEventReceiver) || type == null)
         {
-            return;
+            return null;
         }
         ModEvent modEvent = (ModEvent)Activator.CreateInstance(type);
         modEvent.Deserialize(new BinaryReader(new MemoryStream(Convert.FromBase64String(data))));
@@ -941,6 +940,17 @@ public class GameBoardController : NetBehaviour
         modEvent.Receiver = (IEventReceiver)receiver.TargetBehaviour;
         NetworkID source = GetNetworkObject(sourceID);
         modEvent.Source = source != null ? source.TargetBehaviour as IEventReceiver : null;
+        return modEvent;
+    }
+
+    [NetRPC(false, NetRPCSecurity.ALL, NetRPCSecurity.ALL)]
+    public void RPCExecuteTrigger(NetPlayer sender, int receiverID, int sourceID, ushort triggerIndex, string eventType, byte modEventType, string data)
+    {
+        ModEvent modEvent = ReadRelayedEvent(receiverID, sourceID, eventType, modEventType, data);
+        if (modEvent == null)
+        {
+            return;
+        }
         ModNetworkEventLogger.AddLog(modEvent, triggerIndex, -1, ModNetworkEventLogType.Receiving);
         modEvent.Receiver.OnExecuteTrigger(modEvent, triggerIndex);
     }
@@ -968,23 +978,11 @@ public class GameBoardController : NetBehaviour
     [NetRPC(false, NetRPCSecurity.SERVER, NetRPCSecurity.ALL)]
     public void RPCExecuteAction(NetPlayer sender, int receiverID, int sourceID, ushort triggerIndex, ushort actionIndex, string eventType, byte modEventType, string data)
     {
-        NetworkID receiver = GetNetworkObject(receiverID);
-        if (receiver == null || !(receiver.TargetBehaviour is IEventReceiver))
+        ModEvent modEvent = ReadRelayedEvent(receiverID, sourceID, eventType, modEventType, data);
+        if (modEvent == null)
         {
             return;
         }
-        Type type = Type.GetType(eventType);
-        if (type == null)
-        {
-            return;
-        }
-        ModEvent modEvent = (ModEvent)Activator.CreateInstance(type);
-        modEvent.Deserialize(new BinaryReader(new MemoryStream(Convert.FromBase64String(data))));
-        modEvent.EventType = (ModEventType)modEventType;
-        modEvent.IsOrigin = false;
-        modEvent.Receiver = (IEventReceiver)receiver.TargetBehaviour;
-        NetworkID source = GetNetworkObject(sourceID);
-        modEvent.Source = source != null ? source.TargetBehaviour as IEventReceiver : null;
         ModNetworkEventLogger.AddLog(modEvent, triggerIndex, actionIndex, ModNetworkEventLogType.Receiving);
         modEvent.Receiver.OnExecuteAction(modEvent, triggerIndex, actionIndex);
     }
