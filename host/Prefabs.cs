@@ -30,6 +30,8 @@ public static partial class Prefabs
     public static void Register()
     {
         RegisterBoard();
+        RegisterMinigames();
+        RegisterMenus();
         foreach (string key in BlankPrefabKeys)
         {
             Runtime.RegisterAsset(key, new GameObject(key.Substring(key.LastIndexOf('/') + 1)));
@@ -40,6 +42,12 @@ public static partial class Prefabs
             prefab.GetComponent<MeshFilter>().sharedMesh = new Mesh { name = key };
             Runtime.RegisterAsset(key, prefab);
         }
+        // The camera the editor renders its asset previews with.
+        GameObject previewCamera = new GameObject("PreviewRenderCamera", typeof(Camera));
+        PreviewRendererCam previewRendererCam = previewCamera.AddComponent<PreviewRendererCam>();
+        previewRendererCam.cam = previewCamera.GetComponent<Camera>();
+        previewRendererCam.textureTemplate = new RenderTexture(256, 256, 24);
+        Runtime.RegisterAsset("PreviewRenderCamera", previewCamera);
         Runtime.RegisterAsset("AutomatedTestSystem_Obj", new GameObject("AutomatedTestSystem", typeof(AutomatedTestSystem)));
     }
 }

@@ -558,6 +558,24 @@ public class BoardPlayer : MonoBehaviour
             yield break;
         }
         EditInventory(itemIndex, (byte)(inventory[itemIndex] - 1), true);
+        // While it is in use, an item mod's item has its mod as the active mod: the mod's scripts on
+        // it are set up from that mod.
+        PummelMod previousMod = WorkshopController.CurrentActiveMod;
+        PummelMod itemMod = details.isWorkshop ? WorkshopController.Instance.GetLoadedModWithWorkshopID(details.publishedFileId) : null;
+        if (itemMod != null)
+        {
+            WorkshopController.SetCurrentActiveMod(itemMod);
+        }
+        yield return UseSpawnedItem(details, seed);
+        if (itemMod != null)
+        {
+            // The editor's mod is the active mod by default, not by being set.
+            WorkshopController.SetCurrentActiveMod(EditorSystem.Instance != null && previousMod == EditorSystem.Instance.CurrentMod ? null : previousMod);
+        }
+    }
+
+    private IEnumerator UseSpawnedItem(ItemDetails details, int seed)
+    {
         GameObject spawned = details.PummelPrefab != null && GameManager.Board != null
             ? GameManager.Board.SpawnPummelPrefab(details.PummelPrefab, transform.position, transform.rotation, GameManager.Board.CurNetworkIDIndex, transform)
             : Instantiate(details.prefab, transform.position, transform.rotation, transform);
@@ -572,6 +590,8 @@ public class BoardPlayer : MonoBehaviour
             yield break;
         }
         spawned.SetActive(true);
+        // One frame for the item's components to start (a mod's item script is set up in Start).
+        yield return null;
         item.details = details;
         item.player = GamePlayer;
         SetState(BoardPlayerState.ItemEquipped);

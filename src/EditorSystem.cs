@@ -935,6 +935,7 @@ public class EditorSystem : MonoBehaviour
         }
 
         SceneManager.sceneLoaded += SceneManager_sceneLoaded;
+        WELLAVIO.Net.NetSystem.OnDisconnected += NetSystem_OnDisconnected;
         
         if (PlayerPrefs.GetInt("HasOptedOutOfModEditorWelcome") != 1)
         {
@@ -1058,6 +1059,18 @@ public class EditorSystem : MonoBehaviour
         if (scene.name == "PirateMap_Scene" || scene.name == "WorkshopMap_Scene" || scene.name == "WorkshopMinigame_Scene")
         {
             SetEditorState(EditorState.PlayMode);
+        }
+    }
+
+    /// <summary>
+    /// Leaving the play session (the toolbar's stop) ends play mode.
+    /// </summary>
+    private void NetSystem_OnDisconnected(string reason)
+    {
+        if (m_curState == EditorState.PlayMode)
+        {
+            GameManager.disconnected = true;
+            SetEditorState(EditorState.ExitingPlayMode);
         }
     }
 
@@ -2745,6 +2758,7 @@ public class EditorSystem : MonoBehaviour
         Destroy(EditorUndo.DeletedRoot);
 
         SceneManager.sceneLoaded -= SceneManager_sceneLoaded;
+        WELLAVIO.Net.NetSystem.OnDisconnected -= NetSystem_OnDisconnected;
 
         Settings.SetGraphicsQualitySettings();
     }

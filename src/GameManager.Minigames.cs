@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using WELLAVIO.Utility;
@@ -36,6 +37,9 @@ public static partial class GameManager
 
     /// <summary>Relics (goblets) a player needs to win the board game; 9999 for no limit.</summary>
     public static int WinningRelics { get; set; }
+
+    /// <summary>True while the mod of a workshop minigame is being loaded into its scene.</summary>
+    public static bool IsLoadingMinigameMod { get; private set; }
 
     /// <summary>The minigame being played, or null.</summary>
     public static MinigameController Minigame { get; set; }
@@ -111,6 +115,10 @@ public static partial class GameManager
         }
         GamePlayer player = new GamePlayer((short)s_players.Count, localIDNoAI, name, color, isAI, isLocalPlayer);
         player.Difficulty = difficulty;
+        if (isLocalPlayer)
+        {
+            player.NetOwner = WELLAVIO.Net.NetSystem.LocalPlayer;
+        }
         if (localIDNoAI >= 0)
         {
             player.RewiredPlayer = Rewired.ReInput.players.GetPlayer(localIDNoAI);
@@ -217,6 +225,7 @@ public static partial class GameManager
     {
         ClearPlayers();
         Minigame = null;
+        IsLoadingMinigameMod = false;
         CurrentMinigameDef = null;
         LastMinigameResults = null;
         s_minigames.Clear();
@@ -340,6 +349,31 @@ public static partial class GameManager
         {
             AddTestPlayers();
         }
+        if (CurrentMinigameDef != null && CurrentMinigameDef.isWorkshop && WorkshopController.Instance != null)
+        {
+            IsLoadingMinigameMod = true;
+            DoCoroutine(LoadMinigameMod(CurrentMinigameDef));
+        }
+    }
+
+    /// <summary>
+    /// Prepares the minigame mods and loads the world of the minigame's mod into the scene's
+    /// root, before the minigame initializes.
+    /// </summary>
+    private static IEnumerator LoadMinigameMod(MinigameDefinition minigame)
+    {
+        WorkshopController workshop = WorkshopController.Instance;
+        workshop.PrepareModsForIngame();
+        while (!workshop.IsDonePreparingMods)
+        {
+            yield return null;
+        }
+        ModLoadResult result = workshop.SetupWorkshopMinigame(minigame);
+        if (result != ModLoadResult.Success)
+        {
+            Debug.LogError("Loading the minigame mod failed: " + result);
+        }
+        IsLoadingMinigameMod = false;
     }
 
     /// <summary>

@@ -319,6 +319,10 @@ public class MinigameController : NetBehaviour
         switch (controllerState)
         {
             case MinigameControllerState.WaitingForPlayers:
+                if (GameManager.IsLoadingMinigameMod)
+                {
+                    break;
+                }
                 if (!m_initialized)
                 {
                     m_initialized = true;

@@ -959,6 +959,11 @@ public abstract class PummelMod {
                    typesDict[".pmat"].Count * fileToProgressRatio));
             }
 
+            // Prefabs can hold script components, so the mod's scripts are compiled before them.
+            if (typesDict.ContainsKey(".pgf") || typesDict.ContainsKey(".cs")) {
+                CompileScripts();
+            }
+
             if (typesDict.ContainsKey(".pfab")) {
                 LoadAndAddFilesToAssets(typesDict[".pfab"].ToArray());
 
@@ -1171,6 +1176,18 @@ public abstract class PummelMod {
 
     }
     #region ModBehaviours
+
+    /// <summary>
+    /// Compiles the mod's C# files and the code generated from its visual scripts into one assembly.
+    /// </summary>
+    public void CompileScripts() {
+        IEnumerable<string> sources = Directory.GetFiles(FullAssetsFolder, "*.cs", SearchOption.AllDirectories).Select(File.ReadAllText)
+            .Concat(GetAllVisualScripts().Select(s => s.ScriptString));
+        CompileResult = ScriptCompiler.Compile("ModScripts_" + Guid.NewGuid().ToString("N"), sources);
+        if (CompileResult.errors != null) {
+            Debug.LogError("Failed compiling the scripts of " + GetModName() + ":\n" + string.Join("\n", CompileResult.errors));
+        }
+    }
 
     public PummelVisualScript[] GetAllVisualScripts() {
         List<PummelVisualScript> scripts = new List<PummelVisualScript>();

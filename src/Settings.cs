@@ -67,6 +67,8 @@ public static class Settings
 	private static void Initialize()
 	{
 		PersistentStorage.mStorage = new I2CustomPersistentStorage();
+		// Each start reads the loadouts of its own saved preferences on first use.
+		s_loadoutManager = null;
 
 		s_shadowDistance = QualitySettings.shadowDistance;
 		s_shadowCascades = QualitySettings.shadowCascades;

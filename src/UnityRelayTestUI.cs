@@ -102,6 +102,10 @@ public class UnityRelayTestUI : MonoBehaviour
 
             // False means the join failed or the callback never reported success.
             Debug.LogError($"JoinResult = {joinSuccess}");
+            if (joinSuccess)
+            {
+                NetUnityRelay.Instance.DoLidgrenConnect();
+            }
         }
     }
 }

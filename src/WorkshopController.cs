@@ -861,6 +861,15 @@ public class WorkshopController : MonoBehaviour
         return m_mods.Find(pm => pm.workshopItem.publishedFileId == workshopID);
     }
 
+    /// <summary>
+    /// The mod loaded for play with that published file id; unlike GetModWithWorkshopID, never the
+    /// editor's own copy of it.
+    /// </summary>
+    public PummelMod GetLoadedModWithWorkshopID(ulong workshopID)
+    {
+        return m_mods.Find(pm => pm.workshopItem.publishedFileId == workshopID);
+    }
+
     public ModAsset GetAssetWithGuid(SerializableGuid a)
     {
         ModAsset result = Assets.GetAssetWithGuid(a);

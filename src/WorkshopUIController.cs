@@ -232,6 +232,7 @@ public class WorkshopUIController : MonoBehaviour
 	// Check for if any cached mods are up to date already this time, to avoid spamming quries
 	private readonly List<PublishedFileId_t> m_confirmedAsLatestVersionOfMod = new List<PublishedFileId_t>();
 	private Thread m_installThread;
+	private volatile bool m_stopInstallThread;
 
 	public struct SteamUGCPreviewFile
 	{
@@ -276,7 +277,7 @@ public class WorkshopUIController : MonoBehaviour
 	/// </summary>
 	private void InstallLoop()
 	{
-		while (true)
+		while (!m_stopInstallThread)
 		{
 			if (CanInstallMods && m_modsToInstall.Count > 0)
 			{
@@ -595,7 +596,7 @@ public class WorkshopUIController : MonoBehaviour
 		return false;
 	}
 
-	private void OnApplicationQuit() => m_installThread.Abort();
+	private void OnApplicationQuit() => m_stopInstallThread = true;
 
 	public void RequeryItemData(PublishedFileId_t id)
 	{

@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using ModSystem.Logic;
+using VisualScripting;
 using Xunit;
 
 public class BoardTests
@@ -12,7 +13,7 @@ public class BoardTests
     /// <summary>
     /// Puts the AI players of a lobby in the game, as the lobby does before a board opens.
     /// </summary>
-    private static void AddAIPlayers(int count)
+    internal static void AddAIPlayers(int count)
     {
         GameManager.ClearPlayers();
         for (int i = 0; i < count; i++)
@@ -25,7 +26,7 @@ public class BoardTests
     /// No exception in the log but those of the editor's prefab previews (the editor's preview
     /// camera prefab is not in the host).
     /// </summary>
-    private static void AssertNoExceptions(string log)
+    internal static void AssertNoExceptions(string log)
     {
         Assert.DoesNotContain(log.Split('\n'), line => line.Contains("Exception") && !line.Contains("PreviewRender"));
     }
@@ -33,7 +34,7 @@ public class BoardTests
     /// <summary>
     /// Runs frames until the board game is over (or the frames run out) and returns the log.
     /// </summary>
-    private static string RunUntilGameOver()
+    internal static string RunUntilGameOver()
     {
         string log = "";
         for (int i = 0; i < 300 && (GameManager.Board == null || GameManager.Board.BoardState != GameBoardState.EndingGame); i++)
@@ -46,7 +47,7 @@ public class BoardTests
     /// <summary>
     /// Makes a board mod in the editor: a ring of spaces from the start space, linked forward.
     /// </summary>
-    private static List<ModBoardSpace> CreateBoardMod(string name, params BoardNodeType[] types)
+    internal static List<ModBoardSpace> CreateBoardMod(string name, params BoardNodeType[] types)
     {
         EditorSystem.Instance.CreateNewMod(Path.Combine(Application.persistentDataPath, "WorkshopMods", name), PummelModType.Board);
         ModDataTests.RunUntilLoaded();
@@ -68,7 +69,7 @@ public class BoardTests
     /// <summary>
     /// Sets a field of a mod action, as the action's inspector does.
     /// </summary>
-    private static void SetField(object target, string name, object value)
+    internal static void SetField(object target, string name, object value)
     {
         target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
     }
@@ -193,42 +194,57 @@ public class BoardTests
     }
 
     [Fact]
-    public void AnItemModPlayTestGivesTheItemOnTheBuiltInBoardAndSpawnsItsUsePrefab()
+    public void AnItemModWithAnItemScriptIsGivenEquippedUsedAndFinishedOnTheBoard()
     {
-        ModDataTests.OpenEditor();
-        // Item mods are made from the shipped item template, as the new-mod popup offers them.
+        ScriptingTests.OpenEditor();
         string template = Path.Combine(Application.streamingAssetsPath, "WorkshopTemplates", "Templates", "Item Template");
-        EditorSystem.Instance.CreateNewMod(Path.Combine(Application.persistentDataPath, "WorkshopMods", "ItemPlay"), PummelModType.Item, template);
+        string modPath = Path.Combine(Application.persistentDataPath, "WorkshopMods", "ItemScript");
+        EditorSystem.Instance.CreateNewMod(modPath, PummelModType.Item, template);
         ModDataTests.RunUntilLoaded();
+        // The item's script says when it is equipped and used, and finishes when used.
+        PummelVisualScript script = EditorSystem.Instance.CreateNewVisualScript("Fizzle", VisualScriptType.Item);
+        Graph graph = script.Graphs[0];
+        GraphNode used = ScriptingTests.AddLog(graph, ScriptingTests.AddNode(graph, "MOD_Item.MOD_OnUse"), "Fizzle used");
+        ScriptingTests.Link(graph, used, "out", ScriptingTests.AddNode(graph, "MOD_Item.MOD_Finish(bool)"), "in");
+        ScriptingTests.AddLog(graph, ScriptingTests.AddNode(graph, "MOD_Item.MOD_OnSetup"), "Fizzle equipped");
+        script.Save();
+        EditorSystem.Instance.OpenMod(modPath);
+        string log = ScriptingTests.RunUntilLoaded();
+
         ItemDetails details = ((ItemMod)EditorSystem.Instance.CurrentMod).GetItemDetails();
-        details.itemNameToken = "Test Item";
+        details.itemNameToken = "Fizzle";
         GameObject use = EditorSystem.Instance.AddGameObject(ObjectType.Empty, EditorSystem.Instance.Root());
-        use.name = "TestItemUse";
+        use.name = "FizzleUse";
         details.PummelPrefab = EditorSystem.Instance.CreateNewPrefab(use.GetComponent<ModTransform>());
+        // The script goes on the use prefab, opened in the editor.
+        details.PummelPrefab.Open();
+        ModScriptReference reference = details.PummelPrefab.PrefabObject.AddComponent<ModScriptReference>();
+        reference.ScriptType = ModScriptReferenceType.Visual;
+        reference.VisualScript = EditorSystem.Instance.CurrentMod.GetAllVisualScripts().Single();
         ModDataTests.Run(2);
         EditorSystem.Instance.SaveCurrentMod();
         ModDataTests.Run(2);
+
         AddAIPlayers(2);
         EditorSystem.Instance.SetEditorState(EditorState.EnteringPlayMode);
-        string log = ModDataTests.Run(2);
-        Assert.Equal("PirateMap_Scene", SceneManager.GetActiveScene().name);
         for (int i = 0; i < 100 && (GameManager.Board == null || GameManager.Board.BoardState != GameBoardState.PlayTurns); i++)
         {
             log += ModDataTests.Run(1);
         }
-
-        // Every player starts with one of the tested item, loaded from the saved mod with its use prefab.
-        int itemIndex = Array.FindIndex(GameManager.ItemList.enabledItems, d => d.itemNameToken == "Test Item");
-        Assert.True(itemIndex >= 0);
-        Assert.Equal("TestItemUse", GameManager.ItemList.enabledItems[itemIndex].PummelPrefab.name);
+        Assert.Equal("PirateMap_Scene", SceneManager.GetActiveScene().name);
+        // Every player starts with one of the tested item, loaded from the saved mod.
+        int itemIndex = Array.FindIndex(GameManager.ItemList.enabledItems, d => d.itemNameToken == "Fizzle");
         Assert.All(GameManager.Board.Players, p => Assert.Equal(1, p.inventory[itemIndex]));
 
-        // An AI player uses it on its turn: the use prefab is spawned. Its Item component would come
-        // from the mod's compiled item script, which the mod load does not compile yet.
+        // An AI player uses it on its turn: its use prefab comes with the compiled item script,
+        // which is equipped, used and finishes, and the turns go on to the end.
         log += RunUntilGameOver();
         Assert.Equal(GameBoardState.EndingGame, GameManager.Board.BoardState);
-        Assert.Contains("The item Test Item has no Item component.", log);
+        Assert.DoesNotContain("has no Item component", log);
+        Assert.Contains(GameManager.Board.Players, p => p.inventory[itemIndex] == 0);
+        Assert.Contains("Fizzle equipped\nFizzle used", log);
         AssertNoExceptions(log);
+        ScriptingTests.EndPlay();
     }
 
     [Fact]

@@ -5,10 +5,32 @@ using Xunit;
 
 public class EditorTests
 {
+    /// <summary>
+    /// Opens the editor and runs frames until the built-in mods that the start installs in the
+    /// background are in (the toolbar's play waits for background loads the same way): a mod
+    /// loaded meanwhile would share the workshop's loading state with them.
+    /// </summary>
+    internal static string OpenEditor()
+    {
+        string log = ModDataTests.OpenEditor();
+        // The workshop's active mod is static and outlives a test's runtime: one left by an
+        // earlier test's play would stand in for the editor's mod, which it only falls back to.
+        WorkshopController.SetCurrentActiveMod(null);
+        int builtIn = Directory.GetDirectories(Path.Combine(Application.streamingAssetsPath, "InbuiltMods")).Length;
+        System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+        while ((GameManager.MinigameList.Count(m => m.isInternalMod) < builtIn || WorkshopController.CurrentBackgroundLoadMod != null)
+            && watch.Elapsed.TotalSeconds < 10)
+        {
+            log += ModDataTests.Run(1);
+            System.Threading.Thread.Sleep(10);
+        }
+        return log;
+    }
+
     [Fact]
     public void NewModsAreMadeFromEachTemplateAndBadNamesAreRefused()
     {
-        ModDataTests.OpenEditor();
+        OpenEditor();
         string templates = Path.Combine(Application.streamingAssetsPath, "WorkshopTemplates", "Templates");
         string[] templateFolders = Directory.GetDirectories(templates);
         Assert.Equal(4, templateFolders.Length);
@@ -36,7 +58,7 @@ public class EditorTests
     [Fact]
     public void ModsAreRenamedReopenedAndListedNewestFirst()
     {
-        ModDataTests.OpenEditor();
+        OpenEditor();
         foreach (string name in new[] { "First", "Second" })
         {
             EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, name), PummelModType.Board);
@@ -61,7 +83,7 @@ public class EditorTests
     [Fact]
     public void DuplicateAndDeleteAreUndone()
     {
-        ModDataTests.OpenEditor();
+        OpenEditor();
         EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "UndoTest"), PummelModType.Minigame);
         ModDataTests.RunUntilLoaded();
         Transform root = EditorSystem.Instance.m_hierarchyRoot;
@@ -88,7 +110,7 @@ public class EditorTests
     [Fact]
     public void TheAutomatedTestsDriveTheEditor()
     {
-        ModDataTests.OpenEditor();
+        OpenEditor();
         EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "AutomatedTest"), PummelModType.Minigame);
         ModDataTests.RunUntilLoaded();
 
@@ -121,7 +143,7 @@ public class EditorTests
     [Fact]
     public void TheUIZoomStaysBetweenHalfAndOneAndAHalfAndIsKept()
     {
-        ModDataTests.OpenEditor();
+        OpenEditor();
         for (int i = 0; i < 10; i++)
         {
             EditorSystem.Instance.IncreaseUIZoom();
@@ -132,5 +154,150 @@ public class EditorTests
             EditorSystem.Instance.DecreaseUIZoom();
         }
         Assert.Equal(50, PlayerPrefs.GetInt("ModEditorUIZoomPercent"));
+    }
+
+    [Fact]
+    public void PlayTestingABoardModEntersPlayModeAndStopReturnsToEditing()
+    {
+        OpenEditor();
+        string modPath = Path.Combine(EditorSystem.ModFolder, "PlayTest");
+        EditorSystem.Instance.CreateNewMod(modPath, PummelModType.Board);
+        ModDataTests.RunUntilLoaded();
+        BoardNodeType[] types = { BoardNodeType.Start, BoardNodeType.Gold, BoardNodeType.Hazard, BoardNodeType.Gold };
+        ModBoardSpace[] spaces = types.Select(type =>
+        {
+            ModBoardSpace space = EditorSystem.Instance.AddGameObject(ObjectType.BoardSpace, EditorSystem.Instance.Root()).GetComponent<ModBoardSpace>();
+            space.baseNodeType = type;
+            return space;
+        }).ToArray();
+        for (int i = 0; i < spaces.Length; i++)
+        {
+            spaces[i].transform.position = new Vector3(i * 3f, 0f, 0f);
+            spaces[i].GetBoardNode().ConnectTo(spaces[(i + 1) % spaces.Length].GetBoardNode(), BoardNodeConnectionDirection.Forward, BoardNodeTransition.Walking);
+        }
+        GameManager.ClearPlayers();
+        GameManager.AddPlayer("AI 1", default(PlayerColor), true, true, BotDifficulty.Normal);
+        GameManager.AddPlayer("AI 2", default(PlayerColor), true, true, BotDifficulty.Normal);
+        string log = ModDataTests.Run(2);
+
+        // The toolbar's play: the mod is validated, saved and played in its play scene.
+        Assert.True(EditorSystem.Instance.ValidateCurrentMod().IsModValid);
+        EditorSystem.Instance.SetEditorState(EditorState.EnteringPlayMode);
+        // The board loads the mod on a thread of its own; the game starts once it is in.
+        System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+        while ((GameManager.Board == null || GameManager.Board.BoardState != GameBoardState.PlayTurns) && watch.Elapsed.TotalSeconds < 10)
+        {
+            log += ModDataTests.Run(1);
+            System.Threading.Thread.Sleep(5);
+        }
+        Assert.Equal(EditorState.PlayMode, EditorSystem.Instance.State);
+        Assert.Equal("WorkshopMap_Scene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.True(File.Exists(Path.Combine(modPath, "Data", "MainScene.scene")));
+
+        // The toolbar's stop.
+        Time.timeScale = 1.0f;
+        GameManager.disconnectUserEvent = DisconnectUserEventType.LeftGame;
+        WELLAVIO.Net.NetSystem.OnDisconnect("Left");
+        log += ModDataTests.Run(10);
+        Assert.Equal(EditorState.Editing, EditorSystem.Instance.State);
+        Assert.Equal("ModEditorEmptyScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.False(GameManager.disconnected);
+        Assert.Equal(4, EditorSystem.Instance.m_hierarchyRoot.GetComponentsInChildren<ModBoardSpace>().Length);
+        Assert.True(!log.Contains("Exception"), log);
+    }
+
+    [Fact]
+    public void EachObjectTypeIsAddedAndTheSceneIsEditedAndUndone()
+    {
+        OpenEditor();
+        EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "EditScene"), PummelModType.Minigame);
+        string log = ModDataTests.RunUntilLoaded();
+        Transform root = EditorSystem.Instance.m_hierarchyRoot;
+        foreach (ObjectType type in System.Enum.GetValues(typeof(ObjectType)))
+        {
+            EditorSystem.Instance.AddGameObject(type, EditorSystem.Instance.Root());
+            log += ModDataTests.Run(2);
+        }
+        Assert.Equal(3, root.GetComponentsInChildren<ModProp>().Count(p => p.prop != null));
+        Assert.NotNull(root.GetComponentInChildren<ModParticleSystem>().GetComponent<ParticleSystemRenderer>().sharedMaterial);
+
+        // Add and remove a component as the inspector does.
+        GameObject empty = EditorSystem.Instance.AddGameObject(ObjectType.Empty, EditorSystem.Instance.Root());
+        ModEditorComponentAdderRemover.AddComponentToGameObject(empty, typeof(ModLight));
+        log += ModDataTests.Run(2);
+        ModEditorComponentAdderRemover.RemoveComponentFromGameObject(empty.GetComponent<ModLight>());
+        log += ModDataTests.Run(2);
+        Assert.Null(empty.GetComponent<ModLight>());
+
+        // Select and move; the move is undone.
+        EditorSystem.Instance.GetSelectionManager().SetSelectedObject(empty);
+        log += ModDataTests.Run(10);
+        empty.GetComponent<ModTransform>().position = new Vector3(4, 5, 6);
+        log += ModDataTests.Run(10);
+        EditorSystem.Instance.GetUndoManager().Undo();
+        Assert.Equal(Vector3.zero, empty.transform.localPosition);
+
+        // Copy and paste; the paste is undone.
+        int count = root.childCount;
+        EditorSystem.Instance.Copy();
+        EditorSystem.Instance.Paste();
+        log += ModDataTests.Run(2);
+        Assert.Equal(count + 1, root.childCount);
+        EditorSystem.Instance.GetUndoManager().Undo();
+        log += ModDataTests.Run(2);
+        Assert.Equal(count, root.childCount);
+        Assert.True(!log.Contains("Exception"), log);
+    }
+
+    [Fact]
+    public void F10TakesAScreenshotIntoTheModsTextures()
+    {
+        OpenEditor();
+        EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "Screenshot"), PummelModType.Minigame);
+        string log = ModDataTests.RunUntilLoaded();
+        int assets = EditorSystem.Instance.CurrentMod.Assets.GetAllExternalAssets().Count;
+
+        Input.SetKey(KeyCode.F10, true);
+        log += ModDataTests.Run(2);
+        Input.SetKey(KeyCode.F10, false);
+        log += ModDataTests.Run(5);
+        Assert.True(File.Exists(Path.Combine(EditorSystem.Instance.CurrentMod.FullTexturesFolder, "Screenshot1.jpg")), log);
+        Assert.Equal(assets + 1, EditorSystem.Instance.CurrentMod.Assets.GetAllExternalAssets().Count);
+        Assert.True(!log.Contains("Exception"), log);
+    }
+
+    [Fact]
+    public void LayoutsAreSavedLoadedAndDeleted()
+    {
+        OpenEditor();
+        ModEditorCustomLayoutManager layouts = new ModEditorCustomLayoutManager();
+        string folder = Path.Combine(Application.persistentDataPath, "CustomModEditorLayouts");
+        string defaultLayout = File.ReadAllText(Path.Combine(EditorSystem.Instance.BuiltinLayoutsPath, "Default.ini"));
+        layouts.SaveCustomLayout("Mine");
+        Assert.Equal(defaultLayout, File.ReadAllText(Path.Combine(folder, "Mine.ini")));
+
+        File.WriteAllText(Path.Combine(folder, "Other.ini"), "[Window][  Log]\nPos=0,0\n");
+        layouts.LoadCustomLayout("Other");
+        ModDataTests.Run(2);
+        layouts.SaveCustomLayout("Mine");
+        Assert.Equal("[Window][  Log]\nPos=0,0\n", File.ReadAllText(Path.Combine(folder, "Mine.ini")));
+
+        layouts.DeleteCustomlayout("Mine");
+        Assert.Equal(new[] { "Other" }, layouts.GetCustomLayoutNames());
+    }
+
+    [Fact]
+    public void TheValidatorsFixAddsTheMissingPlayerSpawns()
+    {
+        OpenEditor();
+        EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "Fix"), PummelModType.Minigame);
+        string log = ModDataTests.RunUntilLoaded();
+        ModIssueInfo issue = EditorSystem.Instance.ValidateCurrentMod().Errors.Single(i => i.HasFixAction());
+
+        issue.FixIssue();
+        log += ModDataTests.Run(2);
+        Assert.NotEmpty(EditorSystem.Instance.m_hierarchyRoot.GetComponentsInChildren<ModPlayerSpawn>());
+        Assert.DoesNotContain(EditorSystem.Instance.ValidateCurrentMod().Errors, i => i.Title == issue.Title);
+        Assert.True(!log.Contains("Exception"), log);
     }
 }

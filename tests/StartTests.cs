@@ -10,11 +10,13 @@ using Xunit;
 public class StartTests
 {
     /// <summary>
-    /// Starts the game the way the host does, in a data folder of its own, and returns the log.
+    /// Starts the game the way the host does, in a data folder of its own (or the one given, for a
+    /// next start on what an earlier one saved), and returns the log.
     /// </summary>
-    internal static string Start(string firstScene, int frames)
+    internal static string Start(string firstScene, int frames, string dataPath = null)
     {
-        string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        WorkshopTests.EndPreviousRun();
+        dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 
         TextWriter console = Console.Out;

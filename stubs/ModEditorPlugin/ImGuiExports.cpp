@@ -1,6 +1,7 @@
-// Stand-in for the game's native editor plugin: the Dear ImGui, ImGuizmo, text editor and file dialog exports that src/ImGui.cs imports. Plain: nothing is drawn, windows and popups stay closed, nothing is pressed, values are left as given.
+// Stand-in for the game's native editor plugin: the Dear ImGui, ImGuizmo, text editor and file dialog exports that src/ImGui.cs imports. Plain: nothing is drawn, windows and popups stay closed, nothing is pressed, values are left as given; the layout (ini settings) is read from and written to its files.
 #include "ModEditorPlugin.h"
 
+#include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 
@@ -18,6 +19,8 @@ namespace
     MepDrawCallback g_drawCallback = nullptr;
     MepLogCallback g_logCallback = nullptr;
 
+    // The context's ini settings: the text of the last layout file loaded, written back on save.
+    std::string g_iniSettings;
     bool g_settingsLoaded = false;
     bool g_wantSaveIniSettings = false;
 
@@ -107,7 +110,11 @@ MEP_EXPORT void SetCameraPlane(MepVector4 cameraPlanePos, MepVector4 camerPlaneN
 // ---- Frame ----
 
 MEP_EXPORT MepBool NewFrame() { return 1; }
-MEP_EXPORT void CreateImGuiContext() {}
+MEP_EXPORT void CreateImGuiContext()
+{
+    g_iniSettings.clear();
+    g_settingsLoaded = false;
+}
 MEP_EXPORT void DestroyImGuiContext() {}
 MEP_EXPORT void OnPreDraw() {}
 MEP_EXPORT void OnPostDraw() {}
@@ -515,8 +522,30 @@ MEP_EXPORT void SetWindowFontDpiScale(float scale) { (void)scale; }
 
 // ---- Ini settings ----
 
-MEP_EXPORT void LoadIniSettingsFromDisk(const char* filename) { (void)filename; g_settingsLoaded = true; }
-MEP_EXPORT void SaveIniSettingsToDisk(const char* filename) { (void)filename; }
+// A file that cannot be read leaves the settings as they were.
+MEP_EXPORT void LoadIniSettingsFromDisk(const char* filename)
+{
+    FILE* file = filename != nullptr ? fopen(filename, "rb") : nullptr;
+    if (file == nullptr)
+        return;
+    std::string text;
+    char buffer[4096];
+    size_t count;
+    while ((count = fread(buffer, 1, sizeof(buffer), file)) > 0)
+        text.append(buffer, count);
+    fclose(file);
+    g_iniSettings = text;
+    g_settingsLoaded = true;
+}
+MEP_EXPORT void SaveIniSettingsToDisk(const char* filename)
+{
+    FILE* file = filename != nullptr ? fopen(filename, "wb") : nullptr;
+    if (file == nullptr)
+        return;
+    fwrite(g_iniSettings.data(), 1, g_iniSettings.size(), file);
+    fclose(file);
+    g_wantSaveIniSettings = false;
+}
 MEP_EXPORT MepBool SettingsLoaded() { return g_settingsLoaded ? 1 : 0; }
 MEP_EXPORT void SetIniFilePath(const char* filename) { (void)filename; }
 MEP_EXPORT MepBool WantSaveIniSettings() { return g_wantSaveIniSettings ? 1 : 0; }

@@ -11,6 +11,7 @@ namespace Steamworks
         {
             public SteamAPICall_t call;
             public object result;
+            public Func<object> produce;
             public Action afterDispatch;
         }
 
@@ -32,6 +33,22 @@ namespace Steamworks
             {
                 call = new SteamAPICall_t(s_nextCall++);
                 s_pendingCalls.Add(new PendingCall { call = call, result = result, afterDispatch = afterDispatch });
+            }
+            SteamManager.EnsureRunning();
+            return call;
+        }
+
+        /// <summary>
+        /// Starts an API call whose work is done in the background: the answer is worked out when the
+        /// next RunCallbacks delivers it.
+        /// </summary>
+        internal static SteamAPICall_t CompleteLater<T>(Func<T> produce, Action afterDispatch = null) where T : struct
+        {
+            SteamAPICall_t call;
+            lock (s_lock)
+            {
+                call = new SteamAPICall_t(s_nextCall++);
+                s_pendingCalls.Add(new PendingCall { call = call, produce = () => produce(), afterDispatch = afterDispatch });
             }
             SteamManager.EnsureRunning();
             return call;
@@ -75,6 +92,17 @@ namespace Steamworks
                 s_callbacks.Remove(callback);
         }
 
+        internal static void Clear()
+        {
+            lock (s_lock)
+            {
+                s_pendingCalls.Clear();
+                s_pendingCallbacks.Clear();
+                s_callResults.Clear();
+                s_callbacks.Clear();
+            }
+        }
+
         /// <summary>
         /// Delivers what was pending when the call began; anything started from inside a handler
         /// waits for the next RunCallbacks.
@@ -102,7 +130,8 @@ namespace Steamworks
 
                 try
                 {
-                    target?.Dispatch(pending.call, pending.result);
+                    object result = pending.produce != null ? pending.produce() : pending.result;
+                    target?.Dispatch(pending.call, result);
                 }
                 finally
                 {

@@ -571,11 +571,10 @@ namespace Steamworks
                 update.submitted = true;
             }
 
-            EResult result = Apply(update);
-
-            return CallbackDispatcher.Complete(new SubmitItemUpdateResult_t
+            // Like the upload, the content is read in the background, after the call returns.
+            return CallbackDispatcher.CompleteLater(() => new SubmitItemUpdateResult_t
             {
-                m_eResult = result,
+                m_eResult = Apply(update),
                 m_bUserNeedsToAcceptWorkshopLegalAgreement = false,
                 m_nPublishedFileId = update.id,
             }, () =>

@@ -8,8 +8,10 @@ namespace Steamworks
             return true;
         }
 
+        /// <summary>The client stops: waiting answers and registered callbacks are dropped.</summary>
         public static void Shutdown()
         {
+            CallbackDispatcher.Clear();
         }
 
         public static bool IsSteamRunning()

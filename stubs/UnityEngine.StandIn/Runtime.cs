@@ -32,6 +32,15 @@ namespace UnityEngine.StandIn
             SceneRegistry.Register(name, build);
         }
 
+        // Runs build() with the components it adds waiting to wake, as in a scene being built, so that the
+        // prefabs it registers never wake: prefabs built in code.
+        public static void BuildAssets(Action build)
+        {
+            ObjectLifecycle.BeginDefer();
+            try { build(); }
+            finally { ObjectLifecycle.EndDefer(); }
+        }
+
         // An asset for Resources.Load and Addressables; a GameObject registered here becomes a prefab (no life cycle).
         public static void RegisterAsset(string key, object asset)
         {
