@@ -125,20 +125,24 @@ public static partial class Scenes
         loadScreen.AddComponent<Canvas>();
         loadScreen.AddComponent<CanvasGroup>();
         loadScreen.SetActive(false);
-        BoardLoadScreen screen = loadScreen.AddComponent<BoardLoadScreen>();
-        foreach (string field in new[] { "m_loadStatusText", "m_loadSubStatusText", "m_modWarningText", "m_playerReadyCountText" })
+        // The bars come first, so that they wake before the screen hides itself in its Awake.
+        LoadingScreenProgressBar[] bars = new LoadingScreenProgressBar[2];
+        for (int i = 0; i < bars.Length; i++)
         {
-            SetField(screen, field, AddChild<Text>(loadScreen, field));
-        }
-        foreach (string field in new[] { "m_primaryLoadingBar", "m_secondaryLoadingBar" })
-        {
-            GameObject barObject = new GameObject(field, typeof(CanvasGroup));
+            GameObject barObject = new GameObject("LoadingBar" + i, typeof(CanvasGroup));
             barObject.transform.SetParent(loadScreen.transform, false);
             LoadingScreenProgressBar bar = barObject.AddComponent<LoadingScreenProgressBar>();
             SetField(bar, "m_statusText", AddChild<Text>(barObject, "Status"));
             SetField(bar, "m_progressText", AddChild<Text>(barObject, "Progress"));
             SetField(bar, "m_fillImage", AddChild<Image>(barObject, "Fill"));
-            SetField(screen, field, bar);
+            bars[i] = bar;
+        }
+        BoardLoadScreen screen = loadScreen.AddComponent<BoardLoadScreen>();
+        SetField(screen, "m_primaryLoadingBar", bars[0]);
+        SetField(screen, "m_secondaryLoadingBar", bars[1]);
+        foreach (string field in new[] { "m_loadStatusText", "m_loadSubStatusText", "m_modWarningText", "m_playerReadyCountText" })
+        {
+            SetField(screen, field, AddChild<Text>(loadScreen, field));
         }
         loadScreen.SetActive(true);
     }

@@ -196,7 +196,7 @@ public class BoardTests
     [Fact]
     public void AnItemModWithAnItemScriptIsGivenEquippedUsedAndFinishedOnTheBoard()
     {
-        ScriptingTests.OpenEditor();
+        ModDataTests.OpenEditor();
         string template = Path.Combine(Application.streamingAssetsPath, "WorkshopTemplates", "Templates", "Item Template");
         string modPath = Path.Combine(Application.persistentDataPath, "WorkshopMods", "ItemScript");
         EditorSystem.Instance.CreateNewMod(modPath, PummelModType.Item, template);
@@ -209,7 +209,7 @@ public class BoardTests
         ScriptingTests.AddLog(graph, ScriptingTests.AddNode(graph, "MOD_Item.MOD_OnSetup"), "Fizzle equipped");
         script.Save();
         EditorSystem.Instance.OpenMod(modPath);
-        string log = ScriptingTests.RunUntilLoaded();
+        string log = ModDataTests.RunUntilLoaded();
 
         ItemDetails details = ((ItemMod)EditorSystem.Instance.CurrentMod).GetItemDetails();
         details.itemNameToken = "Fizzle";
@@ -244,7 +244,6 @@ public class BoardTests
         Assert.Contains(GameManager.Board.Players, p => p.inventory[itemIndex] == 0);
         Assert.Contains("Fizzle equipped\nFizzle used", log);
         AssertNoExceptions(log);
-        ScriptingTests.EndPlay();
     }
 
     [Fact]

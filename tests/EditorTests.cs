@@ -5,32 +5,10 @@ using Xunit;
 
 public class EditorTests
 {
-    /// <summary>
-    /// Opens the editor and runs frames until the built-in mods that the start installs in the
-    /// background are in (the toolbar's play waits for background loads the same way): a mod
-    /// loaded meanwhile would share the workshop's loading state with them.
-    /// </summary>
-    internal static string OpenEditor()
-    {
-        string log = ModDataTests.OpenEditor();
-        // The workshop's active mod is static and outlives a test's runtime: one left by an
-        // earlier test's play would stand in for the editor's mod, which it only falls back to.
-        WorkshopController.SetCurrentActiveMod(null);
-        int builtIn = Directory.GetDirectories(Path.Combine(Application.streamingAssetsPath, "InbuiltMods")).Length;
-        System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-        while ((GameManager.MinigameList.Count(m => m.isInternalMod) < builtIn || WorkshopController.CurrentBackgroundLoadMod != null)
-            && watch.Elapsed.TotalSeconds < 10)
-        {
-            log += ModDataTests.Run(1);
-            System.Threading.Thread.Sleep(10);
-        }
-        return log;
-    }
-
     [Fact]
     public void NewModsAreMadeFromEachTemplateAndBadNamesAreRefused()
     {
-        OpenEditor();
+        ModDataTests.OpenEditor();
         string templates = Path.Combine(Application.streamingAssetsPath, "WorkshopTemplates", "Templates");
         string[] templateFolders = Directory.GetDirectories(templates);
         Assert.Equal(4, templateFolders.Length);
@@ -58,7 +36,7 @@ public class EditorTests
     [Fact]
     public void ModsAreRenamedReopenedAndListedNewestFirst()
     {
-        OpenEditor();
+        ModDataTests.OpenEditor();
         foreach (string name in new[] { "First", "Second" })
         {
             EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, name), PummelModType.Board);
@@ -83,7 +61,7 @@ public class EditorTests
     [Fact]
     public void DuplicateAndDeleteAreUndone()
     {
-        OpenEditor();
+        ModDataTests.OpenEditor();
         EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "UndoTest"), PummelModType.Minigame);
         ModDataTests.RunUntilLoaded();
         Transform root = EditorSystem.Instance.m_hierarchyRoot;
@@ -110,7 +88,7 @@ public class EditorTests
     [Fact]
     public void TheAutomatedTestsDriveTheEditor()
     {
-        OpenEditor();
+        ModDataTests.OpenEditor();
         EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "AutomatedTest"), PummelModType.Minigame);
         ModDataTests.RunUntilLoaded();
 
@@ -143,7 +121,7 @@ public class EditorTests
     [Fact]
     public void TheUIZoomStaysBetweenHalfAndOneAndAHalfAndIsKept()
     {
-        OpenEditor();
+        ModDataTests.OpenEditor();
         for (int i = 0; i < 10; i++)
         {
             EditorSystem.Instance.IncreaseUIZoom();
@@ -159,7 +137,7 @@ public class EditorTests
     [Fact]
     public void PlayTestingABoardModEntersPlayModeAndStopReturnsToEditing()
     {
-        OpenEditor();
+        ModDataTests.OpenEditor();
         string modPath = Path.Combine(EditorSystem.ModFolder, "PlayTest");
         EditorSystem.Instance.CreateNewMod(modPath, PummelModType.Board);
         ModDataTests.RunUntilLoaded();
@@ -209,7 +187,7 @@ public class EditorTests
     [Fact]
     public void EachObjectTypeIsAddedAndTheSceneIsEditedAndUndone()
     {
-        OpenEditor();
+        ModDataTests.OpenEditor();
         EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "EditScene"), PummelModType.Minigame);
         string log = ModDataTests.RunUntilLoaded();
         Transform root = EditorSystem.Instance.m_hierarchyRoot;
@@ -252,7 +230,7 @@ public class EditorTests
     [Fact]
     public void F10TakesAScreenshotIntoTheModsTextures()
     {
-        OpenEditor();
+        ModDataTests.OpenEditor();
         EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "Screenshot"), PummelModType.Minigame);
         string log = ModDataTests.RunUntilLoaded();
         int assets = EditorSystem.Instance.CurrentMod.Assets.GetAllExternalAssets().Count;
@@ -269,7 +247,7 @@ public class EditorTests
     [Fact]
     public void LayoutsAreSavedLoadedAndDeleted()
     {
-        OpenEditor();
+        ModDataTests.OpenEditor();
         ModEditorCustomLayoutManager layouts = new ModEditorCustomLayoutManager();
         string folder = Path.Combine(Application.persistentDataPath, "CustomModEditorLayouts");
         string defaultLayout = File.ReadAllText(Path.Combine(EditorSystem.Instance.BuiltinLayoutsPath, "Default.ini"));
@@ -289,7 +267,7 @@ public class EditorTests
     [Fact]
     public void TheValidatorsFixAddsTheMissingPlayerSpawns()
     {
-        OpenEditor();
+        ModDataTests.OpenEditor();
         EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "Fix"), PummelModType.Minigame);
         string log = ModDataTests.RunUntilLoaded();
         ModIssueInfo issue = EditorSystem.Instance.ValidateCurrentMod().Errors.Single(i => i.HasFixAction());

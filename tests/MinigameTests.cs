@@ -24,9 +24,15 @@ public class MinigameTests : System.IDisposable
     private static string RunUntilResults(MinigameResults previous = null)
     {
         string log = "";
-        for (int i = 0; i < 100 && GameManager.LastMinigameResults == previous; i++)
+        for (int i = 0; i < 300 && GameManager.LastMinigameResults == previous; i++)
         {
             log += ModDataTests.Run(20);
+            // A minigame mod is prepared on a thread of the workshop's, in real time.
+            for (int wait = 0; wait < 2000 && GameManager.IsLoadingMinigameMod; wait++)
+            {
+                log += ModDataTests.Run(1);
+                System.Threading.Thread.Sleep(5);
+            }
         }
         return log;
     }
@@ -115,14 +121,15 @@ public class MinigameTests : System.IDisposable
         StartTests.Start(Scenes.FirstScene, 600);
         GameManager.partyGameMode = PartyGameMode.MinigamesOnly;
         AddAIPlayers(4);
-        string log = "";
-        foreach (MinigameDefinition minigame in GameManager.MinigameList.Where(m => !m.isWorkshop).ToArray())
+        string log = WorkshopTests.WaitForInstalls();
+        // The built-in minigames, and one of the built-in minigame mods, loaded for play.
+        foreach (MinigameDefinition minigame in GameManager.MinigameList.Where(m => !m.isWorkshop).Append(GameManager.MinigameList.First(m => m.isWorkshop)).ToArray())
         {
             MinigameResults previous = GameManager.LastMinigameResults;
             MinigameChoiceWindow window = Scenes.BuildMinigameChoiceWindow();
             window.Buttons.Single(b => b.button_text.text == minigame.minigameName).OnButtonPress();
             log += ModDataTests.Run(2);
-            Assert.Equal(minigame.sceneName, SceneManager.GetActiveScene().name);
+            Assert.Equal(minigame.isWorkshop ? "WorkshopMinigame_Scene" : minigame.sceneName, SceneManager.GetActiveScene().name);
             Assert.Same(minigame, GameManager.CurrentMinigameDef);
             log += RunUntilResults(previous);
             MinigameResults results = GameManager.LastMinigameResults;

@@ -16,7 +16,7 @@ public class ModDataTests
     {
         StartTests.Start(Scenes.FirstScene, 600);
         GameManager.OpenScene(MainMenuUIController.ModEditorSceneName);
-        return Run(10);
+        return Run(10) + WorkshopTests.WaitForInstalls();
     }
 
     internal static string Run(int frames)
@@ -49,9 +49,10 @@ public class ModDataTests
     internal static string RunUntilLoaded()
     {
         string log = "";
-        for (int i = 0; i < 200 && (EditorSystem.Instance.IsLoading || i < 5); i++)
+        for (int i = 0; i < 3000 && (EditorSystem.Instance.IsLoading || i < 5); i++)
         {
-            log += Run(5);
+            log += Run(1);
+            System.Threading.Thread.Sleep(5);
         }
         Assert.False(EditorSystem.Instance.IsLoading);
         return log;

@@ -12,24 +12,6 @@ public class ScriptingTests
     private const string IntType = "414ef7ea-8ccf-5169-9c51-c3ac509d0d81";
 
     /// <summary>
-    /// Opens the mod editor with no mod left active by an earlier test's play (the runtime's reset
-    /// does not clear the game's statics, and a test's play is not left through the editor).
-    /// </summary>
-    internal static void OpenEditor()
-    {
-        ModDataTests.OpenEditor();
-        WorkshopController.SetCurrentActiveMod(null);
-    }
-
-    /// <summary>
-    /// Leaves no mod active after a test's play, for the tests after it.
-    /// </summary>
-    internal static void EndPlay()
-    {
-        WorkshopController.SetCurrentActiveMod(null);
-    }
-
-    /// <summary>
     /// Adds the node of the node list with that name to the graph.
     /// </summary>
     internal static GraphNode AddNode(Graph graph, string uniqueName)
@@ -55,26 +37,10 @@ public class ScriptingTests
         graph.AddLink(from.GetSlotWithName(output), to.GetSlotWithName(input));
     }
 
-    /// <summary>
-    /// Runs frames until the editor has loaded its mod; the load compiles the mod's scripts on its
-    /// worker thread, which takes longer than the frames of ModDataTests.RunUntilLoaded.
-    /// </summary>
-    internal static string RunUntilLoaded()
-    {
-        string log = "";
-        for (int i = 0; i < 3000 && (EditorSystem.Instance.IsLoading || i < 5); i++)
-        {
-            log += ModDataTests.Run(1);
-            System.Threading.Thread.Sleep(5);
-        }
-        Assert.False(EditorSystem.Instance.IsLoading);
-        return log;
-    }
-
     [Fact]
     public void AVisualScriptIsSavedLoadedBackCompiledAndRunsItsStartEventOnTheBoard()
     {
-        OpenEditor();
+        ModDataTests.OpenEditor();
         BoardTests.CreateBoardMod("ScriptBoard", BoardNodeType.Start, BoardNodeType.Gold, BoardNodeType.Hazard, BoardNodeType.Gold);
         string modPath = EditorSystem.Instance.CurrentMod.GetModPath();
 
@@ -105,7 +71,7 @@ public class ScriptingTests
 
         // Opened again, the mod reads the script back from its .pgf and compiles its C#.
         EditorSystem.Instance.OpenMod(modPath);
-        string log = RunUntilLoaded();
+        string log = ModDataTests.RunUntilLoaded();
         PummelVisualScript loaded = Assert.Single(EditorSystem.Instance.CurrentMod.GetAllVisualScripts());
         Assert.NotSame(script, loaded);
         Assert.Equal(6, loaded.Graphs[0].Nodes.Count);
@@ -139,13 +105,12 @@ public class ScriptingTests
         Assert.Equal("Greeter", component.GetType().Name);
         Assert.Equal(42, component.GetType().GetField("score").GetValue(component));
         BoardTests.AssertNoExceptions(log);
-        EndPlay();
     }
 
     [Fact]
     public void AStartTriggerRunsItsActionsInOrderWithTheirWaitOnTheBoard()
     {
-        OpenEditor();
+        ModDataTests.OpenEditor();
         BoardTests.CreateBoardMod("LogicBoard", BoardNodeType.Start, BoardNodeType.Gold, BoardNodeType.Hazard, BoardNodeType.Gold);
         GameObject platform = EditorSystem.Instance.AddGameObject(ObjectType.Empty, EditorSystem.Instance.Root());
         platform.name = "Platform";
@@ -185,7 +150,6 @@ public class ScriptingTests
         log += ModDataTests.Run(60);
         Assert.Equal(new Vector3(3f, 5f, 0f), played.transform.position);
         BoardTests.AssertNoExceptions(log);
-        EndPlay();
     }
 
     /// <summary>
@@ -230,7 +194,7 @@ public class ProbeItem : MOD_Item
     [Fact]
     public void AModScriptCompiledWithItsModReachesTheGameThroughTheScriptingAPI()
     {
-        OpenEditor();
+        ModDataTests.OpenEditor();
         string modPath = Path.Combine(Application.persistentDataPath, "WorkshopMods", "ApiMod");
         string template = Path.Combine(Application.streamingAssetsPath, "WorkshopTemplates", "Templates", "Item Template");
         EditorSystem.Instance.CreateNewMod(modPath, PummelModType.Item, template);
@@ -238,7 +202,7 @@ public class ProbeItem : MOD_Item
         Directory.CreateDirectory(Path.Combine(modPath, "Assets", "Scripts"));
         File.WriteAllText(Path.Combine(modPath, "Assets", "Scripts", "Probe.cs"), ApiScript);
         EditorSystem.Instance.OpenMod(modPath);
-        string log = RunUntilLoaded();
+        string log = ModDataTests.RunUntilLoaded();
         Pummel.Compiler.CompileResult compiled = EditorSystem.Instance.CurrentMod.CompileResult;
         Assert.True(compiled.errors == null, compiled.errors == null ? "" : string.Join("\n", compiled.errors));
 

@@ -45,6 +45,24 @@ public class WorkshopTests
         WorkshopController.SetCurrentActiveMod(null);
     }
 
+    /// <summary>
+    /// Runs frames until the built-in mods that the start installs in the background are in and
+    /// no background load is going on (the toolbar's play waits for background loads the same way).
+    /// </summary>
+    internal static string WaitForInstalls()
+    {
+        string log = "";
+        int builtIn = WorkshopUIController.GetInternalModPaths().Length;
+        System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+        while ((GameManager.MinigameList.Count(m => m.isInternalMod) < builtIn || WorkshopController.CurrentBackgroundLoadMod != null)
+            && watch.Elapsed.TotalSeconds < 10)
+        {
+            log += ModDataTests.Run(1);
+            System.Threading.Thread.Sleep(10);
+        }
+        return log;
+    }
+
     private static object GetField(object target, string name)
     {
         return target.GetType().GetField(name, Private).GetValue(target);
