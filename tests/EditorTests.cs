@@ -34,7 +34,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void ModsAreRenamedReopenedAndListedNewestFirst()
+    public void ModsAreRenamedReopenedDeletedAndListedNewestFirst()
     {
         ModDataTests.OpenEditor();
         foreach (string name in new[] { "First", "Second" })
@@ -55,6 +55,17 @@ public class EditorTests
         string log = ModDataTests.RunUntilLoaded();
         Assert.Equal("Renamed", EditorSystem.Instance.CurrentMod.GetModName());
         Assert.Equal(PummelModType.Board, EditorSystem.Instance.CurrentMod.ModType);
+
+        // "Delete Mod" in the menu, confirmed: the open mod is closed, its folder and entry go.
+        available.ReadListOfAvailableMods(EditorSystem.ModFolder);
+        MainMenuWidget menu = (MainMenuWidget)EditorSystem.Instance.GetWindow(typeof(MainMenuWidget));
+        System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+        typeof(MainMenuWidget).GetField("deleteModId", flags).SetValue(menu, available.GetAvailableMods().FindIndex(m => m.ModName == "Renamed"));
+        typeof(MainMenuWidget).GetMethod("DeleteModResult", flags).Invoke(menu, new object[] { 0 });
+        log += ModDataTests.Run(2);
+        Assert.Null(EditorSystem.Instance.CurrentMod);
+        Assert.False(Directory.Exists(Path.Combine(EditorSystem.ModFolder, "Renamed")));
+        Assert.Equal(new[] { "Second" }, available.GetAvailableMods().Select(m => m.ModName).ToArray());
         Assert.True(!log.Contains("Exception"), log);
     }
 
