@@ -28,7 +28,7 @@ public class BoardTests
     /// </summary>
     internal static void AssertNoExceptions(string log)
     {
-        Assert.DoesNotContain(log.Split('\n'), line => line.Contains("Exception") && !line.Contains("PreviewRender"));
+        Assert.DoesNotContain(log.Split('\n'), line => line.Contains("Exception"));
     }
 
     /// <summary>
