@@ -34,8 +34,8 @@ public static partial class Prefabs
         GameObject listing = Scenes.UIObject("ShopListing", null, typeof(ShopListingUI));
         GameObject unlockButton = Scenes.UIObject("UnlockButton", listing.transform, typeof(Button), typeof(BasicButtonBase), typeof(Animator));
         ShopListingUI shopListing = listing.GetComponent<ShopListingUI>();
-        Scenes.MenuField(shopListing, "m_unlockButton", unlockButton.GetComponent<BasicButtonBase>());
-        Scenes.MenuField(shopListing, "m_currencyImage", Scenes.UIObject("CurrencyImage", listing.transform, typeof(Image), typeof(UIGradient)).GetComponent<Image>());
+        Scenes.SetField(shopListing, "m_unlockButton", unlockButton.GetComponent<BasicButtonBase>());
+        Scenes.SetField(shopListing, "m_currencyImage", Scenes.UIObject("CurrencyImage", listing.transform, typeof(Image), typeof(UIGradient)).GetComponent<Image>());
         Scenes.FillChildren(shopListing, "m_purchaseConfirmationWindow");
         Runtime.RegisterAsset(ShopListingKey, listing);
 
@@ -57,7 +57,7 @@ public static partial class Prefabs
             bones[i] = new GameObject(boneNames[i]).transform;
             bones[i].SetParent(body.transform, false);
         }
-        Scenes.MenuField(animation, "m_bones", bones);
+        Scenes.SetField(animation, "m_bones", bones);
         Runtime.RegisterAsset(ScoreScreenPlayerKey, player);
 
         // The name tags, in screen space and in world space.
@@ -65,18 +65,18 @@ public static partial class Prefabs
         {
             GameObject nameTag = Scenes.UIObject("PlayerName", null, typeof(CanvasGroup), typeof(UIPlayerName));
             UIPlayerName playerName = nameTag.GetComponent<UIPlayerName>();
-            Scenes.MenuField(playerName, "m_rectTransform", nameTag.GetComponent<RectTransform>());
-            Scenes.MenuField(playerName, "m_canvasGroup", nameTag.GetComponent<CanvasGroup>());
-            Scenes.MenuField(playerName, "m_tagType", key == PlayerNameKey ? UIPlayerNameTagType.ScreenSpace : UIPlayerNameTagType.WorldSpaceWorldSize);
+            Scenes.SetField(playerName, "m_rectTransform", nameTag.GetComponent<RectTransform>());
+            Scenes.SetField(playerName, "m_canvasGroup", nameTag.GetComponent<CanvasGroup>());
+            Scenes.SetField(playerName, "m_tagType", key == PlayerNameKey ? UIPlayerNameTagType.ScreenSpace : UIPlayerNameTagType.WorldSpaceWorldSize);
             // A world-space tag's mask material, by the player's slot.
-            Scenes.MenuField(playerName, "m_worldSpaceMaskMaterials", System.Array.ConvertAll(new int[8], i => new Material(Shader.Find("Standard")) { name = "NameTagMask" }));
+            Scenes.SetField(playerName, "m_worldSpaceMaskMaterials", System.Array.ConvertAll(new int[8], i => new Material(Shader.Find("Standard")) { name = "NameTagMask" }));
             // A mask material per player id, for the world-space tags.
             Material[] masks = new Material[8];
             for (int i = 0; i < masks.Length; i++)
             {
                 masks[i] = new Material(Shader.Find("Standard")) { name = "PlayerNameMask" + i };
             }
-            Scenes.MenuField(playerName, "m_worldSpaceMaskMaterials", masks);
+            Scenes.SetField(playerName, "m_worldSpaceMaskMaterials", masks);
             Scenes.FillChildren(playerName);
             Runtime.RegisterAsset(key, nameTag);
         }

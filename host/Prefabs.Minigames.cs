@@ -124,11 +124,11 @@ public static partial class Prefabs
         GameObject roller = new GameObject("RollerRoot");
         roller.transform.SetParent(rollyCar.root, false);
         new GameObject("Flung").transform.SetParent(roller.transform, false);
-        SetMinigameField(player, "m_rollyCar", rollyCar);
-        SetMinigameField(player, "m_coloredRenderers", new[] { body.GetComponent<MeshRenderer>() });
-        SetMinigameField(player, "m_lights", new System.Collections.Generic.List<Light> { light.GetComponent<Light>() });
-        SetMinigameField(player, "m_rollerRoot", roller.transform);
-        SetMinigameField(player, "m_flingClips", new AudioClip[0]);
+        Scenes.SetField(player, "m_rollyCar", rollyCar);
+        Scenes.SetField(player, "m_coloredRenderers", new[] { body.GetComponent<MeshRenderer>() });
+        Scenes.SetField(player, "m_lights", new System.Collections.Generic.List<Light> { light.GetComponent<Light>() });
+        Scenes.SetField(player, "m_rollerRoot", roller.transform);
+        Scenes.SetField(player, "m_flingClips", new AudioClip[0]);
     }
 
     /// <summary>
@@ -139,9 +139,9 @@ public static partial class Prefabs
         GameObject melon = new GameObject("Watermelon");
         melon.transform.SetParent(player.transform, false);
         new GameObject("SizeShake").transform.SetParent(melon.transform, false);
-        SetMinigameField(player, "m_watermelon", melon.transform);
-        SetMinigameField(player, "m_watermelonWidth", AnimationCurve.Linear(0f, 1f, 1f, 1f));
-        SetMinigameField(player, "m_squishedWatermelonScale", new Vector3(1.2f, 0.6f, 1.2f));
+        Scenes.SetField(player, "m_watermelon", melon.transform);
+        Scenes.SetField(player, "m_watermelonWidth", AnimationCurve.Linear(0f, 1f, 1f, 1f));
+        Scenes.SetField(player, "m_squishedWatermelonScale", new Vector3(1.2f, 0.6f, 1.2f));
 
         GameObject band = new GameObject("RubberBand");
         RiskyRubberbandsBand bandComponent = band.AddComponent<RiskyRubberbandsBand>();
@@ -150,15 +150,10 @@ public static partial class Prefabs
         {
             colors[i] = new Material(Shader.Find("Standard")) { name = "Band" + i };
         }
-        SetMinigameField(bandComponent, "m_colorMats", colors);
+        Scenes.SetField(bandComponent, "m_colorMats", colors);
         FillMinigameFields(bandComponent, 1);
         Runtime.RegisterAsset("RiskyRubberbands/RubberBand", band);
-        SetMinigameField(player, "m_rubberBandPrefab", band);
-    }
-
-    private static void SetMinigameField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        Scenes.SetField(player, "m_rubberBandPrefab", band);
     }
 
     /// <summary>
@@ -191,7 +186,7 @@ public static partial class Prefabs
             card.transform.SetParent(slot.transform, false);
             cards[i] = card.GetComponent<UIMinigameScore>();
         }
-        SetMinigameField(team, "m_minigamePlayerScores", cards);
+        Scenes.SetField(team, "m_minigamePlayerScores", cards);
         FillMinigameFields(team, 2);
         return panel;
     }
@@ -218,7 +213,7 @@ public static partial class Prefabs
             FillMinigameFields(members[i], 1);
             AddPlacementMarkers((Transform)typeof(UIMinigameResultsTeamPlayerResult).GetField("m_placementsParent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(members[i]));
         }
-        SetMinigameField(teamResult, "m_playerUIs", members);
+        Scenes.SetField(teamResult, "m_playerUIs", members);
         FillMinigameFields(teamResult, 1);
         AddPlacementMarkers((Transform)typeof(UIMinigameResultsTeamResult).GetField("m_placementsParent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(teamResult));
         Runtime.RegisterAsset("UI/UIMinigameResultsTeamResult", teamPanel);

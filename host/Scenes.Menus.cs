@@ -35,14 +35,14 @@ public static partial class Scenes
         GameObject cosmetics = new GameObject("Cosmetics");
         CosmeticsDatabase database = cosmetics.AddComponent<CosmeticsDatabase>();
         List<CharacterCosmetic> all = new List<CharacterCosmetic>();
-        MenuField(database, "m_colors", LoadCosmetics<CharacterColorCosmetic>("Colors", all));
-        MenuField(database, "m_skins", LoadCosmetics<CharacterSkinCosmetic>("Skins", all));
-        MenuField(database, "m_hats", LoadCosmetics<CharacterHatCosmetic>("Hats", all));
-        MenuField(database, "m_capes", LoadCosmetics<CharacterCapeCosmetic>("Capes", all));
-        MenuField(database, "m_bodyExtras", LoadCosmetics<CharacterBodyExtraCosmetic>("BodyExtras", all));
+        SetField(database, "m_colors", LoadCosmetics<CharacterColorCosmetic>("Colors", all));
+        SetField(database, "m_skins", LoadCosmetics<CharacterSkinCosmetic>("Skins", all));
+        SetField(database, "m_hats", LoadCosmetics<CharacterHatCosmetic>("Hats", all));
+        SetField(database, "m_capes", LoadCosmetics<CharacterCapeCosmetic>("Capes", all));
+        SetField(database, "m_bodyExtras", LoadCosmetics<CharacterBodyExtraCosmetic>("BodyExtras", all));
 
         UnlocksManager unlocks = new GameObject("UnlocksManager").AddComponent<UnlocksManager>();
-        MenuField(unlocks, "m_alwaysUnlockedCosmetics", all.FindAll(c => c.Cost.Currency == UnlockableCurrency.None));
+        SetField(unlocks, "m_alwaysUnlockedCosmetics", all.FindAll(c => c.Cost.Currency == UnlockableCurrency.None));
     }
 
     /// <summary>
@@ -87,34 +87,34 @@ public static partial class Scenes
         MainMenuWindow unlockWindow = MenuWindow("UnlockWindow", menu.transform);
         UnlockWindowManager unlocks = unlockWindow.gameObject.AddComponent<UnlockWindowManager>();
         unlocks.mainMenuWindow = unlockWindow;
-        MenuField(unlocks, "m_pagedItemWindow", PagedWindow(unlockWindow.transform, Prefabs.ShopListingKey));
-        MenuField(unlocks, "m_previewManager", PreviewManager<UnlockWindowCosmeticPreviewManager>(unlockWindow.transform));
+        SetField(unlocks, "m_pagedItemWindow", PagedWindow(unlockWindow.transform, Prefabs.ShopListingKey));
+        SetField(unlocks, "m_previewManager", PreviewManager<UnlockWindowCosmeticPreviewManager>(unlockWindow.transform));
         Predicate<CharacterCosmetic> achievement = c => c.Cost.Currency == UnlockableCurrency.Achievement;
-        MenuField(unlocks, "m_hatTabCosmetics", all.FindAll(c => c is CharacterHatCosmetic && !achievement(c)));
-        MenuField(unlocks, "m_capeTabCosmetics", all.FindAll(c => c is CharacterCapeCosmetic && !achievement(c)));
-        MenuField(unlocks, "m_colorsTabCosmetics", all.FindAll(c => c is CharacterColorCosmetic && !achievement(c)));
-        MenuField(unlocks, "m_bodyExtraTabCosmetics", all.FindAll(c => c is CharacterBodyExtraCosmetic && !achievement(c)));
-        MenuField(unlocks, "m_tombstoneTabCosmetics", new List<CharacterCosmetic>());
-        MenuField(unlocks, "m_victoryAnimationTabCosmetics", new List<CharacterCosmetic>());
-        MenuField(unlocks, "m_achievementTabCosmetics", all.FindAll(achievement));
-        MenuField(unlocks, "m_backButton", MenuButton("BackButton", unlockWindow.transform, MainMenuButtonEventType.LeaveUnlockWindow));
+        SetField(unlocks, "m_hatTabCosmetics", all.FindAll(c => c is CharacterHatCosmetic && !achievement(c)));
+        SetField(unlocks, "m_capeTabCosmetics", all.FindAll(c => c is CharacterCapeCosmetic && !achievement(c)));
+        SetField(unlocks, "m_colorsTabCosmetics", all.FindAll(c => c is CharacterColorCosmetic && !achievement(c)));
+        SetField(unlocks, "m_bodyExtraTabCosmetics", all.FindAll(c => c is CharacterBodyExtraCosmetic && !achievement(c)));
+        SetField(unlocks, "m_tombstoneTabCosmetics", new List<CharacterCosmetic>());
+        SetField(unlocks, "m_victoryAnimationTabCosmetics", new List<CharacterCosmetic>());
+        SetField(unlocks, "m_achievementTabCosmetics", all.FindAll(achievement));
+        SetField(unlocks, "m_backButton", MenuButton("BackButton", unlockWindow.transform, MainMenuButtonEventType.LeaveUnlockWindow));
         List<UnlockWindowTabButton> tabs = new List<UnlockWindowTabButton>();
         for (int i = 0; i < 7; i++)
         {
             UnlockWindowTabButton tab = UIObject("Tab" + i, unlockWindow.transform, typeof(UnlockWindowTabButton)).GetComponent<UnlockWindowTabButton>();
-            MenuField(tab, "m_tabIndex", i);
-            MenuField(tab, "m_selectedColor", SelectedColor);
+            SetField(tab, "m_tabIndex", i);
+            SetField(tab, "m_selectedColor", SelectedColor);
             FillChildren(tab);
             tabs.Add(tab);
         }
-        MenuField(unlocks, "m_tabButtons", tabs);
+        SetField(unlocks, "m_tabButtons", tabs);
         FillChildren(unlocks);
         menu.unlockWindowManager = unlocks;
 
         // The confirmation of a purchase, over the shop; its buttons answer while it is modal.
         MainMenuWindow confirmationWindow = MenuWindow("PurchaseConfirmationWindow", menu.transform);
         PurchaseConfirmationWindow confirmation = confirmationWindow.gameObject.AddComponent<PurchaseConfirmationWindow>();
-        MenuField(confirmation, "m_currencyImage", UIObject("CurrencyImage", confirmationWindow.transform, typeof(Image), typeof(UIGradient)).GetComponent<Image>());
+        SetField(confirmation, "m_currencyImage", UIObject("CurrencyImage", confirmationWindow.transform, typeof(Image), typeof(UIGradient)).GetComponent<Image>());
         FillChildren(confirmation);
         DialogButton("UnlockButton", confirmationWindow.transform, confirmation.OnUnlock);
         DialogButton("BackButton", confirmationWindow.transform, confirmation.OnBack);
@@ -123,79 +123,79 @@ public static partial class Scenes
         // buttons, the pages of cosmetics and the preview of the player wearing the loadout.
         MainMenuWindow loadoutWindow = MenuWindow("LoadoutWindow", menu.transform);
         LoadoutWindowManager loadouts = loadoutWindow.gameObject.AddComponent<LoadoutWindowManager>();
-        MenuField(loadouts, "m_pagedItemWindow", PagedWindow(loadoutWindow.transform, Prefabs.LoadoutInventoryItemKey));
+        SetField(loadouts, "m_pagedItemWindow", PagedWindow(loadoutWindow.transform, Prefabs.LoadoutInventoryItemKey));
         LoadoutWindowPreviewManager loadoutPreview = PreviewManager<LoadoutWindowPreviewManager>(loadoutWindow.transform);
         GameObject player = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(Prefabs.ScoreScreenPlayerKey), loadoutPreview.transform);
-        MenuField(loadoutPreview, "m_player", player.GetComponent<ScoreScreenPlayer>());
-        MenuField(loadoutPreview, "m_equippedSlotTargetPositionsParent", Slots("EquippedTargets", loadoutPreview.transform, 4, false));
-        MenuField(loadoutPreview, "m_equippedSlotPreviewBackgroundsParent", Slots("EquippedBackgrounds", loadoutPreview.transform, 4, true));
-        MenuField(loadouts, "m_previewManager", loadoutPreview);
+        SetField(loadoutPreview, "m_player", player.GetComponent<ScoreScreenPlayer>());
+        SetField(loadoutPreview, "m_equippedSlotTargetPositionsParent", Slots("EquippedTargets", loadoutPreview.transform, 4, false));
+        SetField(loadoutPreview, "m_equippedSlotPreviewBackgroundsParent", Slots("EquippedBackgrounds", loadoutPreview.transform, 4, true));
+        SetField(loadouts, "m_previewManager", loadoutPreview);
         Transform equipSlots = UIObject("EquipSlots", loadoutWindow.transform).transform;
         foreach (CosmeticType type in new[] { CosmeticType.Hat, CosmeticType.Skin, CosmeticType.Cape, CosmeticType.Color, CosmeticType.BodyExtra })
         {
             LoadoutSlotUI slot = UIObject(type + "Slot", equipSlots, typeof(LoadoutSlotUI)).GetComponent<LoadoutSlotUI>();
-            MenuField(slot, "m_type", type);
-            MenuField(slot, "m_selectedColor", SelectedColor);
+            SetField(slot, "m_type", type);
+            SetField(slot, "m_selectedColor", SelectedColor);
             FillChildren(slot);
         }
         Transform loadoutButtons = UIObject("LoadoutButtons", loadoutWindow.transform).transform;
         for (int i = 0; i < LoadoutManager.LOADOUT_COUNT; i++)
         {
             LoadoutSlotButton button = UIObject("Loadout" + i, loadoutButtons, typeof(Button), typeof(LoadoutSlotButton)).GetComponent<LoadoutSlotButton>();
-            MenuField(button, "m_selectedColor", SelectedColor);
+            SetField(button, "m_selectedColor", SelectedColor);
             FillChildren(button);
         }
         MenuButton("BackButton", loadoutWindow.transform, MainMenuButtonEventType.LeaveLoadoutWindow);
         MenuButton("UnlocksButton", loadoutWindow.transform, MainMenuButtonEventType.GoUnlockWindowFromLoadoutWindow);
         FillChildren(loadouts);
-        MenuField(menu, "m_loadoutWindow", loadoutWindow);
-        MenuField(menu, "m_loadoutWindowManager", loadouts);
+        SetField(menu, "m_loadoutWindow", loadoutWindow);
+        SetField(menu, "m_loadoutWindowManager", loadouts);
 
         // The on-screen keyboard that text fields open with a controller.
         MainMenuWindow keyboardWindow = MenuWindow("OnScreenKeyboard", menu.transform);
         OnScreenKeyboardUI keyboard = keyboardWindow.gameObject.AddComponent<OnScreenKeyboardUI>();
-        MenuField(keyboard, "m_window", keyboardWindow);
+        SetField(keyboard, "m_window", keyboardWindow);
         FillChildren(keyboard);
         menu.onScreenKeyboardUI = keyboard;
 
         // The modal dialog: an icon per dialog type, and the continue and cancel answers.
         GameObject dialogObject = UIObject("ModalDialog", menu.transform, typeof(Animator), typeof(UI_ModalDialog));
         UI_ModalDialog dialog = dialogObject.GetComponent<UI_ModalDialog>();
-        MenuField(dialog, "m_animator", dialogObject.GetComponent<Animator>());
+        SetField(dialog, "m_animator", dialogObject.GetComponent<Animator>());
         GameObject[] icons = new GameObject[Enum.GetValues(typeof(ModalDialogType)).Length];
         for (int i = 0; i < icons.Length; i++)
         {
             icons[i] = UIObject(((ModalDialogType)i) + "Icon", dialogObject.transform, typeof(Image));
         }
-        MenuField(dialog, "m_dialogTypeIcons", icons);
+        SetField(dialog, "m_dialogTypeIcons", icons);
         ModalDialogButton continueButton = DialogButton("ContinueInput", dialogObject.transform, dialog.OnModalDialogAccept);
         ModalDialogButton cancelButton = DialogButton("CancelInput", dialogObject.transform, dialog.OnModalDialogCancel);
         GameObject altInput = UIObject("AltInput", dialogObject.transform);
-        MenuField(dialog, "m_continueInput", continueButton.gameObject);
-        MenuField(dialog, "m_cancelInput", cancelButton.gameObject);
-        MenuField(dialog, "m_altInput", altInput);
-        MenuField(dialog, "m_allInputs", new[] { continueButton.gameObject, cancelButton.gameObject, altInput });
-        MenuField(dialog, "m_buttons", new[] { continueButton, cancelButton });
+        SetField(dialog, "m_continueInput", continueButton.gameObject);
+        SetField(dialog, "m_cancelInput", cancelButton.gameObject);
+        SetField(dialog, "m_altInput", altInput);
+        SetField(dialog, "m_allInputs", new[] { continueButton.gameObject, cancelButton.gameObject, altInput });
+        SetField(dialog, "m_buttons", new[] { continueButton, cancelButton });
         FillChildren(dialog);
 
         // The name tags, on a canvas that lives on with the manager.
         GameObject nameCanvas = new GameObject("PlayerNameCanvas", typeof(Canvas));
         UIPlayerNameManager names = UIObject("PlayerNameManager", nameCanvas.transform, typeof(UIPlayerNameManager)).GetComponent<UIPlayerNameManager>();
-        MenuField(names, "m_playerNamePrefab", Resources.Load<GameObject>(Prefabs.PlayerNameKey));
-        MenuField(names, "m_playerNameWorldSpacePrefab", Resources.Load<GameObject>(Prefabs.PlayerNameWorldSpaceKey));
-        MenuField(names, "m_playerNameCanvas", nameCanvas.GetComponent<Canvas>());
+        SetField(names, "m_playerNamePrefab", Resources.Load<GameObject>(Prefabs.PlayerNameKey));
+        SetField(names, "m_playerNameWorldSpacePrefab", Resources.Load<GameObject>(Prefabs.PlayerNameWorldSpaceKey));
+        SetField(names, "m_playerNameCanvas", nameCanvas.GetComponent<Canvas>());
 
         // The social menu: a card per user of the lobby.
         GameObject socialObject = UIObject("SocialMenu", null, typeof(Animator), typeof(SocialMenu));
         SocialMenu social = socialObject.GetComponent<SocialMenu>();
-        MenuField(social, "m_animator", socialObject.GetComponent<Animator>());
+        SetField(social, "m_animator", socialObject.GetComponent<Animator>());
         SocialMenuPlayer[] cards = new SocialMenuPlayer[8];
         for (int i = 0; i < cards.Length; i++)
         {
             cards[i] = UIObject("Player" + i, socialObject.transform, typeof(SocialMenuPlayer)).GetComponent<SocialMenuPlayer>();
             FillChildren(cards[i]);
         }
-        MenuField(social, "m_players", cards);
+        SetField(social, "m_players", cards);
         FillChildren(social);
     }
 
@@ -214,7 +214,7 @@ public static partial class Scenes
         {
             clips[i] = AudioClip.Create(clipNames[i], 4410, 1, 44100, false);
         }
-        MenuField(new GameObject("AudioSystem").AddComponent<AudioSystem>(), "m_clips", clips);
+        SetField(new GameObject("AudioSystem").AddComponent<AudioSystem>(), "m_clips", clips);
     }
 
     /// <summary>
@@ -258,9 +258,9 @@ public static partial class Scenes
         ModalDialogButton button = UIObject(name, parent, typeof(Button), typeof(ModalDialogButton)).GetComponent<ModalDialogButton>();
         UnityEvent clickEvent = new UnityEvent();
         clickEvent.AddListener(onClick);
-        MenuField(button, "OnClickEvent", clickEvent);
-        MenuField(button, "OnControllerClickEvent", new UnityEvent());
-        MenuField(button, "OnHoldEvent", new UnityEvent());
+        SetField(button, "OnClickEvent", clickEvent);
+        SetField(button, "OnControllerClickEvent", new UnityEvent());
+        SetField(button, "OnHoldEvent", new UnityEvent());
         return button;
     }
 
@@ -270,10 +270,10 @@ public static partial class Scenes
     private static PagedItemWindow PagedWindow(Transform parent, string itemPrefabKey)
     {
         PagedItemWindow window = UIObject("Items", parent, typeof(PagedItemWindow)).GetComponent<PagedItemWindow>();
-        MenuField(window, "m_cosmeticUIPrefab", Resources.Load<GameObject>(itemPrefabKey));
+        SetField(window, "m_cosmeticUIPrefab", Resources.Load<GameObject>(itemPrefabKey));
         PageProgressUI progress = UIObject("PageProgress", window.transform, typeof(PageProgressUI)).GetComponent<PageProgressUI>();
         FillChildren(progress);
-        MenuField(window, "m_pageProgressUI", progress);
+        SetField(window, "m_pageProgressUI", progress);
         FillChildren(window);
         return window;
     }
@@ -288,16 +288,16 @@ public static partial class Scenes
         preview.transform.SetParent(parent, false);
         Camera camera = new GameObject("PreviewCamera", typeof(Camera)).GetComponent<Camera>();
         camera.transform.SetParent(preview.transform, false);
-        MenuField(preview, "m_previewCamera", camera);
-        MenuField(preview, "m_targetPositionsParent", Slots("Targets", preview.transform, 8, false));
-        MenuField(preview, "m_previewBackgroundsParent", Slots("Backgrounds", preview.transform, 8, true));
+        SetField(preview, "m_previewCamera", camera);
+        SetField(preview, "m_targetPositionsParent", Slots("Targets", preview.transform, 8, false));
+        SetField(preview, "m_previewBackgroundsParent", Slots("Backgrounds", preview.transform, 8, true));
         Material[] materials = new Material[Enum.GetValues(typeof(CosmeticType)).Length];
         for (int i = 0; i < materials.Length; i++)
         {
             materials[i] = new Material(Shader.Find("Standard")) { name = ((CosmeticType)i) + "Background" };
         }
-        MenuField(preview, "m_cosmeticBackgroundMaterials", materials);
-        MenuField(preview, "m_scoreScreenPlayerPrefab", Resources.Load<GameObject>(Prefabs.ScoreScreenPlayerKey));
+        SetField(preview, "m_cosmeticBackgroundMaterials", materials);
+        SetField(preview, "m_scoreScreenPlayerPrefab", Resources.Load<GameObject>(Prefabs.ScoreScreenPlayerKey));
         return preview;
     }
 
@@ -330,27 +330,9 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// Sets a serialized field, also one declared by a base class, the way the engine's scene
-    /// loading does.
-    /// </summary>
-    internal static void MenuField(object target, string name, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
-
-    /// <summary>
     /// Gives every empty serialized field of the component, but those named, the plainest object of
     /// its type under the component's own object: a child holding the component (or just the
-    /// child, for a Transform or a GameObject), a blank material.
+    /// child, for a Transform or a GameObject), a blank material or texture.
     /// </summary>
     internal static void FillChildren(Component component, params string[] skip)
     {
@@ -372,6 +354,8 @@ public static partial class Scenes
                     value = UIObject(field.Name, component.transform, fieldType).GetComponent(fieldType);
                 else if (fieldType == typeof(Material))
                     value = new Material(Shader.Find("Standard")) { name = field.Name };
+                else if (fieldType == typeof(Texture2D))
+                    value = new Texture2D(2, 2) { name = field.Name };
                 if (value != null)
                     field.SetValue(component, value);
             }

@@ -32,7 +32,7 @@ public static partial class Scenes
             message.SetActive(false);
             messages[i] = message.AddComponent<WorkshopInstallMessageElement>();
             SetField(messages[i], "m_canvasGroup", message.GetComponent<CanvasGroup>());
-            FillChildPlaceholders(messages[i]);
+            FillChildren(messages[i]);
         }
 
         WorkshopUIController controller = ui.AddComponent<WorkshopUIController>();
@@ -56,19 +56,12 @@ public static partial class Scenes
         SetField(voteUI, "m_downvoteImages", new[] { AddUIChild<RectTransform>(vote, "DownvoteIcon").gameObject });
         SetField(voteUI, "m_upvoteBorderImages", new[] { AddUIChild<Image>(vote, "UpvoteBorder") });
         SetField(voteUI, "m_downvoteBorderImages", new[] { AddUIChild<Image>(vote, "DownvoteBorder") });
-        FillChildPlaceholders(voteUI);
+        FillChildren(voteUI);
     }
 
     private static T AddUIChild<T>(GameObject parent, string name) where T : Component
     {
-        return (T)AddUIChild(parent, name, typeof(T));
-    }
-
-    private static Component AddUIChild(GameObject parent, string name, System.Type type)
-    {
-        GameObject child = new GameObject(name, typeof(RectTransform));
-        child.transform.SetParent(parent.transform, false);
-        return child.AddComponent(type);
+        return UIObject(name, parent.transform, typeof(T)).GetComponent<T>();
     }
 
     private static Button AddPopupButton(GameObject popup, string name, MainMenuButtonEventType eventType)
@@ -99,7 +92,7 @@ public static partial class Scenes
             GameObject row = new GameObject("Item" + i, typeof(RectTransform));
             row.transform.SetParent(window.transform, false);
             manager.items[i] = row.AddComponent<WorkshopBrowserItem>();
-            FillChildPlaceholders(manager.items[i]);
+            FillChildren(manager.items[i]);
         }
 
         manager.lastPageBtn = AddUIChild<BasicButton>(window, "LastPage");
@@ -142,29 +135,5 @@ public static partial class Scenes
         }
         dropdown.options = options;
         return dropdown;
-    }
-
-    /// <summary>
-    /// Gives every empty serialized UI field of the component a child object holding a component
-    /// of its type (a blank texture for a Texture2D), so the objects stay with the component.
-    /// </summary>
-    private static void FillChildPlaceholders(Component component)
-    {
-        foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-        {
-            if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), false))
-                continue;
-            if (field.GetValue(component) is Object current && current != null)
-                continue;
-            System.Type type = field.FieldType;
-            if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
-            {
-                field.SetValue(component, AddUIChild(component.gameObject, field.Name, type));
-            }
-            else if (type == typeof(Texture2D))
-            {
-                field.SetValue(component, new Texture2D(2, 2) { name = field.Name });
-            }
-        }
     }
 }
