@@ -858,7 +858,7 @@ public class WorkshopController : MonoBehaviour
     {
         if (CurrentActiveMod != null && CurrentActiveMod.workshopItem.publishedFileId == workshopID)
             return CurrentActiveMod;
-        return m_mods.Find(pm => pm.workshopItem.publishedFileId == workshopID);
+        return GetLoadedModWithWorkshopID(workshopID);
     }
 
     /// <summary>
