@@ -124,6 +124,7 @@ public class NetUnityRelay : MonoBehaviour, INetRelay
          // disposed here on the main loop.
          if(m_destroyQueued==true)
         {
+            FlushSendQueue();
             Destroy();
             return;
         }
@@ -402,7 +403,7 @@ public class NetUnityRelay : MonoBehaviour, INetRelay
     {
         Debug.Log("Adding endpoint mapping id = " + mappedConnection.connection.InternalId);
         // Every mapping uses port 12345, so only the random address tells peers apart.
-        IPEndPoint mappedPoint = new IPEndPoint(LongRandom(0, uint.MaxValue), 12345);
+        IPEndPoint mappedPoint = new IPEndPoint(LongRandom(1, 0xFFFFFF) << 8 | 127, 12345);
 
         mappedConnection.virtualEndPoint = mappedPoint;
         Debug.Log("Generated endpoint = " + mappedPoint.ToString());

@@ -142,6 +142,8 @@ public class NetTests
         new GameObject("RelayTestUI").AddComponent<UnityRelayTestUI>().UI_StartRelayServer();
     }
 
+    internal static void EndGame(string reason) => NetSystem.OnDisconnect(reason);
+
     internal static string JoinCode() => NetUnityRelay.Instance != null ? NetUnityRelay.Instance.GetJoinCode() : "";
 
     /// <summary>Leaves the session, closes the relay and stops listening.</summary>
@@ -282,7 +284,7 @@ public class NetTests
     }
 
     [Fact]
-    public void AClientJoinsByTheRelaysJoinCodeOnTheRelayTestScreen()
+    public void AClientJoinsByTheRelaysJoinCodeOnTheRelayTestScreenAndLeavesWhenTheHostEndsTheGame()
     {
         StartTests.Start(Scenes.RelayTestScene, 2);
         using (OtherMachine host = new OtherMachine())
@@ -299,6 +301,17 @@ public class NetTests
             Assert.DoesNotContain("Exception", log);
             Assert.Equal("connected 0", Events());
             Assert.Equal(2, NetSystem.PlayerCount);
+
+            // The host's goodbye comes through the relay (the timeout would take 10 s and give
+            // another reason); nothing goes over the client's socket to the host's loopback address.
+            IPEndPoint hostEndPoint = NetUnityRelay.Instance.GetHostMappedEndpoint();
+            Assert.True(IPAddress.IsLoopback(hostEndPoint.Address));
+            using (UdpClient socket = new UdpClient(hostEndPoint))
+            {
+                host.Call(nameof(EndGame), "Host ended");
+                RunUntil(() => Events() == "connected 0, disconnected 0, left: Host ended");
+                Assert.Equal(0, socket.Available);
+            }
         }
     }
 

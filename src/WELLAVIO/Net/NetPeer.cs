@@ -9,7 +9,7 @@ namespace WELLAVIO.Net
 {
 	/// <summary>
 	/// One end of the game's transport: a UDP socket on this machine, or the relay provider for
-	/// peers whose endpoint the relay maps. Each packet starts with a kind byte: 0 unreliable
+	/// peers whose endpoint the relay maps (while one is set, nothing is sent over the socket). Each packet starts with a kind byte: 0 unreliable
 	/// (then the message), 1 reliable (then a sequence number and the message) and 2 the
 	/// acknowledgement of a reliable sequence number. Reliable messages are resent until
 	/// acknowledged and handed on in the order they were sent.
@@ -91,7 +91,7 @@ namespace WELLAVIO.Net
 			{
 				Relay.SendData(packet, packet.Length, target, type);
 			}
-			else if (m_socket != null)
+			else if (m_socket != null && Relay == null)
 			{
 				try
 				{
