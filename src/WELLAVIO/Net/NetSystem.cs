@@ -227,7 +227,7 @@ namespace WELLAVIO.Net
 		{
 			if (s_localPlayer == null)
 			{
-				s_localPlayer = new NetPlayer(SERVER_ID, Environment.UserName, true);
+				s_localPlayer = new NetPlayer(SERVER_ID, PlatformUtility.GetUsername(), true);
 			}
 			s_localPlayer.ID = SERVER_ID;
 			s_localPlayer.HasLoaded = false;
