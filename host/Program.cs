@@ -2,8 +2,9 @@ using System;
 using UnityEngine.StandIn;
 
 /// <summary>
-/// Plays the engine's part: boots the game's assembly, loads the first scene and runs frames until
-/// the game quits or the number of frames given on the command line has run.
+/// Plays the engine's part: boots the game's assembly, loads the first scene (or the scene named
+/// second on the command line) and runs frames until the game quits or the number of frames given
+/// first on the command line has run.
 /// </summary>
 public static class Program
 {
@@ -13,7 +14,7 @@ public static class Program
 
         Scenes.Register();
         Runtime.Boot(typeof(Init).Assembly);
-        Runtime.LoadFirstScene(Scenes.FirstScene);
+        Runtime.LoadFirstScene(args.Length > 1 ? args[1] : Scenes.FirstScene);
         int ran = Runtime.Run(frames);
         Console.WriteLine("Ran {0} frames", ran);
         return 0;
