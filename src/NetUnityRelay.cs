@@ -387,8 +387,8 @@ public class NetUnityRelay : MonoBehaviour, INetRelay
     }
 
     /// <summary>
-    /// Returns a value in [min, max - 1]. For min 0 and max uint.MaxValue (4294967295) the result
-    /// lies in 0..4294967294, which fits the 32-bit address IPEndPoint(long) accepts. The remainder
+    /// Returns a value in [min, max - 1]. For min 1 and max 0xFFFFFF the result, shifted past the low
+    /// byte 127, is an address in 127.0.0.0/8 (on this machine) that IPEndPoint(long) accepts. The remainder
     /// is never long.MinValue, so Math.Abs cannot overflow.
     /// </summary>
     private long LongRandom(long min, long max)
