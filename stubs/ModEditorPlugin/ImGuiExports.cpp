@@ -1,4 +1,4 @@
-// Stand-in for the game's native editor plugin: the Dear ImGui, ImGuizmo, text editor and file dialog exports that src/ImGui.cs imports. Plain: nothing is drawn, windows and popups stay closed, nothing is pressed, values are left as given; the layout (ini settings) is read from and written to its files.
+// Stand-in for the game's native editor plugin: the Dear ImGui, ImGuizmo, text editor and file dialog exports that src/ImGui.cs imports. Plain: nothing is drawn, windows stay closed, a popup is open from OpenPopup until it is closed, nothing is pressed, values are left as given; the layout (ini settings) is read from and written to its files.
 #include "ModEditorPlugin.h"
 
 #include <stdio.h>
@@ -6,6 +6,7 @@
 #include <string.h>
 
 #include <string>
+#include <vector>
 
 namespace
 {
@@ -28,6 +29,24 @@ namespace
     bool g_editorReadOnly = false;
 
     int g_dummyTextureView;
+
+    // Dear ImGui's open popup stack (ids, outermost first) and how many of them are begun now; as in
+    // Dear ImGui, a popup is looked up at the level of the popups begun around the call.
+    std::vector<std::string> g_openPopups;
+    size_t g_begunPopups = 0;
+
+    MepBool IsOpenAtLevel(const char* str_id)
+    {
+        return g_openPopups.size() > g_begunPopups && g_openPopups[g_begunPopups] == str_id;
+    }
+
+    MepBool BeginOpenPopup(const char* str_id)
+    {
+        if (!IsOpenAtLevel(str_id))
+            return 0;
+        g_begunPopups++;
+        return 1;
+    }
 
     void OnRenderEvent(int32_t eventId)
     {
@@ -112,6 +131,8 @@ MEP_EXPORT void SetCameraPlane(MepVector4 cameraPlanePos, MepVector4 camerPlaneN
 MEP_EXPORT MepBool NewFrame() { return 1; }
 MEP_EXPORT void CreateImGuiContext()
 {
+    g_openPopups.clear();
+    g_begunPopups = 0;
     g_iniSettings.clear();
     g_settingsLoaded = false;
 }
@@ -382,15 +403,33 @@ MEP_EXPORT void EndCombo() {}
 MEP_EXPORT MepBool BeginNodeCombo(const char* label, const char* preview_value, int32_t flags) { (void)label; (void)preview_value; (void)flags; return 0; }
 MEP_EXPORT void EndNodeCombo() {}
 
-MEP_EXPORT MepBool BeginPopup(const char* str_id, int32_t flags) { (void)str_id; (void)flags; return 0; }
-MEP_EXPORT MepBool BeginPopupModal(const char* str_id, MepBool* p_open, int32_t flags) { (void)str_id; (void)p_open; (void)flags; return 0; }
+MEP_EXPORT MepBool BeginPopup(const char* str_id, int32_t flags) { (void)flags; return BeginOpenPopup(str_id); }
+MEP_EXPORT MepBool BeginPopupModal(const char* str_id, MepBool* p_open, int32_t flags) { (void)p_open; (void)flags; return BeginOpenPopup(str_id); }
 MEP_EXPORT MepBool BeginPopupContextWindow(const char* str_id, int32_t mouse_button, MepBool also_over_items) { (void)str_id; (void)mouse_button; (void)also_over_items; return 0; }
 MEP_EXPORT MepBool BeginPopupContextItem(const char* str_id, int32_t mouse_button) { (void)str_id; (void)mouse_button; return 0; }
-MEP_EXPORT void EndPopup() {}
-MEP_EXPORT void OpenPopup(const char* str_id) { (void)str_id; }
-MEP_EXPORT void CloseCurrentPopup() {}
-MEP_EXPORT void ClosePopupToLevel(int32_t remaining, MepBool restore_focus_to_window_under_popup) { (void)remaining; (void)restore_focus_to_window_under_popup; }
-MEP_EXPORT MepBool IsPopupOpen(const char* str_id) { (void)str_id; return 0; }
+MEP_EXPORT void EndPopup()
+{
+    if (g_begunPopups > 0)
+        g_begunPopups--;
+}
+MEP_EXPORT void OpenPopup(const char* str_id)
+{
+    if (g_openPopups.size() > g_begunPopups)
+        g_openPopups.resize(g_begunPopups);
+    g_openPopups.push_back(str_id);
+}
+MEP_EXPORT void CloseCurrentPopup()
+{
+    if (g_begunPopups > 0 && g_openPopups.size() >= g_begunPopups)
+        g_openPopups.resize(g_begunPopups - 1);
+}
+MEP_EXPORT void ClosePopupToLevel(int32_t remaining, MepBool restore_focus_to_window_under_popup)
+{
+    (void)restore_focus_to_window_under_popup;
+    if (remaining >= 0 && g_openPopups.size() > (size_t)remaining)
+        g_openPopups.resize(remaining);
+}
+MEP_EXPORT MepBool IsPopupOpen(const char* str_id) { return IsOpenAtLevel(str_id); }
 
 MEP_EXPORT void BeginTooltip() {}
 MEP_EXPORT void EndTooltip() {}
