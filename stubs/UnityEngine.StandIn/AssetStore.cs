@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine.StandIn
 {
@@ -10,6 +11,8 @@ namespace UnityEngine.StandIn
         private static readonly Dictionary<string, object> s_registered = new Dictionary<string, object>();
         private static readonly Dictionary<string, Object> s_loaded = new Dictionary<string, Object>();
         private static readonly object s_lock = new object();
+        // Built-in art is keyed by its guid but named as the game's asset list names it.
+        private static Dictionary<string, string> s_builtInNames;
 
         internal static void Register(string key, object asset)
         {
@@ -131,12 +134,29 @@ namespace UnityEngine.StandIn
             try
             {
                 Object o = (Object)Activator.CreateInstance(type, true);
-                o.name = Path.GetFileNameWithoutExtension(key);
+                o.name = BuiltInName(key);
                 return o;
             }
             catch (Exception)
             {
                 return null;
+            }
+        }
+
+        private static string BuiltInName(string key)
+        {
+            lock (s_lock)
+            {
+                if (s_builtInNames == null)
+                {
+                    s_builtInNames = new Dictionary<string, string>();
+                    string path = JsonPath("ScriptableObjects/ModAssetList");
+                    if (File.Exists(path))
+                        foreach (JToken asset in JObject.Parse(File.ReadAllText(path))["assets"])
+                            s_builtInNames[(string)asset["guid"]["m_value"]] = (string)asset["name"];
+                }
+                string name;
+                return s_builtInNames.TryGetValue(key, out name) ? name : Path.GetFileNameWithoutExtension(key);
             }
         }
 
