@@ -588,12 +588,13 @@ public class EditorSystem : MonoBehaviour
 
     public void CreateNewMod(string path, PummelModType modType, string templatePath = null)
     {
-        // A template is copied into the new folder without .meta files, then loaded and renamed
-        // after the folder once loading succeeds.
+        // A template is copied into the new folder without .meta files, given the folders of an
+        // empty mod, then loaded and renamed after the folder once loading succeeds.
         if (templatePath != null)
         {
             DirectoryUtility.DirectoryCopy(templatePath, path, true, new []{".meta"});
             PummelMod newMod = PummelMod.CreatePummelModObject(path, ModLoadType.Editor, PummelMod.GetType(path));
+            newMod.CreateFolders();
             LoadModIntoEditor(newMod);
             newMod.OnFinishedLoading += (result) =>
             {

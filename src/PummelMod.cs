@@ -498,7 +498,7 @@ public abstract class PummelMod {
     /// <summary>
     /// The empty entry in directories makes the mod root itself get created first.
     /// </summary>
-    private void CreateFolders() {
+    public void CreateFolders() {
         for (int i = 0; i < directories.Length; i++) {
             if (!Directory.Exists(Path.Combine(GetModPath(), directories[i])))
                 Directory.CreateDirectory(Path.Combine(GetModPath(), directories[i]));
