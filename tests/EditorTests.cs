@@ -242,17 +242,21 @@ public class EditorTests
     public void F10TakesAScreenshotIntoTheModsTextures()
     {
         ModDataTests.OpenEditor();
-        EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "Screenshot"), PummelModType.Minigame);
-        string log = ModDataTests.RunUntilLoaded();
-        int assets = EditorSystem.Instance.CurrentMod.Assets.GetAllExternalAssets().Count;
+        // An empty mod, then a mod made from each template.
+        foreach (string template in Directory.GetDirectories(Path.Combine(Application.streamingAssetsPath, "WorkshopTemplates", "Templates")).Prepend(null))
+        {
+            EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "Screenshot " + Path.GetFileName(template)), PummelModType.Minigame, template);
+            string log = ModDataTests.RunUntilLoaded();
+            int assets = EditorSystem.Instance.CurrentMod.Assets.GetAllExternalAssets().Count;
 
-        Input.SetKey(KeyCode.F10, true);
-        log += ModDataTests.Run(2);
-        Input.SetKey(KeyCode.F10, false);
-        log += ModDataTests.Run(5);
-        Assert.True(File.Exists(Path.Combine(EditorSystem.Instance.CurrentMod.FullTexturesFolder, "Screenshot1.jpg")), log);
-        Assert.Equal(assets + 1, EditorSystem.Instance.CurrentMod.Assets.GetAllExternalAssets().Count);
-        Assert.True(!log.Contains("Exception"), log);
+            Input.SetKey(KeyCode.F10, true);
+            log += ModDataTests.Run(2);
+            Input.SetKey(KeyCode.F10, false);
+            log += ModDataTests.Run(5);
+            Assert.True(File.Exists(Path.Combine(EditorSystem.Instance.CurrentMod.FullTexturesFolder, "Screenshot1.jpg")), log);
+            Assert.Equal(assets + 1, EditorSystem.Instance.CurrentMod.Assets.GetAllExternalAssets().Count);
+            Assert.True(!log.Contains("Exception"), log);
+        }
     }
 
     [Fact]

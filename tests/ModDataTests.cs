@@ -213,4 +213,26 @@ public class ModDataTests
         Assert.True(loadedTarget != target.transform);
         Assert.True(!log.Contains("Exception"), log);
     }
+
+    [Fact]
+    public void AMaterialIsReopenedWithItsColourAndValues()
+    {
+        OpenEditor();
+        string modPath = Path.Combine(Application.persistentDataPath, "WorkshopMods", "MaterialTest");
+        EditorSystem.Instance.CreateNewMod(modPath, PummelModType.Minigame);
+        RunUntilLoaded();
+        Material material = EditorSystem.Instance.CreateNewMaterial().UnityMaterial;
+        material.SetColor("_Color", new Color(0.2f, 0.8f, 0.3f, 1f));
+        material.SetFloat("_Glossiness", 0.7f);
+        EditorSystem.Instance.SaveCurrentMod();
+        Run(5);
+
+        EditorSystem.Instance.OpenMod(modPath);
+        string log = RunUntilLoaded();
+        Material loaded = EditorSystem.Instance.CurrentMod.Assets.GetAllExternalAssets().OfType<PummelMaterial>().Single().UnityMaterial;
+        Assert.True(loaded != material);
+        Assert.Equal(new Color(0.2f, 0.8f, 0.3f, 1f), loaded.GetColor("_Color"));
+        Assert.Equal(0.7f, loaded.GetFloat("_Glossiness"));
+        Assert.True(!log.Contains("Exception"), log);
+    }
 }

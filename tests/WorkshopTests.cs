@@ -359,4 +359,36 @@ public class WorkshopTests
         WorkshopUIController.Instance.UnSubscribe(new PublishedFileId_t(id));
         ModDataTests.Run(2);
     }
+
+    [Fact]
+    public void AFailedPublishShowsItsErrorAndDeletesTheBlankItemAndPublishedModsStaysFilled()
+    {
+        ModDataTests.OpenEditor();
+        EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "Tiny Preview"), PummelModType.Minigame, MinigameTemplate);
+        string log = ModDataTests.RunUntilLoaded();
+        PummelMod mod = EditorSystem.Instance.CurrentMod;
+        File.WriteAllBytes(Path.Combine(mod.FullDataFolder, "Preview.jpg"), new byte[9]);
+        PublishedFileId_t listed = PublishOnWorkshop("Listed");
+        EditorSystem.Instance.ValidateCurrentMod().FixAllIssues();
+        // A preview under 16 bytes fails the upload; the popup, still open, deletes the item made for it.
+        WorkshopPopup popup = new WorkshopPopup();
+        EditorPopupManager.AddPopup(popup);
+        Call(popup, "PublishMod", mod);
+        log += RunUntil(() => mod.workshopItem.publishedFileId != ModWorkshopItem.DefaultWorkshopID);
+        PublishedFileId_t blank = new PublishedFileId_t(mod.workshopItem.publishedFileId);
+        log += ModDataTests.Run(10);
+        Assert.Same(popup, EditorPopupManager.CurrentPopup);
+        Assert.Equal(EResult.k_EResultInvalidParam, GetField(popup, "m_lastPublishResult"));
+        Assert.Equal(ModWorkshopItem.DefaultWorkshopID, mod.workshopItem.publishedFileId);
+
+        // Published Mods, open on top, keeps the user's items listed.
+        PublishedModsPopup published = new PublishedModsPopup();
+        EditorPopupManager.AddPopup(published);
+        log += ModDataTests.Run(10);
+        Assert.Same(published, EditorPopupManager.CurrentPopup);
+        List<PublishedModEntry> entries = (List<PublishedModEntry>)GetField(published, "m_publishedModEntries");
+        Assert.Contains(entries, e => e.GetDetails().m_nPublishedFileId == listed);
+        Assert.DoesNotContain(entries, e => e.GetDetails().m_nPublishedFileId == blank);
+        Assert.True(!log.Contains("Exception"), log);
+    }
 }
