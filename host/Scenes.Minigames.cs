@@ -41,9 +41,13 @@ public static partial class Scenes
         controller.m_healthBarPrefab = new GameObject("HealthBar");
         controller.m_healthBarPrefab.transform.SetParent(controller.transform, false);
         controller.m_healthBarPrefab.SetActive(false);
-        // The mod's events and network objects go through the board controller (GameManager.Board);
-        // it is switched off, so no board game is played here.
-        new GameObject("GameBoardController").AddComponent<GameBoardController>().enabled = false;
+        // The mod's events and network objects go through the board controller (GameManager.Board):
+        // the board's when the minigame is played over a board, else this one, switched off, so no
+        // board game is played here.
+        if (GameManager.Board == null)
+        {
+            new GameObject("GameBoardController").AddComponent<GameBoardController>().enabled = false;
+        }
     }
 
     private static void BuildRiskyRubberbands()

@@ -4,14 +4,16 @@ using System.Collections.Generic;
 using System.IO;
 using ModSystem.Logic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using WELLAVIO.Net;
 
 /// <summary>
 /// Runs a board game: it finds the board's spaces, puts a piece for every player on the start space,
 /// places the goals, and plays the rounds (each player rolls, moves along the spaces and lands),
-/// applying the board's modifiers and persistent items, until the last round; then the player with
-/// the most trophies (then keys) wins. It also spawns mod prefabs with network IDs, runs mod
-/// triggers and relays them to the other machines, and writes and reads saved games.
+/// applying the board's modifiers and persistent items, with a minigame between two rounds, until
+/// the last round; then the player with the most trophies (then keys) wins. It also spawns mod
+/// prefabs with network IDs, runs mod triggers and relays them to the other machines, and writes
+/// and reads saved games.
 /// </summary>
 public class GameBoardController : NetBehaviour
 {
@@ -74,6 +76,8 @@ public class GameBoardController : NetBehaviour
     private int m_seed;
     private BoardPlayer m_winner;
     private GameSave m_gameSave;
+    private readonly List<GameObject> m_hiddenForMinigame = new List<GameObject>();
+    private UIController m_boardUI;
 
     /// <summary>
     /// The file the board writes its saved game to at the end of every round.
@@ -245,6 +249,10 @@ public class GameBoardController : NetBehaviour
         {
             m_currentTurn++;
             yield return PlayRound();
+            if (m_currentTurn < maxTurns)
+            {
+                yield return PlayMinigame();
+            }
             SaveTurnCheckpoint();
         }
         EndGame();
@@ -526,11 +534,85 @@ public class GameBoardController : NetBehaviour
     }
 
     /// <summary>
-    /// The players leave the board for a minigame.
+    /// Between two rounds the players play the minigame the game draws (built-in or mod). While its
+    /// results show, each player gets the gold and item of its placement; once they close, the
+    /// minigame's scene is unloaded and the players come back to the board.
+    /// </summary>
+    private IEnumerator PlayMinigame()
+    {
+        SetBoardState(GameBoardState.SelectingMinigame);
+        MinigameDefinition minigame = GameManager.GetPsuedoRandomMinigame();
+        if (minigame == null)
+        {
+            yield break;
+        }
+        MinigameResults lastResults = GameManager.LastMinigameResults;
+        PummelMod boardMod = WorkshopController.CurrentActiveMod;
+        EnterMinigame();
+        GameManager.StartMinigame(minigame);
+        // A minigame skipped on its load screen ends without results.
+        yield return new WaitUntil(() => GameManager.CurrentMinigameDef == null || GameManager.LastMinigameResults != lastResults);
+        if (GameManager.LastMinigameResults != lastResults)
+        {
+            SetBoardState(GameBoardState.ShowMinigameResults);
+            ApplyMinigameResults(GameManager.LastMinigameResults);
+            UpdateScoreUI();
+        }
+        yield return new WaitUntil(() => GameManager.CurrentMinigameDef == null);
+        if (SceneManager.GetActiveScene() != gameObject.scene)
+        {
+            yield return SceneManager.UnloadSceneAsync(SceneManager.GetActiveScene());
+        }
+        // A minigame mod made itself the active mod; the board's is again (the editor's is by default).
+        WorkshopController.SetCurrentActiveMod(EditorSystem.Instance != null && boardMod == EditorSystem.Instance.CurrentMod ? null : boardMod);
+        ReturnFromMinigame(minigame);
+    }
+
+    /// <summary>
+    /// Gives each player the gold and item of its placement; in teams each team's go to its first
+    /// member, who shares them with the team. GiveItem leaves out "no item" (255), which is past
+    /// the inventory.
+    /// </summary>
+    private static void ApplyMinigameResults(MinigameResults results)
+    {
+        if (GameManager.PlayingTeamMode)
+        {
+            for (int i = 0; i < results.teams.Count; i++)
+            {
+                BoardPlayer member = results.teams[i].GetTeamMembers()[0].BoardObject;
+                member.GiveGold(results.teamGold[i], true);
+                member.GiveItem(results.teamItemIDs[i]);
+                member.GiveItem(results.teamItemIDs[i + GameManager.GetActiveGameTeamCount()]);
+            }
+            return;
+        }
+        for (int i = 0; i < results.players.Count; i++)
+        {
+            results.players[i].BoardObject.GiveGold(results.gold[i], false);
+            results.players[i].BoardObject.GiveItem(results.itemIDs[i]);
+        }
+    }
+
+    /// <summary>
+    /// The players leave the board for a minigame: the board's objects (its scene's roots but this
+    /// controller's, and the players' pieces) are hidden until they come back.
     /// </summary>
     public void EnterMinigame()
     {
         SetBoardState(GameBoardState.Minigame);
+        m_boardUI = GameManager.UIController;
+        List<GameObject> boardObjects = new List<GameObject>(gameObject.scene.GetRootGameObjects());
+        boardObjects.Remove(gameObject);
+        boardObjects.AddRange(m_players.ConvertAll(p => p.gameObject));
+        m_hiddenForMinigame.Clear();
+        foreach (GameObject boardObject in boardObjects)
+        {
+            if (boardObject.activeSelf)
+            {
+                boardObject.SetActive(false);
+                m_hiddenForMinigame.Add(boardObject);
+            }
+        }
         foreach (BoardModifier modifier in m_modifiers)
         {
             modifier.OnBoardEnterMinigame();
@@ -538,10 +620,17 @@ public class GameBoardController : NetBehaviour
     }
 
     /// <summary>
-    /// The players come back from the minigame.
+    /// The players come back from the minigame: the board shows again and is the active scene, and
+    /// its UI the game's.
     /// </summary>
     public void ReturnFromMinigame(MinigameDefinition minigame)
     {
+        foreach (GameObject boardObject in m_hiddenForMinigame)
+        {
+            boardObject.SetActive(true);
+        }
+        SceneManager.SetActiveScene(gameObject.scene);
+        GameManager.UIController = m_boardUI;
         SetBoardState(GameBoardState.PlayTurns);
         foreach (BoardModifier modifier in m_modifiers)
         {

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using WELLAVIO.Utility;
 
 /// <summary>
@@ -327,16 +328,26 @@ public static partial class GameManager
         }
     }
 
+    /// <summary>
+    /// A minigame of a board game opens over the board, which stays loaded, and is the active scene
+    /// until the board unloads it.
+    /// </summary>
     private static void OpenMinigameScene()
     {
-        OpenScene(CurrentMinigameDef.isWorkshop ? WorkshopMinigameSceneName : CurrentMinigameDef.sceneName);
+        string sceneName = CurrentMinigameDef.isWorkshop ? WorkshopMinigameSceneName : CurrentMinigameDef.sceneName;
+        if (Board == null || Board.BoardState != GameBoardState.Minigame)
+        {
+            OpenScene(sceneName);
+            return;
+        }
+        SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive).completed += op => SceneManager.SetActiveScene(SceneManager.GetSceneByName(sceneName));
     }
 
     /// <summary>
     /// Called by a minigame's controller when its scene has loaded. A minigame opened without a
     /// definition (the editor's play-test) plays the active minigame mod's, and one started
     /// without players gets the test players (made anew with the present test settings for each
-    /// play-test).
+    /// play-test; a minigame played over a board keeps the board's).
     /// </summary>
     public static void OnMinigameLoaded(MinigameController minigame)
     {
@@ -345,7 +356,7 @@ public static partial class GameManager
         {
             CurrentMinigameDef = minigameMod.GetMinigameDefinition();
         }
-        if (s_players.Count == 0 || s_playingWithTestPlayers)
+        if (s_players.Count == 0 || (s_playingWithTestPlayers && Board == null))
         {
             AddTestPlayers();
         }

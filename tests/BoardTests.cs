@@ -45,6 +45,19 @@ public class BoardTests
     }
 
     /// <summary>
+    /// Runs frames until the board is in the state (or the frames run out) and returns the log.
+    /// </summary>
+    private static string RunUntilBoardState(GameBoardState state)
+    {
+        string log = "";
+        for (int i = 0; i < 3000 && (GameManager.Board == null || GameManager.Board.BoardState != state); i++)
+        {
+            log += ModDataTests.Run(1);
+        }
+        return log;
+    }
+
+    /// <summary>
     /// Makes a board mod in the editor: a ring of spaces from the start space, linked forward.
     /// </summary>
     internal static List<ModBoardSpace> CreateBoardMod(string name, params BoardNodeType[] types)
@@ -293,6 +306,45 @@ public class BoardTests
         Assert.False(victim.IsDead);
         Assert.Equal(victim.maxHealth, victim.ServerHealth);
         Assert.Same(Space(7), victim.CurrentNode);
+    }
+
+    [Fact]
+    public void AMinigameIsPlayedBetweenRoundsOverTheHiddenBoardAndItsGoldGoesToTheBoardPlayers()
+    {
+        StartTests.Start(Scenes.FirstScene, 600);
+        AddAIPlayers(3);
+        GameManager.rand = new System.Random(1);
+        GameManager.OpenScene("PirateMap_Scene");
+        string log = ModDataTests.Run(2);
+        GameBoardController board = GameManager.Board;
+        // Double time on the board, normal time in minigames.
+        board.gameObject.AddComponent<Modifier_BoardDoubleTime>();
+        log += RunUntilBoardState(GameBoardState.Minigame);
+        Assert.Equal(1, board.CurrentTurn);
+        MinigameDefinition minigame = GameManager.CurrentMinigameDef;
+        Dictionary<BoardPlayer, int> gold = board.Players.ToDictionary(p => p, p => p.Gold);
+
+        log += RunUntilBoardState(GameBoardState.ShowMinigameResults);
+        Assert.Equal(minigame.isWorkshop ? GameManager.WorkshopMinigameSceneName : minigame.sceneName, SceneManager.GetActiveScene().name);
+        Assert.Null(GameObject.Find("BoardCamera"));
+        Assert.Equal(1f, Time.timeScale);
+        MinigameResults results = GameManager.LastMinigameResults;
+        Assert.Equal(3, results.players.Count);
+        for (int i = 0; i < results.players.Count; i++)
+        {
+            BoardPlayer player = results.players[i].BoardObject;
+            Assert.Equal(gold[player] + results.gold[i], player.Gold);
+        }
+
+        log += RunUntilBoardState(GameBoardState.PlayTurns);
+        Assert.Same(board, GameManager.Board);
+        Assert.Equal("PirateMap_Scene", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, SceneManager.sceneCount);
+        Assert.NotNull(GameObject.Find("BoardCamera"));
+        Assert.Equal(2f, Time.timeScale);
+        log += RunUntilGameOver();
+        Assert.Equal(GameBoardState.EndingGame, board.BoardState);
+        AssertNoExceptions(log);
     }
 
     [Fact]
