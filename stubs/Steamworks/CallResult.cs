@@ -12,10 +12,10 @@ namespace Steamworks
     {
         public delegate void APIDispatchDelegate(T param, bool bIOFailure);
 
-        private APIDispatchDelegate m_Func;
-        private SteamAPICall_t m_hAPICall = SteamAPICall_t.Invalid;
+        private APIDispatchDelegate handler;
+        private SteamAPICall_t awaited = SteamAPICall_t.Invalid;
 
-        public SteamAPICall_t Handle => m_hAPICall;
+        public SteamAPICall_t Handle => awaited;
 
         public static CallResult<T> Create(APIDispatchDelegate func = null)
         {
@@ -24,39 +24,25 @@ namespace Steamworks
 
         public CallResult(APIDispatchDelegate func = null)
         {
-            m_Func = func;
+            handler = func;
         }
 
         /// <summary>Waits for the given call; a previous call still pending is forgotten.</summary>
         public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
         {
-            if (func != null)
-                m_Func = func;
-
-            if (m_Func == null)
-                throw new Exception("CallResult function was null, you must either set it in the CallResult Constructor or via Set()");
-
-            if (m_hAPICall != SteamAPICall_t.Invalid)
-                CallbackDispatcher.Unregister(m_hAPICall, this);
-
-            m_hAPICall = hAPICall;
-
-            if (hAPICall != SteamAPICall_t.Invalid)
-                CallbackDispatcher.Register(hAPICall, this);
+            handler = func ?? handler ?? throw new Exception("This CallResult has nothing to call back: pass a handler to Create or to Set.");
+            Cancel();
+            awaited = hAPICall;
+            if (IsActive())
+                CallbackDispatcher.Register(awaited, this);
         }
 
-        public bool IsActive()
-        {
-            return m_hAPICall != SteamAPICall_t.Invalid;
-        }
+        public bool IsActive() => !awaited.Equals(SteamAPICall_t.Invalid);
 
         public void Cancel()
         {
-            if (IsActive())
-            {
-                CallbackDispatcher.Unregister(m_hAPICall, this);
-                m_hAPICall = SteamAPICall_t.Invalid;
-            }
+            CallbackDispatcher.Unregister(awaited, this);
+            awaited = SteamAPICall_t.Invalid;
         }
 
         public void Dispose()
@@ -66,12 +52,12 @@ namespace Steamworks
 
         internal override void Dispatch(SteamAPICall_t call, object result)
         {
-            if (call != m_hAPICall)
+            if (!call.Equals(awaited))
                 return;
 
-            m_hAPICall = SteamAPICall_t.Invalid;
+            awaited = SteamAPICall_t.Invalid;
             if (result is T answer)
-                m_Func?.Invoke(answer, false);
+                handler?.Invoke(answer, false);
         }
     }
 }

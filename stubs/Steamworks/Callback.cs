@@ -14,8 +14,8 @@ namespace Steamworks
     {
         public delegate void DispatchDelegate(T param);
 
-        private DispatchDelegate m_Func;
-        private bool m_bIsRegistered;
+        private DispatchDelegate listener;
+        private bool listening;
 
         public static Callback<T> Create(DispatchDelegate func)
         {
@@ -29,24 +29,17 @@ namespace Steamworks
 
         public void Register(DispatchDelegate func)
         {
-            if (func == null)
-                throw new Exception("Callback function must not be null.");
-
-            m_Func = func;
-            if (!m_bIsRegistered)
-            {
+            listener = func ?? throw new Exception("A Callback needs a method to call; none was given.");
+            if (!listening)
                 CallbackDispatcher.Register(this);
-                m_bIsRegistered = true;
-            }
+            listening = true;
         }
 
         public void Unregister()
         {
-            if (m_bIsRegistered)
-            {
+            if (listening)
                 CallbackDispatcher.Unregister(this);
-                m_bIsRegistered = false;
-            }
+            listening = false;
         }
 
         public void Dispose()
@@ -59,7 +52,7 @@ namespace Steamworks
         internal override void Dispatch(object param)
         {
             if (param is T value)
-                m_Func?.Invoke(value);
+                listener?.Invoke(value);
         }
     }
 }

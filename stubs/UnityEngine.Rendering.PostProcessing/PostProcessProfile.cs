@@ -13,16 +13,13 @@ namespace UnityEngine.Rendering.PostProcessing
             return (T)AddSettings(typeof(T));
         }
 
+        // A profile holds at most one effect of each type; the new one keeps its fields' defaults.
         public PostProcessEffectSettings AddSettings(Type type)
         {
             if (HasSettings(type))
-                throw new InvalidOperationException("Effect already exists in the stack");
-            PostProcessEffectSettings effect = (PostProcessEffectSettings)ScriptableObject.CreateInstance(type);
-            effect.hideFlags = HideFlags.HideInHierarchy | HideFlags.HideInInspector;
-            effect.name = type.Name;
-            effect.enabled.value = true;
-            settings.Add(effect);
-            return effect;
+                throw new InvalidOperationException("The profile has a " + type.Name + " already; remove it before adding another.");
+            settings.Add((PostProcessEffectSettings)CreateInstance(type));
+            return settings[settings.Count - 1];
         }
 
         public void RemoveSettings<T>() where T : PostProcessEffectSettings
@@ -34,7 +31,7 @@ namespace UnityEngine.Rendering.PostProcessing
         {
             int index = settings.FindIndex(s => s != null && s.GetType() == type);
             if (index < 0)
-                throw new InvalidOperationException("Effect doesn't exist in the profile");
+                throw new InvalidOperationException("The profile has no " + type.Name + " to remove.");
             settings.RemoveAt(index);
         }
 

@@ -94,7 +94,7 @@ namespace UnityEngine
         public Transform GetChild(int index)
         {
             if (index < 0 || index >= m_children.Count)
-                throw new UnityException("Transform child out of bounds");
+                throw new UnityException(name + " has " + m_children.Count + " children; there is none at index " + index + ".");
             return m_children[index];
         }
 
@@ -185,33 +185,12 @@ namespace UnityEngine
                 SetSiblingIndex(m_parent.m_children.Count - 1);
         }
 
+        // Walks the children by index as they stand at each step, so a child moved away during the
+        // walk shifts the ones after it down by one.
         public IEnumerator GetEnumerator()
         {
-            return new Enumerator(this);
-        }
-
-        private sealed class Enumerator : IEnumerator
-        {
-            private readonly Transform m_outer;
-            private int m_currentIndex = -1;
-
-            internal Enumerator(Transform outer)
-            {
-                m_outer = outer;
-            }
-
-            public object Current { get { return m_outer.GetChild(m_currentIndex); } }
-
-            public bool MoveNext()
-            {
-                int count = m_outer.childCount;
-                return ++m_currentIndex < count;
-            }
-
-            public void Reset()
-            {
-                m_currentIndex = -1;
-            }
+            for (int i = 0; i < m_children.Count; i++)
+                yield return m_children[i];
         }
 
         // Swaps a GameObject's plain Transform for a subclass (RectTransform), keeping its place and values.
@@ -444,12 +423,11 @@ namespace UnityEngine
             Translate(translation, Space.Self);
         }
 
+        // In Space.Self the translation is along the object's own axes.
         public void Translate(Vector3 translation, Space relativeTo)
         {
-            if (relativeTo == Space.World)
-                position += translation;
-            else
-                position += TransformDirection(translation);
+            Vector3 step = relativeTo == Space.Self ? rotation * translation : translation;
+            position += step;
         }
 
         public void Translate(float x, float y, float z)
@@ -462,12 +440,11 @@ namespace UnityEngine
             Translate(new Vector3(x, y, z), relativeTo);
         }
 
+        // Along relativeTo's axes; along the world's when it is null.
         public void Translate(Vector3 translation, Transform relativeTo)
         {
-            if (relativeTo != null)
-                position += relativeTo.TransformDirection(translation);
-            else
-                position += translation;
+            Quaternion axes = relativeTo == null ? Quaternion.identity : relativeTo.rotation;
+            position += axes * translation;
         }
 
         public void Translate(float x, float y, float z, Transform relativeTo)
@@ -480,13 +457,15 @@ namespace UnityEngine
             Rotate(eulers, Space.Self);
         }
 
+        // In Space.Self the turn is about the object's own axes (applied after its rotation), in
+        // Space.World about the world's axes (applied before it).
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
-            Quaternion eulerRot = Quaternion.Euler(eulers.x, eulers.y, eulers.z);
-            if (relativeTo == Space.Self)
-                localRotation = m_localRotation * eulerRot;
+            Quaternion turn = Quaternion.Euler(eulers);
+            if (relativeTo == Space.World)
+                rotation = turn * rotation;
             else
-                rotation = rotation * (Quaternion.Inverse(rotation) * eulerRot * rotation);
+                localRotation = m_localRotation * turn;
         }
 
         public void Rotate(float xAngle, float yAngle, float zAngle)
@@ -514,10 +493,9 @@ namespace UnityEngine
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            Vector3 pos = position;
-            position = point + q * (pos - point);
-            rotation = q * rotation;
+            Quaternion turn = Quaternion.AngleAxis(angle, axis);
+            position = point + turn * (position - point);
+            rotation = turn * rotation;
         }
 
         public void LookAt(Transform target)

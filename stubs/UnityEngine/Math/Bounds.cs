@@ -24,31 +24,23 @@ namespace UnityEngine
 
         public void SetMinMax(Vector3 min, Vector3 max)
         {
-            extents = (max - min) * 0.5f;
-            center = min + extents;
+            m_Center = (min + max) * 0.5f;
+            m_Extents = max - m_Center;
         }
 
-        public void Encapsulate(Vector3 point)
-        {
-            SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-        }
+        // Grows the box just enough to hold the point.
+        public void Encapsulate(Vector3 point) { Encapsulate(new Bounds(point, Vector3.zero)); }
 
+        // Grows the box just enough to hold the other box.
         public void Encapsulate(Bounds bounds)
         {
-            Encapsulate(bounds.center - bounds.extents);
-            Encapsulate(bounds.center + bounds.extents);
+            SetMinMax(Vector3.Min(min, bounds.min), Vector3.Max(max, bounds.max));
         }
 
-        public void Expand(float amount)
-        {
-            amount *= 0.5f;
-            extents += new Vector3(amount, amount, amount);
-        }
+        // amount is added to the size, half of it on each side.
+        public void Expand(float amount) { Expand(new Vector3(amount, amount, amount)); }
 
-        public void Expand(Vector3 amount)
-        {
-            extents += amount * 0.5f;
-        }
+        public void Expand(Vector3 amount) { size += amount; }
 
         public bool Intersects(Bounds bounds)
         {
@@ -123,7 +115,7 @@ namespace UnityEngine
 
         public override bool Equals(object other) { return other is Bounds b && Equals(b); }
         public bool Equals(Bounds other) { return center.Equals(other.center) && extents.Equals(other.extents); }
-        public override int GetHashCode() { return center.GetHashCode() ^ (extents.GetHashCode() << 2); }
+        public override int GetHashCode() { return HashCode.Combine(m_Center, m_Extents); }
 
         public override string ToString() { return ToString(null, null); }
         public string ToString(string format) { return ToString(format, null); }

@@ -8,8 +8,8 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
         public const float NegativeInfinity = float.NegativeInfinity;
-        public const float Deg2Rad = PI * 2f / 360f;
-        public const float Rad2Deg = 1f / Deg2Rad;
+        public const float Deg2Rad = PI / 180f;
+        public const float Rad2Deg = 180f / PI;
         public static readonly float Epsilon = float.Epsilon;
 
         public static float Sin(float f) { return (float)Math.Sin(f); }
@@ -38,85 +38,60 @@ namespace UnityEngine
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static float Min(params float[] values)
         {
-            if (values.Length == 0) return 0f;
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-            return m;
+            float least = values.Length > 0 ? values[0] : 0f;
+            foreach (float v in values) least = Min(least, v);
+            return least;
         }
         public static int Min(int a, int b) { return a < b ? a : b; }
         public static int Min(params int[] values)
         {
-            if (values.Length == 0) return 0;
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-            return m;
+            int least = values.Length > 0 ? values[0] : 0;
+            foreach (int v in values) least = Min(least, v);
+            return least;
         }
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static float Max(params float[] values)
         {
-            if (values.Length == 0) return 0f;
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-            return m;
+            float most = values.Length > 0 ? values[0] : 0f;
+            foreach (float v in values) most = Max(most, v);
+            return most;
         }
         public static int Max(int a, int b) { return a > b ? a : b; }
         public static int Max(params int[] values)
         {
-            if (values.Length == 0) return 0;
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-            return m;
+            int most = values.Length > 0 ? values[0] : 0;
+            foreach (int v in values) most = Max(most, v);
+            return most;
         }
 
-        public static float Clamp(float value, float min, float max)
-        {
-            if (value < min) value = min;
-            else if (value > max) value = max;
-            return value;
-        }
-        public static int Clamp(int value, int min, int max)
-        {
-            if (value < min) value = min;
-            else if (value > max) value = max;
-            return value;
-        }
-        public static float Clamp01(float value)
-        {
-            if (value < 0f) return 0f;
-            if (value > 1f) return 1f;
-            return value;
-        }
+        public static float Clamp(float value, float min, float max) { return value < min ? min : (value > max ? max : value); }
+        public static int Clamp(int value, int min, int max) { return value < min ? min : (value > max ? max : value); }
+        public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+        public static float Lerp(float a, float b, float t) { return LerpUnclamped(a, b, Clamp01(t)); }
         public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
-        public static float LerpAngle(float a, float b, float t)
-        {
-            float delta = Repeat(b - a, 360f);
-            if (delta > 180f) delta -= 360f;
-            return a + delta * Clamp01(t);
-        }
+        // Goes the short way round from angle a to angle b.
+        public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
         public static float InverseLerp(float a, float b, float value)
         {
-            if (a != b) return Clamp01((value - a) / (b - a));
-            return 0f;
+            return a == b ? 0f : Clamp01((value - a) / (b - a));
         }
         public static float MoveTowards(float current, float target, float maxDelta)
         {
-            if (Abs(target - current) <= maxDelta) return target;
-            return current + Sign(target - current) * maxDelta;
+            float gap = target - current;
+            return Abs(gap) > maxDelta ? current + (gap < 0f ? -maxDelta : maxDelta) : target;
         }
+        // Turns by at most maxDelta degrees, the short way round; lands on target once it is near enough.
         public static float MoveTowardsAngle(float current, float target, float maxDelta)
         {
-            float deltaAngle = DeltaAngle(current, target);
-            if (-maxDelta < deltaAngle && deltaAngle < maxDelta) return target;
-            target = current + deltaAngle;
-            return MoveTowards(current, target, maxDelta);
+            float turn = DeltaAngle(current, target);
+            if (Abs(turn) < maxDelta) return target;
+            return current + (turn < 0f ? -maxDelta : maxDelta);
         }
         public static float SmoothStep(float from, float to, float t)
         {
             t = Clamp01(t);
-            t = -2f * t * t * t + 3f * t * t;
-            return to * t + from * (1f - t);
+            return LerpUnclamped(from, to, t * t * (3f - 2f * t));
         }
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
         {
@@ -126,50 +101,56 @@ namespace UnityEngine
         {
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         }
+        // A critically damped spring (stiffness k^2, damping 2k with k = 2 / smoothTime) pulls the value
+        // toward the target. Each frame is one implicit Euler step, which stays stable for any deltaTime.
+        // The spring pulls from at most maxSpeed * smoothTime away, which caps the speed near maxSpeed.
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
-            smoothTime = Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float change = current - target;
-            float originalTo = target;
-            float maxChange = maxSpeed * smoothTime;
-            change = Clamp(change, -maxChange, maxChange);
-            target = current - change;
-            float temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            float output = target + (change + temp) * exp;
-            if (originalTo - current > 0f == output > originalTo)
+            float settle = Max(smoothTime, 0.0001f);
+            float k = 2f / settle;
+            float reach = maxSpeed * settle;
+            float pull = Clamp(target - current, -reach, reach);
+            float brake = 1f + k * deltaTime;
+            currentVelocity = (currentVelocity + deltaTime * k * k * pull) / (brake * brake);
+            float next = current + currentVelocity * deltaTime;
+            if ((target - current) * (target - next) < 0f)
             {
-                output = originalTo;
-                currentVelocity = (output - originalTo) / deltaTime;
+                // stepped past the target: stop on it
+                currentVelocity = 0f;
+                return target;
             }
-            return output;
+            return next;
         }
         public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
         {
-            target = current + DeltaAngle(current, target);
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime);
+            return SmoothDamp(current, current + DeltaAngle(current, target), ref currentVelocity, smoothTime);
         }
+        // The signed turn from current to target, in (-180, 180].
         public static float DeltaAngle(float current, float target)
         {
-            float delta = Repeat(target - current, 360f);
-            if (delta > 180f) delta -= 360f;
-            return delta;
+            float turn = (target - current) % 360f;
+            if (turn > 180f) return turn - 360f;
+            if (turn <= -180f) return turn + 360f;
+            return turn;
         }
+        // t wrapped into [0, length).
         public static float Repeat(float t, float length)
         {
-            return Clamp(t - Floor(t / length) * length, 0f, length);
+            float rest = t % length;
+            return rest < 0f ? rest + length : rest;
         }
+        // t bounced back and forth between 0 and length.
         public static float PingPong(float t, float length)
         {
-            t = Repeat(t, length * 2f);
-            return length - Abs(t - length);
+            float along = Repeat(t, 2f * length);
+            return along <= length ? along : 2f * length - along;
         }
+        // Equal up to a relative error of one millionth (values at or next to zero compare absolutely).
         public static bool Approximately(float a, float b)
         {
-            return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
+            float gap = Abs(a - b);
+            float scale = Max(Abs(a), Abs(b));
+            return gap < scale * 1E-06f || gap < 1E-44f;
         }
         public static bool IsPowerOfTwo(int value) { return value > 0 && (value & (value - 1)) == 0; }
         public static int NextPowerOfTwo(int value)

@@ -63,7 +63,7 @@ namespace UnityEngine
                     case 13: return m13;
                     case 14: return m23;
                     case 15: return m33;
-                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
+                    default: throw new IndexOutOfRangeException("A Matrix4x4 has elements 0 to 15 only, not " + index + ".");
                 }
             }
             set
@@ -86,7 +86,7 @@ namespace UnityEngine
                     case 13: m13 = value; break;
                     case 14: m23 = value; break;
                     case 15: m33 = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
+                    default: throw new IndexOutOfRangeException("A Matrix4x4 has elements 0 to 15 only, not " + index + ".");
                 }
             }
         }
@@ -131,52 +131,42 @@ namespace UnityEngine
             return res;
         }
 
+        // The columns weighted by the vector's components.
         public static Vector4 operator *(Matrix4x4 lhs, Vector4 vector)
         {
-            Vector4 res;
-            res.x = lhs.m00 * vector.x + lhs.m01 * vector.y + lhs.m02 * vector.z + lhs.m03 * vector.w;
-            res.y = lhs.m10 * vector.x + lhs.m11 * vector.y + lhs.m12 * vector.z + lhs.m13 * vector.w;
-            res.z = lhs.m20 * vector.x + lhs.m21 * vector.y + lhs.m22 * vector.z + lhs.m23 * vector.w;
-            res.w = lhs.m30 * vector.x + lhs.m31 * vector.y + lhs.m32 * vector.z + lhs.m33 * vector.w;
-            return res;
+            Vector4 sum = Vector4.zero;
+            for (int c = 0; c < 4; c++)
+                sum += lhs.GetColumn(c) * vector[c];
+            return sum;
         }
 
+        // Equal when every column is equal within Vector4's tolerance.
         public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
         {
-            return lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1)
-                && lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
+            for (int c = 0; c < 4; c++)
+                if (lhs.GetColumn(c) != rhs.GetColumn(c)) return false;
+            return true;
         }
 
         public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) { return !(lhs == rhs); }
 
+        // The point taken as (x, y, z, 1), the result divided by its w (for projections).
         public Vector3 MultiplyPoint(Vector3 point)
         {
-            Vector3 res;
-            res.x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-            res.y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-            res.z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-            float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-            w = 1f / w;
-            res.x *= w; res.y *= w; res.z *= w;
-            return res;
+            Vector4 h = this * new Vector4(point.x, point.y, point.z, 1f);
+            return new Vector3(h.x, h.y, h.z) / h.w;
         }
 
+        // The point taken as (x, y, z, 1) through the upper three rows only (no projection).
         public Vector3 MultiplyPoint3x4(Vector3 point)
         {
-            Vector3 res;
-            res.x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-            res.y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-            res.z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-            return res;
+            return MultiplyVector(point) + (Vector3)GetColumn(3);
         }
 
+        // The vector taken as (x, y, z, 0): rotated and scaled, not moved.
         public Vector3 MultiplyVector(Vector3 vector)
         {
-            Vector3 res;
-            res.x = m00 * vector.x + m01 * vector.y + m02 * vector.z;
-            res.y = m10 * vector.x + m11 * vector.y + m12 * vector.z;
-            res.z = m20 * vector.x + m21 * vector.y + m22 * vector.z;
-            return res;
+            return this * new Vector4(vector.x, vector.y, vector.z, 0f);
         }
 
         public Matrix4x4 transpose { get { return Transpose(this); } }
@@ -192,60 +182,68 @@ namespace UnityEngine
 
         public Matrix4x4 inverse { get { return Inverse(this); } }
 
+        // Gauss-Jordan elimination with row pivoting; a singular matrix gives the zero matrix.
         public static Matrix4x4 Inverse(Matrix4x4 m)
         {
-            float a00 = m.m00, a01 = m.m01, a02 = m.m02, a03 = m.m03;
-            float a10 = m.m10, a11 = m.m11, a12 = m.m12, a13 = m.m13;
-            float a20 = m.m20, a21 = m.m21, a22 = m.m22, a23 = m.m23;
-            float a30 = m.m30, a31 = m.m31, a32 = m.m32, a33 = m.m33;
-
-            float b00 = a00 * a11 - a01 * a10;
-            float b01 = a00 * a12 - a02 * a10;
-            float b02 = a00 * a13 - a03 * a10;
-            float b03 = a01 * a12 - a02 * a11;
-            float b04 = a01 * a13 - a03 * a11;
-            float b05 = a02 * a13 - a03 * a12;
-            float b06 = a20 * a31 - a21 * a30;
-            float b07 = a20 * a32 - a22 * a30;
-            float b08 = a20 * a33 - a23 * a30;
-            float b09 = a21 * a32 - a22 * a31;
-            float b10 = a21 * a33 - a23 * a31;
-            float b11 = a22 * a33 - a23 * a32;
-
-            float det = b00 * b11 - b01 * b10 + b02 * b09 + b03 * b08 - b04 * b07 + b05 * b06;
-            if (Math.Abs(det) < 1E-30f) return zero;
-            float inv = 1f / det;
-
-            Matrix4x4 r = new Matrix4x4();
-            r.m00 = (a11 * b11 - a12 * b10 + a13 * b09) * inv;
-            r.m01 = (-a01 * b11 + a02 * b10 - a03 * b09) * inv;
-            r.m02 = (a31 * b05 - a32 * b04 + a33 * b03) * inv;
-            r.m03 = (-a21 * b05 + a22 * b04 - a23 * b03) * inv;
-            r.m10 = (-a10 * b11 + a12 * b08 - a13 * b07) * inv;
-            r.m11 = (a00 * b11 - a02 * b08 + a03 * b07) * inv;
-            r.m12 = (-a30 * b05 + a32 * b02 - a33 * b01) * inv;
-            r.m13 = (a20 * b05 - a22 * b02 + a23 * b01) * inv;
-            r.m20 = (a10 * b10 - a11 * b08 + a13 * b06) * inv;
-            r.m21 = (-a00 * b10 + a01 * b08 - a03 * b06) * inv;
-            r.m22 = (a30 * b04 - a31 * b02 + a33 * b00) * inv;
-            r.m23 = (-a20 * b04 + a21 * b02 - a23 * b00) * inv;
-            r.m30 = (-a10 * b09 + a11 * b07 - a12 * b06) * inv;
-            r.m31 = (a00 * b09 - a01 * b07 + a02 * b06) * inv;
-            r.m32 = (-a30 * b03 + a31 * b01 - a32 * b00) * inv;
-            r.m33 = (a20 * b03 - a21 * b01 + a22 * b00) * inv;
-            return r;
+            Matrix4x4 result;
+            return Eliminate(m, out result) == 0f ? zero : result;
         }
 
         public float determinant
         {
             get
             {
-                float b00 = m00 * m11 - m01 * m10, b01 = m00 * m12 - m02 * m10, b02 = m00 * m13 - m03 * m10;
-                float b03 = m01 * m12 - m02 * m11, b04 = m01 * m13 - m03 * m11, b05 = m02 * m13 - m03 * m12;
-                float b06 = m20 * m31 - m21 * m30, b07 = m20 * m32 - m22 * m30, b08 = m20 * m33 - m23 * m30;
-                float b09 = m21 * m32 - m22 * m31, b10 = m21 * m33 - m23 * m31, b11 = m22 * m33 - m23 * m32;
-                return b00 * b11 - b01 * b10 + b02 * b09 + b03 * b08 - b04 * b07 + b05 * b06;
+                Matrix4x4 unused;
+                return Eliminate(this, out unused);
             }
+        }
+
+        // Reduces a copy of m to the identity while applying the same row steps to the identity,
+        // which turns it into the inverse; the product of the pivots (with the swaps' signs) is the
+        // determinant.
+        private static float Eliminate(Matrix4x4 m, out Matrix4x4 inverse)
+        {
+            double[,] a = new double[4, 8];
+            for (int r = 0; r < 4; r++)
+            {
+                for (int c = 0; c < 4; c++)
+                    a[r, c] = m[r, c];
+                a[r, 4 + r] = 1.0;
+            }
+            double det = 1.0;
+            inverse = zero;
+            for (int col = 0; col < 4; col++)
+            {
+                int pivot = col;
+                for (int r = col + 1; r < 4; r++)
+                    if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col])) pivot = r;
+                if (a[pivot, col] == 0.0) return 0f;
+                if (pivot != col)
+                {
+                    det = -det;
+                    for (int c = 0; c < 8; c++)
+                    {
+                        double t = a[col, c];
+                        a[col, c] = a[pivot, c];
+                        a[pivot, c] = t;
+                    }
+                }
+                double lead = a[col, col];
+                det *= lead;
+                for (int c = 0; c < 8; c++)
+                    a[col, c] /= lead;
+                for (int r = 0; r < 4; r++)
+                {
+                    double factor = a[r, col];
+                    if (r == col || factor == 0.0) continue;
+                    for (int c = 0; c < 8; c++)
+                        a[r, c] -= factor * a[col, c];
+                }
+            }
+            for (int r = 0; r < 4; r++)
+                for (int c = 0; c < 4; c++)
+                    inverse[r, c] = (float)a[r, 4 + c];
+            return (float)det;
         }
 
         public static Matrix4x4 Translate(Vector3 vector)
@@ -262,18 +260,10 @@ namespace UnityEngine
             return m;
         }
 
+        // The columns are where the rotation takes the three axes.
         public static Matrix4x4 Rotate(Quaternion q)
         {
-            float x = q.x * 2f, y = q.y * 2f, z = q.z * 2f;
-            float xx = q.x * x, yy = q.y * y, zz = q.z * z;
-            float xy = q.x * y, xz = q.x * z, yz = q.y * z;
-            float wx = q.w * x, wy = q.w * y, wz = q.w * z;
-            Matrix4x4 m;
-            m.m00 = 1f - (yy + zz); m.m10 = xy + wz; m.m20 = xz - wy; m.m30 = 0f;
-            m.m01 = xy - wz; m.m11 = 1f - (xx + zz); m.m21 = yz + wx; m.m31 = 0f;
-            m.m02 = xz + wy; m.m12 = yz - wx; m.m22 = 1f - (xx + yy); m.m32 = 0f;
-            m.m03 = 0f; m.m13 = 0f; m.m23 = 0f; m.m33 = 1f;
-            return m;
+            return new Matrix4x4(q * Vector3.right, q * Vector3.up, q * Vector3.forward, new Vector4(0f, 0f, 0f, 1f));
         }
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -358,7 +348,7 @@ namespace UnityEngine
 
         public override int GetHashCode()
         {
-            return GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
+            return HashCode.Combine(GetColumn(0), GetColumn(1), GetColumn(2), GetColumn(3));
         }
 
         public override string ToString() { return ToString(null, null); }

@@ -6,79 +6,59 @@ namespace UnityEngine
 {
     public partial struct Plane : IFormattable
     {
-        private Vector3 m_Normal;
-        private float m_Distance;
-
-        public Plane(Vector3 inNormal, Vector3 inPoint)
-        {
-            m_Normal = Vector3.Normalize(inNormal);
-            m_Distance = -Vector3.Dot(m_Normal, inPoint);
-        }
+        // The plane holds the points p with Dot(unitNormal, p) + offset == 0; offset is the signed
+        // distance from the plane to the world origin, measured along the normal.
+        private Vector3 unitNormal;
+        private float offset;
 
         public Plane(Vector3 inNormal, float d)
         {
-            m_Normal = Vector3.Normalize(inNormal);
-            m_Distance = d;
+            unitNormal = inNormal.normalized;
+            offset = d;
         }
 
-        public Plane(Vector3 a, Vector3 b, Vector3 c)
+        public Plane(Vector3 inNormal, Vector3 inPoint) : this(inNormal, 0f)
         {
-            m_Normal = Vector3.Normalize(Vector3.Cross(b - a, c - a));
-            m_Distance = -Vector3.Dot(m_Normal, a);
+            offset = -Vector3.Dot(unitNormal, inPoint);
         }
 
-        public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-        public float distance { get { return m_Distance; } set { m_Distance = value; } }
+        // Seen from the normal's side, a, b and c run clockwise.
+        public Plane(Vector3 a, Vector3 b, Vector3 c) : this(Vector3.Cross(b - a, c - a), a) { }
 
-        public Plane flipped { get { return new Plane(-m_Normal, -m_Distance); } }
+        public Vector3 normal { get { return unitNormal; } set { unitNormal = value; } }
+        public float distance { get { return offset; } set { offset = value; } }
 
-        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
-        {
-            m_Normal = Vector3.Normalize(inNormal);
-            m_Distance = -Vector3.Dot(m_Normal, inPoint);
-        }
+        public Plane flipped { get { return new Plane(-unitNormal, -offset); } }
 
-        public void Set3Points(Vector3 a, Vector3 b, Vector3 c)
-        {
-            m_Normal = Vector3.Normalize(Vector3.Cross(b - a, c - a));
-            m_Distance = -Vector3.Dot(m_Normal, a);
-        }
+        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint) { this = new Plane(inNormal, inPoint); }
 
-        public void Flip()
-        {
-            m_Normal = -m_Normal;
-            m_Distance = -m_Distance;
-        }
+        public void Set3Points(Vector3 a, Vector3 b, Vector3 c) { this = new Plane(a, b, c); }
 
-        public void Translate(Vector3 translation) { m_Distance += Vector3.Dot(m_Normal, translation); }
+        public void Flip() { this = flipped; }
 
-        public Vector3 ClosestPointOnPlane(Vector3 point)
-        {
-            float pointToPlaneDistance = Vector3.Dot(m_Normal, point) + m_Distance;
-            return point - m_Normal * pointToPlaneDistance;
-        }
+        // Every point of the plane moves by the translation.
+        public void Translate(Vector3 translation) { offset -= Vector3.Dot(unitNormal, translation); }
 
-        public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance; }
+        public Vector3 ClosestPointOnPlane(Vector3 point) { return point - unitNormal * GetDistanceToPoint(point); }
 
-        public bool GetSide(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance > 0f; }
+        // Signed: positive on the side the normal points to.
+        public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(unitNormal, point) + offset; }
 
-        public bool SameSide(Vector3 inPt0, Vector3 inPt1)
-        {
-            float d0 = GetDistanceToPoint(inPt0);
-            float d1 = GetDistanceToPoint(inPt1);
-            return (d0 > 0f && d1 > 0f) || (d0 <= 0f && d1 <= 0f);
-        }
+        public bool GetSide(Vector3 point) { return GetDistanceToPoint(point) > 0f; }
 
+        public bool SameSide(Vector3 inPt0, Vector3 inPt1) { return GetSide(inPt0) == GetSide(inPt1); }
+
+        // How far along the ray it meets the plane; false when the ray runs parallel to the plane or
+        // meets it behind its origin (enter is then negative).
         public bool Raycast(Ray ray, out float enter)
         {
-            float vdot = Vector3.Dot(ray.direction, m_Normal);
-            float ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
-            if (Mathf.Approximately(vdot, 0f))
+            float closing = Vector3.Dot(unitNormal, ray.direction);
+            if (Mathf.Approximately(closing, 0f))
             {
                 enter = 0f;
                 return false;
             }
-            enter = ndot / vdot;
+            enter = -GetDistanceToPoint(ray.origin) / closing;
             return enter > 0f;
         }
 
@@ -88,7 +68,7 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(format)) format = "F2";
             if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-            return string.Format("(normal:{0}, distance:{1})", m_Normal.ToString(format, formatProvider), m_Distance.ToString(format, formatProvider));
+            return string.Format("(normal:{0}, distance:{1})", unitNormal.ToString(format, formatProvider), offset.ToString(format, formatProvider));
         }
     }
 }

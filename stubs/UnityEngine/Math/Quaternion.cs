@@ -26,7 +26,7 @@ namespace UnityEngine
                     case 1: return y;
                     case 2: return z;
                     case 3: return w;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
+                    default: throw new IndexOutOfRangeException("A Quaternion has components 0 to 3 only, not " + index + ".");
                 }
             }
             set
@@ -37,7 +37,7 @@ namespace UnityEngine
                     case 1: y = value; break;
                     case 2: z = value; break;
                     case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
+                    default: throw new IndexOutOfRangeException("A Quaternion has components 0 to 3 only, not " + index + ".");
                 }
             }
         }
@@ -46,37 +46,35 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
+        // Applies rhs first, then lhs (Hamilton product, written with the vector parts).
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
         {
-            return new Quaternion(
-                lhs.w * rhs.x + lhs.x * rhs.w + lhs.y * rhs.z - lhs.z * rhs.y,
-                lhs.w * rhs.y + lhs.y * rhs.w + lhs.z * rhs.x - lhs.x * rhs.z,
-                lhs.w * rhs.z + lhs.z * rhs.w + lhs.x * rhs.y - lhs.y * rhs.x,
-                lhs.w * rhs.w - lhs.x * rhs.x - lhs.y * rhs.y - lhs.z * rhs.z);
+            Vector3 u = new Vector3(lhs.x, lhs.y, lhs.z), v = new Vector3(rhs.x, rhs.y, rhs.z);
+            Vector3 axis = v * lhs.w + u * rhs.w + Vector3.Cross(u, v);
+            return new Quaternion(axis.x, axis.y, axis.z, lhs.w * rhs.w - Vector3.Dot(u, v));
         }
 
+        // Rotates the point: p + 2w (u x p) + 2 u x (u x p), with u the vector part of the unit quaternion.
         public static Vector3 operator *(Quaternion rotation, Vector3 point)
         {
-            float x2 = rotation.x * 2f, y2 = rotation.y * 2f, z2 = rotation.z * 2f;
-            float xx = rotation.x * x2, yy = rotation.y * y2, zz = rotation.z * z2;
-            float xy = rotation.x * y2, xz = rotation.x * z2, yz = rotation.y * z2;
-            float wx = rotation.w * x2, wy = rotation.w * y2, wz = rotation.w * z2;
-            Vector3 res;
-            res.x = (1f - (yy + zz)) * point.x + (xy - wz) * point.y + (xz + wy) * point.z;
-            res.y = (xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z;
-            res.z = (xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z;
-            return res;
+            Vector3 u = new Vector3(rotation.x, rotation.y, rotation.z);
+            Vector3 twice = Vector3.Cross(u, point) * 2f;
+            return point + twice * rotation.w + Vector3.Cross(u, twice);
         }
 
-        public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 1f - kEpsilon; }
+        // Rotations this close to each other count as the same.
+        public static bool operator ==(Quaternion lhs, Quaternion rhs) { return 1f - Dot(lhs, rhs) < kEpsilon; }
         public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
 
         public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
+        // Degrees of the turn that takes a to b, 0 to 180.
         public static float Angle(Quaternion a, Quaternion b)
         {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return dot > 1f - kEpsilon ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
+            if (a == b) return 0f;
+            Quaternion turn = Inverse(a) * b;
+            float sine = new Vector3(turn.x, turn.y, turn.z).magnitude;
+            return 2f * Mathf.Atan2(sine, Math.Abs(turn.w)) * Mathf.Rad2Deg;
         }
 
         public static Quaternion Inverse(Quaternion rotation)
@@ -87,11 +85,11 @@ namespace UnityEngine
             return new Quaternion(-rotation.x * inv, -rotation.y * inv, -rotation.z * inv, rotation.w * inv);
         }
 
+        // Scaled to unit length; the zero quaternion becomes the identity.
         public static Quaternion Normalize(Quaternion q)
         {
-            float mag = (float)Math.Sqrt(Dot(q, q));
-            if (mag < Mathf.Epsilon) return identity;
-            return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
+            float length = Mathf.Sqrt(Dot(q, q));
+            return length == 0f ? identity : new Quaternion(q.x / length, q.y / length, q.z / length, q.w / length);
         }
 
         public void Normalize() { this = Normalize(this); }
@@ -283,7 +281,7 @@ namespace UnityEngine
 
         public override bool Equals(object other) { return other is Quaternion q && Equals(q); }
         public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+        public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
 
         public override string ToString() { return ToString(null, null); }
         public string ToString(string format) { return ToString(format, null); }

@@ -52,8 +52,8 @@ namespace UnityEngine
 
         public Vector2 center
         {
-            get { return new Vector2(x + m_Width / 2f, y + m_Height / 2f); }
-            set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
+            get { return position + size * 0.5f; }
+            set { position = value - size * 0.5f; }
         }
 
         public Vector2 min
@@ -74,16 +74,17 @@ namespace UnityEngine
             set { m_Width = value.x; m_Height = value.y; }
         }
 
+        // Moving a min edge keeps the opposite edge where it is.
         public float xMin
         {
             get { return m_XMin; }
-            set { float oldxmax = xMax; m_XMin = value; m_Width = oldxmax - m_XMin; }
+            set { m_Width += m_XMin - value; m_XMin = value; }
         }
 
         public float yMin
         {
             get { return m_YMin; }
-            set { float oldymax = yMax; m_YMin = value; m_Height = oldymax - m_YMin; }
+            set { m_Height += m_YMin - value; m_YMin = value; }
         }
 
         public float xMax
@@ -98,57 +99,44 @@ namespace UnityEngine
             set { m_Height = value - m_YMin; }
         }
 
+        // The min edges belong to the rectangle, the max edges do not.
         public bool Contains(Vector2 point)
         {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+            Vector2 along = point - position;
+            return along.x >= 0f && along.x < m_Width && along.y >= 0f && along.y < m_Height;
         }
 
-        public bool Contains(Vector3 point)
+        public bool Contains(Vector3 point) { return Contains((Vector2)point); }
+
+        // The same area with a positive width and height.
+        private static Rect WithPositiveSize(Rect rect)
         {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+            return MinMaxRect(Math.Min(rect.xMin, rect.xMax), Math.Min(rect.yMin, rect.yMax), Math.Max(rect.xMin, rect.xMax), Math.Max(rect.yMin, rect.yMax));
         }
 
-        private static Rect OrderMinMax(Rect rect)
-        {
-            if (rect.xMin > rect.xMax)
-            {
-                float temp = rect.xMin;
-                rect.xMin = rect.xMax;
-                rect.xMax = temp;
-            }
-            if (rect.yMin > rect.yMax)
-            {
-                float temp = rect.yMin;
-                rect.yMin = rect.yMax;
-                rect.yMax = temp;
-            }
-            return rect;
-        }
-
+        // True when the two share some area (touching edges do not count).
         public bool Overlaps(Rect other)
         {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
+            bool apartInX = other.xMax <= xMin || xMax <= other.xMin;
+            bool apartInY = other.yMax <= yMin || yMax <= other.yMin;
+            return !apartInX && !apartInY;
         }
 
         public bool Overlaps(Rect other, bool allowInverse)
         {
-            Rect self = this;
-            if (allowInverse)
-            {
-                self = OrderMinMax(self);
-                other = OrderMinMax(other);
-            }
-            return self.Overlaps(other);
+            if (!allowInverse) return Overlaps(other);
+            return WithPositiveSize(this).Overlaps(WithPositiveSize(other));
         }
 
         public static Vector2 NormalizedToPoint(Rect rectangle, Vector2 normalizedRectCoordinates)
         {
-            return new Vector2(Mathf.Lerp(rectangle.x, rectangle.xMax, normalizedRectCoordinates.x), Mathf.Lerp(rectangle.y, rectangle.yMax, normalizedRectCoordinates.y));
+            return rectangle.min + Vector2.Scale(rectangle.size, new Vector2(Mathf.Clamp01(normalizedRectCoordinates.x), Mathf.Clamp01(normalizedRectCoordinates.y)));
         }
 
         public static Vector2 PointToNormalized(Rect rectangle, Vector2 point)
         {
-            return new Vector2(Mathf.InverseLerp(rectangle.x, rectangle.xMax, point.x), Mathf.InverseLerp(rectangle.y, rectangle.yMax, point.y));
+            Vector2 min = rectangle.min, max = rectangle.max;
+            return new Vector2(Mathf.InverseLerp(min.x, max.x, point.x), Mathf.InverseLerp(min.y, max.y, point.y));
         }
 
         public static bool operator ==(Rect lhs, Rect rhs)
@@ -160,7 +148,7 @@ namespace UnityEngine
 
         public override bool Equals(object other) { return other is Rect r && Equals(r); }
         public bool Equals(Rect other) { return this == other; }
-        public override int GetHashCode() { return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1); }
+        public override int GetHashCode() { return HashCode.Combine(m_XMin, m_YMin, m_Width, m_Height); }
 
         public override string ToString() { return ToString(null, null); }
         public string ToString(string format) { return ToString(format, null); }

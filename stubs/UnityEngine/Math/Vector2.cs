@@ -23,7 +23,7 @@ namespace UnityEngine
                 {
                     case 0: return x;
                     case 1: return y;
-                    default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
+                    default: throw new IndexOutOfRangeException("A Vector2 has components 0 and 1 only, not " + index + ".");
                 }
             }
             set
@@ -32,7 +32,7 @@ namespace UnityEngine
                 {
                     case 0: x = value; break;
                     case 1: y = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
+                    default: throw new IndexOutOfRangeException("A Vector2 has components 0 and 1 only, not " + index + ".");
                 }
             }
         }
@@ -51,45 +51,32 @@ namespace UnityEngine
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
         public float sqrMagnitude { get { return x * x + y * y; } }
 
+        // Too short a vector has no direction: it becomes zero.
         public Vector2 normalized
         {
             get
             {
-                Vector2 v = new Vector2(x, y);
-                v.Normalize();
-                return v;
+                float length = magnitude;
+                return length > kEpsilon ? this / length : zero;
             }
         }
 
-        public void Normalize()
-        {
-            float mag = magnitude;
-            if (mag > kEpsilon) this = this / mag;
-            else this = zero;
-        }
+        public void Normalize() { this = normalized; }
 
         public static float SqrMagnitude(Vector2 a) { return a.sqrMagnitude; }
         public static float Dot(Vector2 lhs, Vector2 rhs) { return lhs.x * rhs.x + lhs.y * rhs.y; }
         public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-        }
+        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 
         public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t)
         {
-            return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
+            return new Vector2(Mathf.LerpUnclamped(a.x, b.x, t), Mathf.LerpUnclamped(a.y, b.y, t));
         }
 
         public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
         {
-            Vector2 d = target - current;
-            float sqDist = d.sqrMagnitude;
-            if (sqDist == 0f || (maxDistanceDelta >= 0f && sqDist <= maxDistanceDelta * maxDistanceDelta)) return target;
-            float dist = (float)Math.Sqrt(sqDist);
-            return current + d / dist * maxDistanceDelta;
+            return Vector3.MoveTowards(current, target, maxDistanceDelta);
         }
 
         public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime)
@@ -112,35 +99,25 @@ namespace UnityEngine
 
         public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
         {
-            float sq = vector.sqrMagnitude;
-            if (sq > maxLength * maxLength)
-            {
-                float mag = (float)Math.Sqrt(sq);
-                return vector / mag * maxLength;
-            }
-            return vector;
+            return Vector3.ClampMagnitude(vector, maxLength);
         }
 
+        // The angle between the two directions in degrees, 0 to 180 (0 when either is zero).
         public static float Angle(Vector2 from, Vector2 to)
         {
-            float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denominator < kEpsilonNormalSqrt) return 0f;
-            float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-            return (float)Math.Acos(dot) * Mathf.Rad2Deg;
+            return Math.Abs(SignedAngle(from, to));
         }
 
+        // Positive when turning from "from" to "to" goes counter-clockwise.
         public static float SignedAngle(Vector2 from, Vector2 to)
         {
-            float unsignedAngle = Angle(from, to);
-            float sign = Math.Sign(from.x * to.y - from.y * to.x);
-            if (sign == 0f) sign = 1f;
-            return unsignedAngle * sign;
+            float turn = Mathf.Atan2(from.x * to.y - from.y * to.x, Dot(from, to)) * Mathf.Rad2Deg;
+            return turn == -180f ? 180f : turn;
         }
 
         public static Vector2 Reflect(Vector2 inDirection, Vector2 inNormal)
         {
-            float factor = -2f * Dot(inNormal, inDirection);
-            return new Vector2(factor * inNormal.x + inDirection.x, factor * inNormal.y + inDirection.y);
+            return inDirection - inNormal * (2f * Dot(inDirection, inNormal));
         }
 
         public static Vector2 Perpendicular(Vector2 inDirection) { return new Vector2(-inDirection.y, inDirection.x); }
@@ -160,11 +137,8 @@ namespace UnityEngine
         public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
         public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
 
-        public static bool operator ==(Vector2 lhs, Vector2 rhs)
-        {
-            float dx = lhs.x - rhs.x, dy = lhs.y - rhs.y;
-            return dx * dx + dy * dy < kEpsilon * kEpsilon;
-        }
+        // Vectors closer than kEpsilon count as equal.
+        public static bool operator ==(Vector2 lhs, Vector2 rhs) { return (lhs - rhs).sqrMagnitude < kEpsilon * kEpsilon; }
 
         public static bool operator !=(Vector2 lhs, Vector2 rhs) { return !(lhs == rhs); }
 
@@ -173,7 +147,7 @@ namespace UnityEngine
 
         public override bool Equals(object other) { return other is Vector2 v && Equals(v); }
         public bool Equals(Vector2 other) { return x == other.x && y == other.y; }
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
+        public override int GetHashCode() { return HashCode.Combine(x, y); }
 
         public override string ToString() { return ToString(null, null); }
         public string ToString(string format) { return ToString(format, null); }

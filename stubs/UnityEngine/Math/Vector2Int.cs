@@ -23,7 +23,7 @@ namespace UnityEngine
                 {
                     case 0: return x;
                     case 1: return y;
-                    default: throw new IndexOutOfRangeException("Invalid Vector2Int index addressed: " + index + "!");
+                    default: throw new IndexOutOfRangeException("A Vector2Int has components 0 and 1 only, not " + index + ".");
                 }
             }
             set
@@ -32,7 +32,7 @@ namespace UnityEngine
                 {
                     case 0: x = value; break;
                     case 1: y = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector2Int index addressed: " + index + "!");
+                    default: throw new IndexOutOfRangeException("A Vector2Int has components 0 and 1 only, not " + index + ".");
                 }
             }
         }
@@ -72,7 +72,7 @@ namespace UnityEngine
 
         public override bool Equals(object other) { return other is Vector2Int v && Equals(v); }
         public bool Equals(Vector2Int other) { return x == other.x && y == other.y; }
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
+        public override int GetHashCode() { return HashCode.Combine(x, y); }
 
         public override string ToString() { return ToString(null, null); }
         public string ToString(string format) { return ToString(format, null); }

@@ -26,7 +26,7 @@ namespace UnityEngine
                     case 0: return x;
                     case 1: return y;
                     case 2: return z;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
+                    default: throw new IndexOutOfRangeException("A Vector3 has components 0 to 2 only, not " + index + ".");
                 }
             }
             set
@@ -36,7 +36,7 @@ namespace UnityEngine
                     case 0: x = value; break;
                     case 1: y = value; break;
                     case 2: z = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
+                    default: throw new IndexOutOfRangeException("A Vector3 has components 0 to 2 only, not " + index + ".");
                 }
             }
         }
@@ -61,19 +61,14 @@ namespace UnityEngine
         public static float Magnitude(Vector3 vector) { return vector.magnitude; }
         public static float SqrMagnitude(Vector3 vector) { return vector.sqrMagnitude; }
 
+        // Too short a vector has no direction: it becomes zero.
         public static Vector3 Normalize(Vector3 value)
         {
-            float mag = value.magnitude;
-            if (mag > kEpsilon) return value / mag;
-            return zero;
+            float length = value.magnitude;
+            return length > kEpsilon ? value / length : zero;
         }
 
-        public void Normalize()
-        {
-            float mag = magnitude;
-            if (mag > kEpsilon) this = this / mag;
-            else this = zero;
-        }
+        public void Normalize() { this = Normalize(this); }
 
         public static float Dot(Vector3 lhs, Vector3 rhs) { return lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z; }
 
@@ -84,15 +79,11 @@ namespace UnityEngine
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
         {
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+            return new Vector3(Mathf.LerpUnclamped(a.x, b.x, t), Mathf.LerpUnclamped(a.y, b.y, t), Mathf.LerpUnclamped(a.z, b.z, t));
         }
 
         public static Vector3 Slerp(Vector3 a, Vector3 b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
@@ -119,11 +110,10 @@ namespace UnityEngine
 
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
-            Vector3 d = target - current;
-            float sqDist = d.sqrMagnitude;
-            if (sqDist == 0f || (maxDistanceDelta >= 0f && sqDist <= maxDistanceDelta * maxDistanceDelta)) return target;
-            float dist = (float)Math.Sqrt(sqDist);
-            return current + d / dist * maxDistanceDelta;
+            Vector3 way = target - current;
+            float length = way.magnitude;
+            if (length == 0f || length <= maxDistanceDelta) return target;
+            return current + way * (maxDistanceDelta / length);
         }
 
         public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
@@ -147,76 +137,57 @@ namespace UnityEngine
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         }
 
+        // The same spring as Mathf.SmoothDamp, on all three axes at once; the pull is capped in length.
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            Vector3 change = current - target;
-            Vector3 originalTo = target;
-            float maxChange = maxSpeed * smoothTime;
-            change = ClampMagnitude(change, maxChange);
-            target = current - change;
-            Vector3 temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            Vector3 output = target + (change + temp) * exp;
-            if (Dot(originalTo - current, output - originalTo) > 0f)
+            float settle = Math.Max(smoothTime, 0.0001f);
+            float k = 2f / settle;
+            Vector3 pull = ClampMagnitude(target - current, maxSpeed * settle);
+            float brake = 1f + k * deltaTime;
+            currentVelocity = (currentVelocity + pull * (deltaTime * k * k)) / (brake * brake);
+            Vector3 next = current + currentVelocity * deltaTime;
+            if (Dot(target - current, target - next) < 0f)
             {
-                output = originalTo;
-                currentVelocity = deltaTime > 0f ? (output - originalTo) / deltaTime : zero;
+                // stepped past the target: stop on it
+                currentVelocity = zero;
+                return target;
             }
-            return output;
+            return next;
         }
 
         public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
         {
-            float sq = vector.sqrMagnitude;
-            if (sq > maxLength * maxLength)
-            {
-                float mag = (float)Math.Sqrt(sq);
-                return vector / mag * maxLength;
-            }
-            return vector;
+            float length = vector.magnitude;
+            return length > maxLength ? vector * (maxLength / length) : vector;
         }
 
+        // The angle between the two directions in degrees, 0 to 180 (0 when either is zero).
         public static float Angle(Vector3 from, Vector3 to)
         {
-            float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denominator < kEpsilonNormalSqrt) return 0f;
-            float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-            return (float)Math.Acos(dot) * Mathf.Rad2Deg;
+            return Mathf.Atan2(Cross(from, to).magnitude, Dot(from, to)) * Mathf.Rad2Deg;
         }
 
+        // Negative when turning from "from" to "to" goes clockwise about the axis.
         public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
         {
-            float unsignedAngle = Angle(from, to);
-            float cx = from.y * to.z - from.z * to.y;
-            float cy = from.z * to.x - from.x * to.z;
-            float cz = from.x * to.y - from.y * to.x;
-            float sign = Math.Sign(axis.x * cx + axis.y * cy + axis.z * cz);
-            if (sign == 0f) sign = 1f;
-            return unsignedAngle * sign;
+            float angle = Angle(from, to);
+            return Dot(Cross(from, to), axis) < 0f ? -angle : angle;
         }
 
         public static Vector3 Project(Vector3 vector, Vector3 onNormal)
         {
-            float sqrMag = Dot(onNormal, onNormal);
-            if (sqrMag < Mathf.Epsilon) return zero;
-            return onNormal * (Dot(vector, onNormal) / sqrMag);
+            float lengthSquared = onNormal.sqrMagnitude;
+            return lengthSquared > 0f ? onNormal * (Dot(vector, onNormal) / lengthSquared) : zero;
         }
 
         public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
         {
-            float sqrMag = Dot(planeNormal, planeNormal);
-            if (sqrMag < Mathf.Epsilon) return vector;
-            return vector - planeNormal * (Dot(vector, planeNormal) / sqrMag);
+            return vector - Project(vector, planeNormal);
         }
 
         public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
         {
-            float factor = -2f * Dot(inNormal, inDirection);
-            return new Vector3(factor * inNormal.x + inDirection.x, factor * inNormal.y + inDirection.y, factor * inNormal.z + inDirection.z);
+            return inDirection - inNormal * (2f * Dot(inDirection, inNormal));
         }
 
         public static void OrthoNormalize(ref Vector3 normal, ref Vector3 tangent)
@@ -245,17 +216,14 @@ namespace UnityEngine
         public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 
-        public static bool operator ==(Vector3 lhs, Vector3 rhs)
-        {
-            float dx = lhs.x - rhs.x, dy = lhs.y - rhs.y, dz = lhs.z - rhs.z;
-            return dx * dx + dy * dy + dz * dz < kEpsilon * kEpsilon;
-        }
+        // Vectors closer than kEpsilon count as equal.
+        public static bool operator ==(Vector3 lhs, Vector3 rhs) { return (lhs - rhs).sqrMagnitude < kEpsilon * kEpsilon; }
 
         public static bool operator !=(Vector3 lhs, Vector3 rhs) { return !(lhs == rhs); }
 
         public override bool Equals(object other) { return other is Vector3 v && Equals(v); }
         public bool Equals(Vector3 other) { return x == other.x && y == other.y && z == other.z; }
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
+        public override int GetHashCode() { return HashCode.Combine(x, y, z); }
 
         public override string ToString() { return ToString(null, null); }
         public string ToString(string format) { return ToString(format, null); }

@@ -28,7 +28,7 @@ namespace UnityEngine
                     case 1: return y;
                     case 2: return z;
                     case 3: return w;
-                    default: throw new IndexOutOfRangeException("Invalid Vector4 index!");
+                    default: throw new IndexOutOfRangeException("A Vector4 has components 0 to 3 only, not " + index + ".");
                 }
             }
             set
@@ -39,7 +39,7 @@ namespace UnityEngine
                     case 1: y = value; break;
                     case 2: z = value; break;
                     case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector4 index!");
+                    default: throw new IndexOutOfRangeException("A Vector4 has components 0 to 3 only, not " + index + ".");
                 }
             }
         }
@@ -55,11 +55,11 @@ namespace UnityEngine
         public float sqrMagnitude { get { return Dot(this, this); } }
         public Vector4 normalized { get { return Normalize(this); } }
 
+        // Too short a vector has no direction: it becomes zero.
         public static Vector4 Normalize(Vector4 a)
         {
-            float mag = a.magnitude;
-            if (mag > kEpsilon) return a / mag;
-            return zero;
+            float length = a.magnitude;
+            return length > kEpsilon ? a / length : zero;
         }
 
         public void Normalize() { this = Normalize(this); }
@@ -71,15 +71,15 @@ namespace UnityEngine
 
         public static Vector4 LerpUnclamped(Vector4 a, Vector4 b, float t)
         {
-            return new Vector4(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
+            return a + (b - a) * t;
         }
 
         public static Vector4 MoveTowards(Vector4 current, Vector4 target, float maxDistanceDelta)
         {
-            Vector4 d = target - current;
-            float sqDist = d.sqrMagnitude;
-            if (sqDist == 0f || (maxDistanceDelta >= 0f && sqDist <= maxDistanceDelta * maxDistanceDelta)) return target;
-            return current + d / (float)Math.Sqrt(sqDist) * maxDistanceDelta;
+            Vector4 way = target - current;
+            float length = way.magnitude;
+            if (length == 0f || length <= maxDistanceDelta) return target;
+            return current + way * (maxDistanceDelta / length);
         }
 
         public static Vector4 Scale(Vector4 a, Vector4 b) { return new Vector4(a.x * b.x, a.y * b.y, a.z * b.z, a.w * b.w); }
@@ -105,7 +105,7 @@ namespace UnityEngine
 
         public override bool Equals(object other) { return other is Vector4 v && Equals(v); }
         public bool Equals(Vector4 other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+        public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
 
         public override string ToString() { return ToString(null, null); }
         public string ToString(string format) { return ToString(format, null); }
