@@ -46,7 +46,7 @@ namespace I2.Loc
             catch (System.Exception e)
             {
                 if (logExceptions)
-                    Debug.LogError("Error saving file '" + fileName + "'\n" + e);
+                    Debug.LogError("Could not write the file " + fileName + ": " + e);
                 return false;
             }
         }

@@ -10,7 +10,7 @@ namespace Unity.Collections
         public NativeArray(int length, Allocator allocator)
         {
             if (length < 0)
-                throw new ArgumentOutOfRangeException(nameof(length), "Length must be >= 0");
+                throw new ArgumentOutOfRangeException(nameof(length), "A NativeArray cannot hold a negative number of elements.");
             m_Buffer = new T[length];
         }
 
@@ -31,7 +31,7 @@ namespace Unity.Collections
             set => Buffer[index] = value;
         }
 
-        private T[] Buffer => m_Buffer ?? throw new ObjectDisposedException("The NativeArray has been deallocated.");
+        private T[] Buffer => m_Buffer ?? throw new ObjectDisposedException("This NativeArray was disposed; its memory is gone.");
 
         /// <summary>Copies a whole array in; the lengths must match, as in the engine.</summary>
         public void CopyFrom(T[] array)
@@ -39,7 +39,7 @@ namespace Unity.Collections
             if (array == null)
                 throw new ArgumentNullException(nameof(array));
             if (array.Length != Buffer.Length)
-                throw new ArgumentException("source and destination length must be the same");
+                throw new ArgumentException("CopyFrom and CopyTo need arrays of the same length.");
             Array.Copy(array, m_Buffer, array.Length);
         }
 
@@ -49,7 +49,7 @@ namespace Unity.Collections
             if (array == null)
                 throw new ArgumentNullException(nameof(array));
             if (array.Length != Buffer.Length)
-                throw new ArgumentException("source and destination length must be the same");
+                throw new ArgumentException("CopyFrom and CopyTo need arrays of the same length.");
             Array.Copy(m_Buffer, array, array.Length);
         }
 

@@ -81,7 +81,7 @@ namespace Unity.Networking.Transport
             lock (s_lock)
             {
                 if (!Bound)
-                    throw new InvalidOperationException("Listen can only be called after a successful call to Bind");
+                    throw new InvalidOperationException("Bind the driver to an endpoint before calling Listen.");
                 Listening = true;
                 return 0;
             }

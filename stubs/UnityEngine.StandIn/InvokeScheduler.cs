@@ -21,7 +21,7 @@ namespace UnityEngine.StandIn
         {
             if (repeatRate == 0f || (repeatRate > 0f && repeatRate <= 0.00001f))
             {
-                Debug.LogError("Invoke repeat rate has to be larger than 0.00001F");
+                Debug.LogError("InvokeRepeating needs a repeat rate above 0.00001 seconds; got " + repeatRate + ".");
                 return;
             }
             s_entries.Add(new Entry { target = target, method = methodName, due = Time.s_time + time, repeatRate = repeatRate });
@@ -75,7 +75,7 @@ namespace UnityEngine.StandIn
                 MethodInfo m = MessageDispatcher.FindMethod(e.target.GetType(), e.method, 0);
                 if (m == null)
                 {
-                    Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");
+                    Debug.LogError(e.target.GetType().Name + " has no method " + e.method + " to invoke.");
                     continue;
                 }
                 MessageDispatcher.InvokeMethod(m, e.target, null);

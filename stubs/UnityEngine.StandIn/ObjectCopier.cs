@@ -27,7 +27,7 @@ namespace UnityEngine.StandIn
         internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
         {
             if (ReferenceEquals(original, null) || original.m_destroyed)
-                throw new ArgumentException("The Object you want to instantiate is null.");
+                throw new ArgumentException("Instantiate was given no object to copy.");
 
             GameObject srcGo = original as GameObject;
             if (srcGo == null && original is Component)

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public partial class UnityException : Exception
     {
-        public UnityException() : base("A Unity Runtime error occurred!") { }
+        public UnityException() : base("The engine stand-in reported an error.") { }
         public UnityException(string message) : base(message) { }
         public UnityException(string message, Exception innerException) : base(message, innerException) { }
     }

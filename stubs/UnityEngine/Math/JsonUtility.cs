@@ -75,9 +75,9 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json)) return null;
             if (type == null) throw new ArgumentNullException("type");
             if (typeof(Object).IsAssignableFrom(type))
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
+                throw new ArgumentException(type.Name + " is an engine object: JSON can only overwrite one that exists (FromJsonOverwrite), not create it.");
             if (!UnityJsonContractResolver.CanBeRoot(type))
-                throw new ArgumentException("JSON parse error: Cannot deserialize JSON to type '" + type.FullName + "'.");
+                throw new ArgumentException("JSON cannot be read into a " + type.FullName + ".");
 
             try
             {
@@ -91,7 +91,7 @@ namespace UnityEngine
             }
             catch (JsonException e)
             {
-                throw new ArgumentException("JSON parse error: " + e.Message, e);
+                throw new ArgumentException("The JSON could not be read: " + e.Message, e);
             }
         }
 
@@ -102,7 +102,7 @@ namespace UnityEngine
             if (objectToOverwrite is Object unityObject && unityObject == null)
                 throw new ArgumentNullException("objectToOverwrite");
             if (objectToOverwrite.GetType().IsValueType)
-                throw new ArgumentException("Cannot overwrite a value type: pass a class instance.");
+                throw new ArgumentException("FromJsonOverwrite needs an object of a class, not a struct.");
 
             try
             {
@@ -113,7 +113,7 @@ namespace UnityEngine
             }
             catch (JsonException e)
             {
-                throw new ArgumentException("JSON parse error: " + e.Message, e);
+                throw new ArgumentException("The JSON could not be read: " + e.Message, e);
             }
         }
     }

@@ -132,7 +132,7 @@ namespace UnityEngine
             set
             {
                 if (value < 0)
-                    throw new ArgumentException("subMeshCount can not be negative.");
+                    throw new ArgumentException("A mesh cannot have " + value + " sub meshes.");
                 while (m_subMeshes.Count < value)
                     m_subMeshes.Add(new SubMesh());
                 if (m_subMeshes.Count > value)
@@ -249,7 +249,7 @@ namespace UnityEngine
         private SubMesh GetSubMesh(int submesh)
         {
             if (submesh < 0 || submesh >= m_subMeshes.Count)
-                throw new IndexOutOfRangeException("Specified sub mesh is out of range. Must be greater or equal to 0 and less than subMeshCount.");
+                throw new IndexOutOfRangeException("The mesh has " + m_subMeshes.Count + " sub meshes; there is no sub mesh " + submesh + ".");
             return m_subMeshes[submesh];
         }
 

@@ -35,13 +35,13 @@ namespace UnityEngine
         public override int width
         {
             get => m_width;
-            set => throw new Exception("Texture2D width can not be set; use Reinitialize.");
+            set => throw new Exception("To resize a Texture2D, call Reinitialize; its width is read-only.");
         }
 
         public override int height
         {
             get => m_height;
-            set => throw new Exception("Texture2D height can not be set; use Reinitialize.");
+            set => throw new Exception("To resize a Texture2D, call Reinitialize; its height is read-only.");
         }
 
         public override int mipmapCount
@@ -60,7 +60,7 @@ namespace UnityEngine
         private void Allocate(int w, int h, TextureFormat fmt, bool mipChain)
         {
             if (w < 0 || h < 0)
-                throw new ArgumentException("Texture dimensions can not be negative.");
+                throw new ArgumentException("A texture of " + w + " x " + h + " pixels cannot be made.");
             m_width = w;
             m_height = h;
             m_format = fmt;
@@ -71,7 +71,7 @@ namespace UnityEngine
         private void CheckReadable()
         {
             if (!m_readable)
-                throw new InvalidOperationException("Texture '" + name + "' is not readable.");
+                throw new InvalidOperationException("The pixels of texture '" + name + "' are not kept for scripts to read or write.");
         }
 
         private static bool IsEightBit(TextureFormat f)
@@ -210,7 +210,7 @@ namespace UnityEngine
         {
             CheckReadable();
             if (colors == null || colors.Length < m_pixels.Length)
-                throw new ArgumentException("Array size must be at least width*height");
+                throw new ArgumentException("Fewer colors given than the texture has pixels.");
             for (int i = 0; i < m_pixels.Length; i++)
                 m_pixels[i] = Store(colors[i]);
         }
@@ -220,7 +220,7 @@ namespace UnityEngine
             CheckReadable();
             CheckBlock(x, y, blockWidth, blockHeight);
             if (colors == null || colors.Length < blockWidth * blockHeight)
-                throw new ArgumentException("Array size must be at least blockWidth*blockHeight");
+                throw new ArgumentException("Fewer colors given than the block has pixels.");
             for (int j = 0; j < blockHeight; j++)
                 for (int i = 0; i < blockWidth; i++)
                     m_pixels[(y + j) * m_width + x + i] = Store(colors[j * blockWidth + i]);
@@ -230,7 +230,7 @@ namespace UnityEngine
         {
             CheckReadable();
             if (colors == null || colors.Length < m_pixels.Length)
-                throw new ArgumentException("Array size must be at least width*height");
+                throw new ArgumentException("Fewer colors given than the texture has pixels.");
             for (int i = 0; i < m_pixels.Length; i++)
                 m_pixels[i] = Store(FromColor32(colors[i]));
         }
@@ -240,7 +240,7 @@ namespace UnityEngine
             CheckReadable();
             CheckBlock(x, y, blockWidth, blockHeight);
             if (colors == null || colors.Length < blockWidth * blockHeight)
-                throw new ArgumentException("Array size must be at least blockWidth*blockHeight");
+                throw new ArgumentException("Fewer colors given than the block has pixels.");
             for (int j = 0; j < blockHeight; j++)
                 for (int i = 0; i < blockWidth; i++)
                     m_pixels[(y + j) * m_width + x + i] = Store(FromColor32(colors[j * blockWidth + i]));
@@ -254,7 +254,7 @@ namespace UnityEngine
         private void CheckBlock(int x, int y, int w, int h)
         {
             if (x < 0 || y < 0 || w < 0 || h < 0 || x + w > m_width || y + h > m_height)
-                throw new ArgumentException("Texture rectangle is out of bounds.");
+                throw new ArgumentException("The block does not lie inside the texture.");
         }
 
         public void Apply()
@@ -374,7 +374,7 @@ namespace UnityEngine
             CheckReadable();
             int bpp = BytesPerPixel();
             if (data == null || data.Length < m_pixels.Length * bpp)
-                throw new ArgumentException("LoadRawTextureData: not enough data provided (will result in overread).");
+                throw new ArgumentException("LoadRawTextureData was given " + (data == null ? 0 : data.Length) + " bytes; the texture needs " + m_pixels.Length * bpp + ".");
             for (int i = 0; i < m_pixels.Length; i++)
                 m_pixels[i] = Store(ReadPixel(data, i * bpp));
         }
