@@ -47,8 +47,7 @@ namespace UnityEngine.AddressableAssets
 
         public virtual bool RuntimeKeyIsValid()
         {
-            Guid result;
-            return Guid.TryParse(RuntimeKey.ToString(), out result);
+            return Guid.TryParse(RuntimeKey.ToString(), out _);
         }
 
         public virtual AsyncOperationHandle<TObject> LoadAssetAsync<TObject>()
@@ -82,7 +81,7 @@ namespace UnityEngine.AddressableAssets
 
         public override string ToString()
         {
-            return "[" + m_AssetGUID + "]";
+            return "AssetReference " + m_AssetGUID;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace UnityEngine.AddressableAssets
 
         public override string Message
         {
-            get { return "No Location found for Key=" + Key + ", Type=" + (Type != null ? Type.FullName : "null"); }
+            get { return "Nothing of type " + (Type != null ? Type.FullName : "(none)") + " is registered under the key " + Key + "."; }
         }
     }
 }

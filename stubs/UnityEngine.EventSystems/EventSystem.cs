@@ -7,32 +7,30 @@ namespace UnityEngine.EventSystems
     // module reads devices, so nothing else is sent.
     public partial class EventSystem : UIBehaviour
     {
-        private static readonly List<EventSystem> s_EventSystems = new List<EventSystem>();
+        // The enabled event systems, the current one first.
+        private static readonly List<EventSystem> s_enabled = new List<EventSystem>();
 
-        private GameObject m_CurrentSelected;
-        private bool m_SelectionGuard;
+        private GameObject m_selected;
+        // True while the deselect and select handlers run.
+        private bool m_notifying;
 
         [SerializeField] private bool m_sendNavigationEvents = true;
 
         // The first enabled event system.
         public static EventSystem current
         {
-            get { return s_EventSystems.Count > 0 ? s_EventSystems[0] : null; }
+            get { return s_enabled.Count > 0 ? s_enabled[0] : null; }
             set
             {
-                int index = s_EventSystems.IndexOf(value);
-                if (index > 0)
-                {
-                    s_EventSystems.RemoveAt(index);
-                    s_EventSystems.Insert(0, value);
-                }
+                if (s_enabled.Remove(value))
+                    s_enabled.Insert(0, value);
             }
         }
 
         // The enabled event system at this place in the list, or null.
         public static EventSystem GetSystem(int index)
         {
-            return index >= 0 && index < s_EventSystems.Count ? s_EventSystems[index] : null;
+            return index >= 0 && index < s_enabled.Count ? s_enabled[index] : null;
         }
 
         public bool sendNavigationEvents
@@ -43,7 +41,7 @@ namespace UnityEngine.EventSystems
 
         public GameObject currentSelectedGameObject
         {
-            get { return m_CurrentSelected; }
+            get { return m_selected; }
         }
 
         public void SetSelectedGameObject(GameObject selected)
@@ -51,36 +49,34 @@ namespace UnityEngine.EventSystems
             SetSelectedGameObject(selected, new BaseEventData(this));
         }
 
+        // The old selection hears OnDeselect while it is still current, the new one OnSelect once it
+        // is. A handler that selects something else meanwhile is refused, so the two calls cannot nest.
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
         {
-            if (m_SelectionGuard)
+            if (m_notifying)
             {
-                Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
+                Debug.LogError("Selecting " + selected + " from inside a select or deselect handler is not done.");
                 return;
             }
-
-            m_SelectionGuard = true;
-            if (selected == m_CurrentSelected)
-            {
-                m_SelectionGuard = false;
+            if (selected == m_selected)
                 return;
-            }
 
-            ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.deselectHandler);
-            m_CurrentSelected = selected;
-            ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.selectHandler);
-            m_SelectionGuard = false;
+            m_notifying = true;
+            ExecuteEvents.Execute(m_selected, pointer, ExecuteEvents.deselectHandler);
+            m_selected = selected;
+            ExecuteEvents.Execute(selected, pointer, ExecuteEvents.selectHandler);
+            m_notifying = false;
         }
 
         protected override void OnEnable()
         {
             base.OnEnable();
-            s_EventSystems.Add(this);
+            s_enabled.Add(this);
         }
 
         protected override void OnDisable()
         {
-            s_EventSystems.Remove(this);
+            s_enabled.Remove(this);
             base.OnDisable();
         }
     }

@@ -33,7 +33,7 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneAt(int index)
         {
             if (index < 0 || index >= SceneRegistry.Loaded.Count)
-                throw new ArgumentException("Index is out of range: " + index);
+                throw new ArgumentException("There are " + SceneRegistry.Loaded.Count + " scenes loaded; none at index " + index + ".");
             return new Scene(SceneRegistry.Loaded[index].handle);
         }
 
@@ -71,7 +71,7 @@ namespace UnityEngine.SceneManagement
         {
             if (!SceneRegistry.IsRegistered(sceneName))
             {
-                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+                Debug.LogError("No scene named " + sceneName + " is known, so it cannot be loaded.");
                 return;
             }
             SceneRegistry.QueueLoad(sceneName, mode);
@@ -93,7 +93,7 @@ namespace UnityEngine.SceneManagement
             string name = SceneRegistry.NameOfBuildIndex(sceneBuildIndex);
             if (name == null)
             {
-                Debug.LogError("Cannot load scene: Invalid scene name (empty string) and invalid build index " + sceneBuildIndex);
+                Debug.LogError("No scene has build index " + sceneBuildIndex + ", so none was loaded.");
                 return;
             }
             LoadScene(name, mode);
@@ -124,7 +124,7 @@ namespace UnityEngine.SceneManagement
             string name = SceneRegistry.NameOfBuildIndex(sceneBuildIndex);
             if (name == null)
             {
-                Debug.LogError("Cannot load scene: Invalid scene name (empty string) and invalid build index " + sceneBuildIndex);
+                Debug.LogError("No scene has build index " + sceneBuildIndex + ", so none was loaded.");
                 return null;
             }
             return SceneRegistry.LoadAsync(name, mode);
@@ -149,7 +149,7 @@ namespace UnityEngine.SceneManagement
         {
             SceneRecord record = SceneRegistry.Get(scene.handle);
             if (record == null || record.handle == SceneRegistry.DontDestroyOnLoadHandle)
-                throw new ArgumentException("Scene to unload is invalid");
+                throw new ArgumentException("That scene is not loaded, or cannot be unloaded.");
             SceneRegistry.Unload(record);
             AsyncOperation op = new AsyncOperation();
             op.Drive(o => o.Complete());
@@ -159,11 +159,11 @@ namespace UnityEngine.SceneManagement
         public static void MoveGameObjectToScene(GameObject go, Scene scene)
         {
             if (go == null)
-                throw new ArgumentException("The GameObject is null.");
+                throw new ArgumentException("MoveGameObjectToScene was given no GameObject.");
             if (!scene.IsValid())
-                throw new ArgumentException("The scene is invalid.");
+                throw new ArgumentException("MoveGameObjectToScene was given a scene that does not exist.");
             if (go.transform.parent != null)
-                throw new ArgumentException("Gameobject is not a root in a scene");
+                throw new ArgumentException(go.name + " has a parent; only top-level objects move between scenes.");
             go.m_sceneHandle = scene.handle;
         }
 

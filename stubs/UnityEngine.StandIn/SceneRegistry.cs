@@ -144,7 +144,7 @@ namespace UnityEngine.StandIn
             Registration reg = Find(name);
             if (reg == null)
             {
-                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+                Debug.LogError("No scene named " + name + " is known, so it cannot be loaded.");
                 return new Scene(0);
             }
             if (mode == LoadSceneMode.Single)
@@ -222,7 +222,7 @@ namespace UnityEngine.StandIn
             AsyncOperation op = new AsyncOperation();
             if (Find(name) == null)
             {
-                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+                Debug.LogError("No scene named " + name + " is known, so it cannot be loaded.");
                 return null;
             }
             op.Drive(o =>

@@ -6,18 +6,18 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 {
     public partial struct AsyncOperationHandle : IEnumerator, IEquatable<AsyncOperationHandle>
     {
-        internal ResourceOperation m_InternalOp;
-        internal int m_Version;
+        internal ResourceOperation m_op;
+        internal int m_opVersion;
 
         internal AsyncOperationHandle(ResourceOperation op)
         {
-            m_InternalOp = op;
-            m_Version = op != null ? op.m_version : 0;
+            m_op = op;
+            m_opVersion = op != null ? op.m_version : 0;
         }
 
         internal ResourceOperation ValidOp
         {
-            get { return m_InternalOp != null && m_InternalOp.m_version == m_Version ? m_InternalOp : null; }
+            get { return m_op != null && m_op.m_version == m_opVersion ? m_op : null; }
         }
 
         public bool IsValid()
@@ -73,19 +73,20 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             return op.m_result;
         }
 
+        // Two handles are equal when they point at the same operation in the same life.
         public override int GetHashCode()
         {
-            return m_InternalOp == null ? 0 : m_InternalOp.GetHashCode() * 17 + m_Version;
+            return HashCode.Combine(m_op, m_opVersion);
         }
 
         public override bool Equals(object obj)
         {
-            return obj is AsyncOperationHandle && Equals((AsyncOperationHandle)obj);
+            return obj is AsyncOperationHandle other && Equals(other);
         }
 
         public bool Equals(AsyncOperationHandle other)
         {
-            return m_Version == other.m_Version && ReferenceEquals(m_InternalOp, other.m_InternalOp);
+            return ReferenceEquals(m_op, other.m_op) && m_opVersion == other.m_opVersion;
         }
 
         object IEnumerator.Current { get { return Result; } }

@@ -6,25 +6,23 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 {
     public partial struct AsyncOperationHandle<TObject> : IEnumerator, IEquatable<AsyncOperationHandle<TObject>>
     {
-        internal ResourceOperation m_InternalOp;
-        internal int m_Version;
+        internal ResourceOperation m_op;
+        internal int m_opVersion;
 
         internal AsyncOperationHandle(ResourceOperation op)
         {
-            m_InternalOp = op;
-            m_Version = op != null ? op.m_version : 0;
+            m_op = op;
+            m_opVersion = op != null ? op.m_version : 0;
         }
 
         public static implicit operator AsyncOperationHandle(AsyncOperationHandle<TObject> obj)
         {
-            AsyncOperationHandle handle = new AsyncOperationHandle(obj.m_InternalOp);
-            handle.m_Version = obj.m_Version;
-            return handle;
+            return new AsyncOperationHandle(obj.m_op) { m_opVersion = obj.m_opVersion };
         }
 
         internal ResourceOperation ValidOp
         {
-            get { return m_InternalOp != null && m_InternalOp.m_version == m_Version ? m_InternalOp : null; }
+            get { return m_op != null && m_op.m_version == m_opVersion ? m_op : null; }
         }
 
         public bool IsValid()
@@ -86,19 +84,20 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             return Result;
         }
 
+        // Two handles are equal when they point at the same operation in the same life.
         public override int GetHashCode()
         {
-            return m_InternalOp == null ? 0 : m_InternalOp.GetHashCode() * 17 + m_Version;
+            return HashCode.Combine(m_op, m_opVersion);
         }
 
         public override bool Equals(object obj)
         {
-            return obj is AsyncOperationHandle<TObject> && Equals((AsyncOperationHandle<TObject>)obj);
+            return obj is AsyncOperationHandle<TObject> other && Equals(other);
         }
 
         public bool Equals(AsyncOperationHandle<TObject> other)
         {
-            return m_Version == other.m_Version && ReferenceEquals(m_InternalOp, other.m_InternalOp);
+            return ReferenceEquals(m_op, other.m_op) && m_opVersion == other.m_opVersion;
         }
 
         object IEnumerator.Current { get { return Result; } }

@@ -119,10 +119,10 @@ namespace UnityEngine
             if (componentType == null)
                 throw new ArgumentNullException("componentType");
             if (m_destroyed)
-                throw new InvalidOperationException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+                throw new InvalidOperationException("AddComponent on a destroyed GameObject.");
             if (componentType.IsAbstract || !typeof(Component).IsAssignableFrom(componentType))
             {
-                Debug.LogError("AddComponent asking for invalid type '" + componentType.FullName + "'");
+                Debug.LogError("AddComponent: " + componentType.FullName + " is not a component class that can be added.");
                 return null;
             }
             if (typeof(Transform).IsAssignableFrom(componentType))
@@ -415,7 +415,7 @@ namespace UnityEngine
         {
             bool received = MessageDispatcher.Send(this, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                Debug.LogError("No script took the message " + methodName + ".");
         }
 
         public void SendMessageUpwards(string methodName)
@@ -444,7 +444,7 @@ namespace UnityEngine
                 t = t.m_parent;
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                Debug.LogError("No script took the message " + methodName + ".");
         }
 
         public void BroadcastMessage(string methodName)
@@ -466,7 +466,7 @@ namespace UnityEngine
         {
             bool received = Broadcast(this, methodName, parameter);
             if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+                Debug.LogError("No script below " + name + " took the message " + methodName + ".");
         }
 
         private static bool Broadcast(GameObject go, string methodName, object parameter)

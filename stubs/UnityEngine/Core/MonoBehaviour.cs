@@ -26,10 +26,10 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
-                throw new System.NullReferenceException("routine is null");
+                throw new System.NullReferenceException("StartCoroutine was given no routine.");
             if (m_gameObject == null || !m_gameObject.activeInHierarchy || m_destroyed)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError(name + " is inactive, so it cannot start a coroutine.");
                 return null;
             }
             return CoroutineScheduler.Start(this, routine, null);
@@ -47,12 +47,12 @@ namespace UnityEngine
                 m = MessageDispatcher.FindMethod(GetType(), methodName, 1);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
             {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                Debug.LogError(GetType().Name + " has no coroutine method " + methodName + ".");
                 return null;
             }
             if (m_gameObject == null || !m_gameObject.activeInHierarchy || m_destroyed)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError(name + " is inactive, so it cannot start a coroutine.");
                 return null;
             }
             object[] args = m.GetParameters().Length == 1 ? new object[] { value } : null;

@@ -48,9 +48,7 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            if (other != null && !(other is Object))
-                return false;
-            return CompareBaseObjects(this, other as Object);
+            return (other == null || other is Object) && Same(this, other as Object);
         }
 
         public override string ToString()
@@ -60,25 +58,27 @@ namespace UnityEngine
             return name + " (" + GetType().FullName + ")";
         }
 
-        private static bool CompareBaseObjects(Object lhs, Object rhs)
+        // The engine's rule: a destroyed object counts as null.
+        private static bool IsGone(Object o)
         {
-            bool lhsNull = ReferenceEquals(lhs, null) || lhs.m_destroyed;
-            bool rhsNull = ReferenceEquals(rhs, null) || rhs.m_destroyed;
-            if (lhsNull && rhsNull)
-                return true;
-            if (lhsNull || rhsNull)
-                return false;
-            return ReferenceEquals(lhs, rhs);
+            return ReferenceEquals(o, null) || o.m_destroyed;
+        }
+
+        private static bool Same(Object a, Object b)
+        {
+            if (IsGone(a) || IsGone(b))
+                return IsGone(a) && IsGone(b);
+            return ReferenceEquals(a, b);
         }
 
         public static implicit operator bool(Object exists)
         {
-            return !CompareBaseObjects(exists, null);
+            return !IsGone(exists);
         }
 
-        public static bool operator ==(Object x, Object y) { return CompareBaseObjects(x, y); }
+        public static bool operator ==(Object x, Object y) { return Same(x, y); }
 
-        public static bool operator !=(Object x, Object y) { return !CompareBaseObjects(x, y); }
+        public static bool operator !=(Object x, Object y) { return !Same(x, y); }
 
         // ---- destruction ----
 
@@ -93,7 +93,7 @@ namespace UnityEngine
                 return;
             if (obj is Transform)
             {
-                Debug.LogError("Can't destroy Transform component of '" + obj.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead.");
+                Debug.LogError("The Transform of " + obj.name + " lives as long as its GameObject; destroy the GameObject instead.");
                 return;
             }
             ObjectLifecycle.ScheduleDestroy(obj, t);
@@ -110,7 +110,7 @@ namespace UnityEngine
                 return;
             if (obj is Transform)
             {
-                Debug.LogError("Can't destroy Transform component of '" + obj.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead.");
+                Debug.LogError("The Transform of " + obj.name + " lives as long as its GameObject; destroy the GameObject instead.");
                 return;
             }
             ObjectLifecycle.DestroyNow(obj);
@@ -132,7 +132,7 @@ namespace UnityEngine
                 return;
             if (go.transform.parent != null)
             {
-                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+                Debug.LogWarning("DontDestroyOnLoad: " + go.name + " has a parent; only objects at the top of the hierarchy can be kept.");
                 return;
             }
             go.m_sceneHandle = SceneRegistry.DontDestroyOnLoadHandle;

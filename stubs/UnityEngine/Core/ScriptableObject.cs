@@ -18,7 +18,7 @@ namespace UnityEngine
             Type type = Runtime.FindType(className);
             if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type))
             {
-                Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
+                Debug.LogError("CreateInstance: no ScriptableObject class is named " + className + ".");
                 return null;
             }
             return CreateInstance(type);
@@ -42,7 +42,7 @@ namespace UnityEngine
         {
             if (type == null || type.IsAbstract || !typeof(ScriptableObject).IsAssignableFrom(type))
             {
-                Debug.LogError("Instance of " + (type != null ? type.FullName : "null") + " couldn't be created because it is not a concrete ScriptableObject type.");
+                Debug.LogError("CreateInstance: " + (type != null ? type.FullName : "no type") + " is not a ScriptableObject class that can be created.");
                 return null;
             }
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);

@@ -64,7 +64,7 @@ namespace UnityEngine
             {
                 if (value < 0f || float.IsNaN(value))
                 {
-                    Debug.LogError("Time.timeScale is out of range. The value must be between 0.0 and 100.0.");
+                    Debug.LogError("Time.timeScale cannot be set to " + value + "; it must not be negative.");
                     return;
                 }
                 s_timeScale = value;

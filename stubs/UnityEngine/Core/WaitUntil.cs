@@ -5,13 +5,14 @@ namespace UnityEngine
 {
     public sealed partial class WaitUntil : CustomYieldInstruction
     {
-        private readonly Func<bool> m_Predicate;
+        private readonly Func<bool> done;
 
         public WaitUntil(Func<bool> predicate)
         {
-            m_Predicate = predicate;
+            done = predicate;
         }
 
-        public override bool keepWaiting { get { return !m_Predicate(); } }
+        // Waits for the condition to come true.
+        public override bool keepWaiting { get { return done() == false; } }
     }
 }

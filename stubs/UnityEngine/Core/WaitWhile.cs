@@ -5,13 +5,14 @@ namespace UnityEngine
 {
     public sealed partial class WaitWhile : CustomYieldInstruction
     {
-        private readonly Func<bool> m_Predicate;
+        private readonly Func<bool> holding;
 
         public WaitWhile(Func<bool> predicate)
         {
-            m_Predicate = predicate;
+            holding = predicate;
         }
 
-        public override bool keepWaiting { get { return m_Predicate(); } }
+        // Waits as long as the condition stays true.
+        public override bool keepWaiting { get { return holding(); } }
     }
 }

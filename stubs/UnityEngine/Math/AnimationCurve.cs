@@ -57,7 +57,7 @@ namespace UnityEngine
 
         public int MoveKey(int index, Keyframe key)
         {
-            if (index < 0 || index >= m_Curve.Length) throw new ArgumentException("Index out of bounds.");
+            if (index < 0 || index >= m_Curve.Length) throw new ArgumentException("The curve has no key " + index + ".");
             List<Keyframe> list = new List<Keyframe>(m_Curve);
             list.RemoveAt(index);
             // keep keys at distinct times: a move onto another key's time replaces nothing, the moved key wins
@@ -78,7 +78,7 @@ namespace UnityEngine
 
         public void RemoveKey(int index)
         {
-            if (index < 0 || index >= m_Curve.Length) throw new ArgumentException("Index out of bounds.");
+            if (index < 0 || index >= m_Curve.Length) throw new ArgumentException("The curve has no key " + index + ".");
             List<Keyframe> list = new List<Keyframe>(m_Curve);
             list.RemoveAt(index);
             m_Curve = list.ToArray();
@@ -169,8 +169,8 @@ namespace UnityEngine
 
             // Weighted segment: a cubic Bezier whose control points lie along the tangents at the
             // given fractions (weights) of the segment's duration.
-            float w0 = outWeighted ? k0.outWeight : Keyframe.kDefaultWeight;
-            float w1 = inWeighted ? k1.inWeight : Keyframe.kDefaultWeight;
+            float w0 = outWeighted ? k0.outWeight : Keyframe.DefaultWeight;
+            float w1 = inWeighted ? k1.inWeight : Keyframe.DefaultWeight;
             float x1 = w0;
             float x2 = 1f - w1;
             float y0 = k0.value;

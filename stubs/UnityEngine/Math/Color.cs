@@ -50,7 +50,7 @@ namespace UnityEngine
                     case 1: return g;
                     case 2: return b;
                     case 3: return a;
-                    default: throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!");
+                    default: throw new IndexOutOfRangeException("A Color has channels 0 to 3 only, not " + index + ".");
                 }
             }
             set
@@ -61,7 +61,7 @@ namespace UnityEngine
                     case 1: g = value; break;
                     case 2: b = value; break;
                     case 3: a = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Color index(" + index + ")!");
+                    default: throw new IndexOutOfRangeException("A Color has channels 0 to 3 only, not " + index + ".");
                 }
             }
         }
@@ -97,41 +97,18 @@ namespace UnityEngine
 
         public static Color HSVToRGB(float H, float S, float V) { return HSVToRGB(H, S, V, true); }
 
+        // Each channel is V less a share of V * S that depends on how far the hue lies from that
+        // channel's own hue (red at 0, green at 1/3, blue at 2/3, hue wrapping round at 1).
         public static Color HSVToRGB(float H, float S, float V, bool hdr)
         {
-            Color result = white;
-            if (S == 0f)
+            float Channel(float offset)
             {
-                result.r = V; result.g = V; result.b = V;
-                return result;
+                float k = ((offset + H * 6f) % 6f + 6f) % 6f;
+                float share = Mathf.Clamp01(Mathf.Min(k, 4f - k));
+                float value = V - V * S * share;
+                return hdr ? value : Mathf.Clamp01(value);
             }
-            if (V == 0f)
-            {
-                result.r = 0f; result.g = 0f; result.b = 0f;
-                return result;
-            }
-            float h = H * 6f;
-            int sector = (int)Math.Floor(h);
-            float f = h - sector;
-            float p = V * (1f - S);
-            float q = V * (1f - S * f);
-            float t = V * (1f - S * (1f - f));
-            switch (((sector % 6) + 6) % 6)
-            {
-                case 0: result.r = V; result.g = t; result.b = p; break;
-                case 1: result.r = q; result.g = V; result.b = p; break;
-                case 2: result.r = p; result.g = V; result.b = t; break;
-                case 3: result.r = p; result.g = q; result.b = V; break;
-                case 4: result.r = t; result.g = p; result.b = V; break;
-                default: result.r = V; result.g = p; result.b = q; break;
-            }
-            if (!hdr)
-            {
-                result.r = Mathf.Clamp01(result.r);
-                result.g = Mathf.Clamp01(result.g);
-                result.b = Mathf.Clamp01(result.b);
-            }
-            return result;
+            return new Color(Channel(5f), Channel(3f), Channel(1f), 1f);
         }
 
         public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
@@ -141,7 +118,7 @@ namespace UnityEngine
         public static Color operator *(float b, Color a) { return new Color(a.r * b, a.g * b, a.b * b, a.a * b); }
         public static Color operator /(Color a, float b) { return new Color(a.r / b, a.g / b, a.b / b, a.a / b); }
 
-        public static bool operator ==(Color lhs, Color rhs) { return (Vector4)lhs == (Vector4)rhs; }
+        public static bool operator ==(Color lhs, Color rhs) { return Vector4.Distance(lhs, rhs) < Vector4.kEpsilon; }
         public static bool operator !=(Color lhs, Color rhs) { return !(lhs == rhs); }
 
         public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
@@ -149,7 +126,7 @@ namespace UnityEngine
 
         public override bool Equals(object other) { return other is Color c && Equals(c); }
         public bool Equals(Color other) { return r == other.r && g == other.g && b == other.b && a == other.a; }
-        public override int GetHashCode() { return ((Vector4)this).GetHashCode(); }
+        public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
 
         public override string ToString() { return ToString(null, null); }
         public string ToString(string format) { return ToString(format, null); }

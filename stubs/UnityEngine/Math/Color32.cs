@@ -5,18 +5,16 @@ using System.Runtime.InteropServices;
 namespace UnityEngine
 {
     [Serializable]
-    [StructLayout(LayoutKind.Explicit)]
+    [StructLayout(LayoutKind.Sequential)]
     public partial struct Color32 : IFormattable
     {
-        [FieldOffset(0)] private int rgba;
-        [FieldOffset(0)] public byte r;
-        [FieldOffset(1)] public byte g;
-        [FieldOffset(2)] public byte b;
-        [FieldOffset(3)] public byte a;
+        public byte r;
+        public byte g;
+        public byte b;
+        public byte a;
 
         public Color32(byte r, byte g, byte b, byte a)
         {
-            rgba = 0;
             this.r = r; this.g = g; this.b = b; this.a = a;
         }
 
@@ -30,7 +28,7 @@ namespace UnityEngine
                     case 1: return g;
                     case 2: return b;
                     case 3: return a;
-                    default: throw new IndexOutOfRangeException("Invalid Color32 index(" + index + ")!");
+                    default: throw new IndexOutOfRangeException("A Color32 has channels 0 to 3 only, not " + index + ".");
                 }
             }
             set
@@ -41,25 +39,27 @@ namespace UnityEngine
                     case 1: g = value; break;
                     case 2: b = value; break;
                     case 3: a = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Color32 index(" + index + ")!");
+                    default: throw new IndexOutOfRangeException("A Color32 has channels 0 to 3 only, not " + index + ".");
                 }
             }
         }
 
+        // 0..1 to 0..255, to the nearest step.
         private static byte ToByte(float f)
         {
-            f = Mathf.Clamp01(f);
-            return (byte)Math.Round(f * 255f);
+            return (byte)Mathf.RoundToInt(Mathf.Clamp01(f) * 255f);
         }
 
         public static implicit operator Color32(Color c) { return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a)); }
-        public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
+        public static implicit operator Color(Color32 c) { return new Color(c.r, c.g, c.b, c.a) / 255f; }
 
         public static Color32 Lerp(Color32 a, Color32 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 
+        // Each channel moved from a towards b, the fraction dropped.
         public static Color32 LerpUnclamped(Color32 a, Color32 b, float t)
         {
-            return new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
+            Color step = Color.LerpUnclamped(new Color(a.r, a.g, a.b, a.a), new Color(b.r, b.g, b.b, b.a), t);
+            return new Color32((byte)step.r, (byte)step.g, (byte)step.b, (byte)step.a);
         }
 
         public override string ToString() { return ToString(null, null); }

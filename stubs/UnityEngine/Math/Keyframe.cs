@@ -25,42 +25,27 @@ namespace UnityEngine
         [SerializeField] private float m_InWeight;
         [SerializeField] private float m_OutWeight;
 
-        public const float kDefaultWeight = 1f / 3f;
+        // Without weights, a key's tangent reaches a third of the way to its neighbour.
+        internal const float DefaultWeight = 1f / 3f;
 
-        public Keyframe(float time, float value)
-        {
-            m_Time = time;
-            m_Value = value;
-            m_InTangent = 0f;
-            m_OutTangent = 0f;
-            m_TangentMode = 0;
-            m_WeightedMode = 0;
-            m_InWeight = kDefaultWeight;
-            m_OutWeight = kDefaultWeight;
-        }
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
 
         public Keyframe(float time, float value, float inTangent, float outTangent)
+            : this(time, value, inTangent, outTangent, DefaultWeight, DefaultWeight)
         {
-            m_Time = time;
-            m_Value = value;
-            m_InTangent = inTangent;
-            m_OutTangent = outTangent;
-            m_TangentMode = 0;
-            m_WeightedMode = 0;
-            m_InWeight = kDefaultWeight;
-            m_OutWeight = kDefaultWeight;
+            m_WeightedMode = (int)WeightedMode.None;
         }
 
         public Keyframe(float time, float value, float inTangent, float outTangent, float inWeight, float outWeight)
         {
+            this = default;
             m_Time = time;
             m_Value = value;
             m_InTangent = inTangent;
             m_OutTangent = outTangent;
-            m_TangentMode = 0;
-            m_WeightedMode = (int)WeightedMode.Both;
             m_InWeight = inWeight;
             m_OutWeight = outWeight;
+            m_WeightedMode = (int)WeightedMode.Both;
         }
 
         public float time { get { return m_Time; } set { m_Time = value; } }

@@ -1,14 +1,12 @@
-// Stand-in for UnityEngine's Random (the engine is not here): a reseedable xorshift128 generator.
+// Stand-in for UnityEngine's Random (the engine is not here): a reseedable SplitMix64 generator.
 using System;
 
 namespace UnityEngine
 {
     public static partial class Random
     {
-        private static uint s_x;
-        private static uint s_y;
-        private static uint s_z;
-        private static uint s_w;
+        // SplitMix64: the state steps by a fixed odd constant and each step is scrambled into 64 bits.
+        private static ulong s_state;
 
         static Random()
         {
@@ -17,49 +15,36 @@ namespace UnityEngine
 
         public static void InitState(int seed)
         {
-            s_x = (uint)seed;
-            s_y = s_x * 1812433253u + 1u;
-            s_z = s_y * 1812433253u + 1u;
-            s_w = s_z * 1812433253u + 1u;
+            s_state = (ulong)(uint)seed;
         }
 
-        private static uint NextUInt()
+        private static ulong Next()
         {
-            uint t = s_x ^ (s_x << 11);
-            s_x = s_y;
-            s_y = s_z;
-            s_z = s_w;
-            s_w = s_w ^ (s_w >> 19) ^ t ^ (t >> 8);
-            return s_w;
+            ulong z = s_state += 0x9E3779B97F4A7C15UL;
+            z = (z ^ (z >> 30)) * 0xBF58476D1CE4E5B9UL;
+            z = (z ^ (z >> 27)) * 0x94D049BB133111EBUL;
+            return z ^ (z >> 31);
         }
 
-        // Uniform in [0, 1], both ends included.
+        // Uniform in [0, 1], both ends included (24 random bits).
         public static float value
         {
-            get { return (NextUInt() & 0x7FFFFFu) / 8388607f; }
+            get { return (Next() >> 40) / 16777215f; }
         }
 
         // Float range: both ends included.
         public static float Range(float minInclusive, float maxInclusive)
         {
-            float t = value;
-            return minInclusive + (maxInclusive - minInclusive) * t;
+            return Mathf.LerpUnclamped(minInclusive, maxInclusive, value);
         }
 
         // Int range: max is excluded; if min > max the range is (max, min].
         public static int Range(int minInclusive, int maxExclusive)
         {
-            if (minInclusive == maxExclusive) return minInclusive;
-            if (minInclusive < maxExclusive)
-            {
-                uint span = (uint)((long)maxExclusive - minInclusive);
-                return (int)(minInclusive + (NextUInt() % span));
-            }
-            else
-            {
-                uint span = (uint)((long)minInclusive - maxExclusive);
-                return (int)(minInclusive - (NextUInt() % span));
-            }
+            long span = (long)maxExclusive - minInclusive;
+            if (span == 0) return minInclusive;
+            long pick = (long)((Next() >> 32) * (ulong)Math.Abs(span) >> 32);
+            return (int)(span > 0 ? minInclusive + pick : minInclusive - pick);
         }
 
         public static Vector2 insideUnitCircle
@@ -111,12 +96,9 @@ namespace UnityEngine
 
         public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)
         {
-            float h = Mathf.Lerp(hueMin, hueMax, value);
-            float s = Mathf.Lerp(saturationMin, saturationMax, value);
-            float v = Mathf.Lerp(valueMin, valueMax, value);
-            Color result = Color.HSVToRGB(h, s, v, true);
-            result.a = Mathf.Lerp(alphaMin, alphaMax, value);
-            return result;
+            Color picked = Color.HSVToRGB(Range(hueMin, hueMax), Range(saturationMin, saturationMax), Range(valueMin, valueMax), true);
+            picked.a = Range(alphaMin, alphaMax);
+            return picked;
         }
     }
 }

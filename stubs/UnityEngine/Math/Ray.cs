@@ -6,19 +6,19 @@ namespace UnityEngine
 {
     public partial struct Ray : IFormattable
     {
-        private Vector3 m_Origin;
-        private Vector3 m_Direction;
+        private Vector3 start;
+        private Vector3 heading;
 
         public Ray(Vector3 origin, Vector3 direction)
         {
-            m_Origin = origin;
-            m_Direction = direction.normalized;
+            start = origin;
+            heading = direction.normalized;
         }
 
-        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+        public Vector3 origin { get { return start; } set { start = value; } }
+        public Vector3 direction { get { return heading; } set { heading = value.normalized; } }
 
-        public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
+        public Vector3 GetPoint(float distance) { return start + heading * distance; }
 
         public override string ToString() { return ToString(null, null); }
         public string ToString(string format) { return ToString(format, null); }
@@ -26,7 +26,7 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(format)) format = "F2";
             if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture.NumberFormat;
-            return string.Format("Origin: {0}, Dir: {1}", m_Origin.ToString(format, formatProvider), m_Direction.ToString(format, formatProvider));
+            return string.Format("Origin: {0}, Dir: {1}", start.ToString(format, formatProvider), heading.ToString(format, formatProvider));
         }
     }
 }

@@ -34,7 +34,7 @@ namespace UnityEngine
         {
             if (index < 0 || index >= m_Positions.Length)
             {
-                Debug.LogError("LineRenderer.SetPosition index out of bounds!");
+                Debug.LogError("The line has no point " + index + " to set.");
                 return;
             }
             m_Positions[index] = position;

@@ -1,4 +1,6 @@
 // Stand-in for UnityEngine's LayerMask (the engine is not here).
+using System.Linq;
+
 namespace UnityEngine
 {
     /// <summary>
@@ -41,9 +43,7 @@ namespace UnityEngine
 
         public static implicit operator LayerMask(int intVal)
         {
-            LayerMask mask = new LayerMask();
-            mask.m_Mask = intVal;
-            return mask;
+            return new LayerMask { value = intVal };
         }
 
         public static string LayerToName(int layer)
@@ -71,22 +71,10 @@ namespace UnityEngine
             return -1;
         }
 
+        // One bit per named layer; unknown names add nothing.
         public static int GetMask(params string[] layerNames)
         {
-            if (layerNames == null)
-            {
-                throw new System.ArgumentNullException(nameof(layerNames));
-            }
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1)
-                {
-                    mask |= 1 << layer;
-                }
-            }
-            return mask;
+            return layerNames.Select(NameToLayer).Where(layer => layer >= 0).Aggregate(0, (bits, layer) => bits | (1 << layer));
         }
     }
 }

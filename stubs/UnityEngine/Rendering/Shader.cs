@@ -161,7 +161,7 @@ namespace UnityEngine
                 return new Vector2(0f, 1f);
             PropertyInfo p = props[propertyIndex];
             if (p.Type != ShaderPropertyType.Range)
-                throw new ArgumentException("Property at index " + propertyIndex + " is not a Range.");
+                throw new ArgumentException("Shader property " + propertyIndex + " has no range limits.");
             return p.Range;
         }
 

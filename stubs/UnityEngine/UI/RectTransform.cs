@@ -81,37 +81,22 @@ namespace UnityEngine
         // The lower left corner relative to the lower left anchor.
         public Vector2 offsetMin
         {
-            get
-            {
-                Vector2 position = anchoredPosition;
-                return new Vector2(position.x - m_SizeDelta.x * m_Pivot.x, position.y - m_SizeDelta.y * m_Pivot.y);
-            }
-            set
-            {
-                Vector2 current = offsetMin;
-                Vector2 offset = new Vector2(value.x - current.x, value.y - current.y);
-                Vector2 position = anchoredPosition;
-                m_SizeDelta = new Vector2(m_SizeDelta.x - offset.x, m_SizeDelta.y - offset.y);
-                anchoredPosition = new Vector2(position.x + offset.x * (1f - m_Pivot.x), position.y + offset.y * (1f - m_Pivot.y));
-            }
+            get { return anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
+            set { SetCorners(value, offsetMax); }
         }
 
         // The upper right corner relative to the upper right anchor.
         public Vector2 offsetMax
         {
-            get
-            {
-                Vector2 position = anchoredPosition;
-                return new Vector2(position.x + m_SizeDelta.x * (1f - m_Pivot.x), position.y + m_SizeDelta.y * (1f - m_Pivot.y));
-            }
-            set
-            {
-                Vector2 current = offsetMax;
-                Vector2 offset = new Vector2(value.x - current.x, value.y - current.y);
-                Vector2 position = anchoredPosition;
-                m_SizeDelta = new Vector2(m_SizeDelta.x + offset.x, m_SizeDelta.y + offset.y);
-                anchoredPosition = new Vector2(position.x + offset.x * m_Pivot.x, position.y + offset.y * m_Pivot.y);
-            }
+            get { return anchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
+            set { SetCorners(offsetMin, value); }
+        }
+
+        // The two corners give the size, and with the pivot between them, the position.
+        private void SetCorners(Vector2 lowerLeft, Vector2 upperRight)
+        {
+            m_SizeDelta = upperRight - lowerLeft;
+            anchoredPosition = lowerLeft + Vector2.Scale(m_SizeDelta, m_Pivot);
         }
 
         // The rectangle in local space: its origin is the pivot.

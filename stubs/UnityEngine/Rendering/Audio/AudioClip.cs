@@ -27,11 +27,11 @@ namespace UnityEngine
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             if (channels <= 0)
-                throw new ArgumentException("Number of channels must be greater than zero.");
+                throw new ArgumentException("An audio clip needs one channel or more.");
             if (frequency <= 0)
-                throw new ArgumentException("Frequency must be greater than zero.");
+                throw new ArgumentException("An audio clip needs a positive sample rate.");
             if (lengthSamples < 0)
-                throw new ArgumentException("Length must be zero or more.");
+                throw new ArgumentException("An audio clip cannot have a negative number of samples.");
             AudioClip clip = new AudioClip();
             clip.name = name;
             clip.m_samples = lengthSamples;
@@ -60,7 +60,7 @@ namespace UnityEngine
             if (data == null || m_data.Length == 0)
                 return false;
             if (offsetSamples < 0 || offsetSamples >= m_samples)
-                throw new ArgumentException("AudioClip.SetData failed; invalid offsetSamples.");
+                throw new ArgumentException("SetData: offset " + offsetSamples + " lies outside the clip.");
             long start = (long)offsetSamples * m_channels;
             for (int i = 0; i < data.Length; i++)
                 m_data[(start + i) % m_data.Length] = data[i];
