@@ -4,7 +4,7 @@ using System;
 namespace Steamworks
 {
     [Serializable]
-    public partial struct AccountID_t : IEquatable<AccountID_t>, IComparable<AccountID_t>
+    public partial struct AccountID_t : IEquatable<AccountID_t>
     {
         public uint m_AccountID;
 
@@ -28,7 +28,5 @@ namespace Steamworks
         public static explicit operator uint(AccountID_t that) => that.m_AccountID;
 
         public bool Equals(AccountID_t other) => m_AccountID == other.m_AccountID;
-
-        public int CompareTo(AccountID_t other) => m_AccountID.CompareTo(other.m_AccountID);
     }
 }

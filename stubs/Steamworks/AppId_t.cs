@@ -4,7 +4,7 @@ using System;
 namespace Steamworks
 {
     [Serializable]
-    public partial struct AppId_t : IEquatable<AppId_t>, IComparable<AppId_t>
+    public partial struct AppId_t : IEquatable<AppId_t>
     {
         public static readonly AppId_t Invalid = new AppId_t(0x0);
 
@@ -30,7 +30,5 @@ namespace Steamworks
         public static explicit operator uint(AppId_t that) => that.m_AppId;
 
         public bool Equals(AppId_t other) => m_AppId == other.m_AppId;
-
-        public int CompareTo(AppId_t other) => m_AppId.CompareTo(other.m_AppId);
     }
 }

@@ -4,7 +4,7 @@ using System;
 namespace Steamworks
 {
     [Serializable]
-    public partial struct CSteamID : IEquatable<CSteamID>, IComparable<CSteamID>
+    public partial struct CSteamID : IEquatable<CSteamID>
     {
         public static readonly CSteamID Nil = new CSteamID();
 
@@ -33,7 +33,5 @@ namespace Steamworks
         public static explicit operator ulong(CSteamID that) => that.m_SteamID;
 
         public bool Equals(CSteamID other) => m_SteamID == other.m_SteamID;
-
-        public int CompareTo(CSteamID other) => m_SteamID.CompareTo(other.m_SteamID);
     }
 }

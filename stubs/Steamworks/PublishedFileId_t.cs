@@ -4,7 +4,7 @@ using System;
 namespace Steamworks
 {
     [Serializable]
-    public partial struct PublishedFileId_t : IEquatable<PublishedFileId_t>, IComparable<PublishedFileId_t>
+    public partial struct PublishedFileId_t : IEquatable<PublishedFileId_t>
     {
         public static readonly PublishedFileId_t Invalid = new PublishedFileId_t(0xffffffffffffffff);
 
@@ -30,7 +30,5 @@ namespace Steamworks
         public static explicit operator ulong(PublishedFileId_t that) => that.m_PublishedFileId;
 
         public bool Equals(PublishedFileId_t other) => m_PublishedFileId == other.m_PublishedFileId;
-
-        public int CompareTo(PublishedFileId_t other) => m_PublishedFileId.CompareTo(other.m_PublishedFileId);
     }
 }

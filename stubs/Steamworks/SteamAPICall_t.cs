@@ -4,7 +4,7 @@ using System;
 namespace Steamworks
 {
     [Serializable]
-    public partial struct SteamAPICall_t : IEquatable<SteamAPICall_t>, IComparable<SteamAPICall_t>
+    public partial struct SteamAPICall_t : IEquatable<SteamAPICall_t>
     {
         public static readonly SteamAPICall_t Invalid = new SteamAPICall_t(0x0);
 
@@ -30,7 +30,5 @@ namespace Steamworks
         public static explicit operator ulong(SteamAPICall_t that) => that.m_SteamAPICall;
 
         public bool Equals(SteamAPICall_t other) => m_SteamAPICall == other.m_SteamAPICall;
-
-        public int CompareTo(SteamAPICall_t other) => m_SteamAPICall.CompareTo(other.m_SteamAPICall);
     }
 }

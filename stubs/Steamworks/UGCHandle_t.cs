@@ -4,7 +4,7 @@ using System;
 namespace Steamworks
 {
     [Serializable]
-    public partial struct UGCHandle_t : IEquatable<UGCHandle_t>, IComparable<UGCHandle_t>
+    public partial struct UGCHandle_t : IEquatable<UGCHandle_t>
     {
         public static readonly UGCHandle_t Invalid = new UGCHandle_t(0xffffffffffffffff);
 
@@ -30,7 +30,5 @@ namespace Steamworks
         public static explicit operator ulong(UGCHandle_t that) => that.m_UGCHandle;
 
         public bool Equals(UGCHandle_t other) => m_UGCHandle == other.m_UGCHandle;
-
-        public int CompareTo(UGCHandle_t other) => m_UGCHandle.CompareTo(other.m_UGCHandle);
     }
 }

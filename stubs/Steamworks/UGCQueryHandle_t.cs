@@ -4,7 +4,7 @@ using System;
 namespace Steamworks
 {
     [Serializable]
-    public partial struct UGCQueryHandle_t : IEquatable<UGCQueryHandle_t>, IComparable<UGCQueryHandle_t>
+    public partial struct UGCQueryHandle_t : IEquatable<UGCQueryHandle_t>
     {
         public static readonly UGCQueryHandle_t Invalid = new UGCQueryHandle_t(0xffffffffffffffff);
 
@@ -30,7 +30,5 @@ namespace Steamworks
         public static explicit operator ulong(UGCQueryHandle_t that) => that.m_UGCQueryHandle;
 
         public bool Equals(UGCQueryHandle_t other) => m_UGCQueryHandle == other.m_UGCQueryHandle;
-
-        public int CompareTo(UGCQueryHandle_t other) => m_UGCQueryHandle.CompareTo(other.m_UGCQueryHandle);
     }
 }

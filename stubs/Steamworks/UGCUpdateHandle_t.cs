@@ -4,7 +4,7 @@ using System;
 namespace Steamworks
 {
     [Serializable]
-    public partial struct UGCUpdateHandle_t : IEquatable<UGCUpdateHandle_t>, IComparable<UGCUpdateHandle_t>
+    public partial struct UGCUpdateHandle_t : IEquatable<UGCUpdateHandle_t>
     {
         public static readonly UGCUpdateHandle_t Invalid = new UGCUpdateHandle_t(0xffffffffffffffff);
 
@@ -30,7 +30,5 @@ namespace Steamworks
         public static explicit operator ulong(UGCUpdateHandle_t that) => that.m_UGCUpdateHandle;
 
         public bool Equals(UGCUpdateHandle_t other) => m_UGCUpdateHandle == other.m_UGCUpdateHandle;
-
-        public int CompareTo(UGCUpdateHandle_t other) => m_UGCUpdateHandle.CompareTo(other.m_UGCUpdateHandle);
     }
 }

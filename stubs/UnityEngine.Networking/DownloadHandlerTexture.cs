@@ -23,7 +23,7 @@ namespace UnityEngine.Networking
             Texture2D texture = new Texture2D(2, 2);
             if (!texture.LoadImage(bytes, !m_Readable))
             {
-                error = "Failed to decode texture";
+                error = "The downloaded bytes are not an image that can be read.";
                 return false;
             }
             m_Texture = texture;

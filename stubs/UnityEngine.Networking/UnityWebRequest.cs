@@ -85,7 +85,7 @@ namespace UnityEngine.Networking
             if (path == null || !File.Exists(path))
             {
                 m_Result = Result.ConnectionError;
-                m_Error = "Cannot connect to destination host";
+                m_Error = "There is no network here, and " + m_Url + " names no local file.";
                 return;
             }
 

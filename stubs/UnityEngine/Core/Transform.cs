@@ -40,7 +40,7 @@ namespace UnityEngine
                 return;
             if (p != null && (p == this || p.IsChildOf(this)))
             {
-                Debug.LogError("Cannot make a transform a child of itself or of one of its children.");
+                Debug.LogError(name + " cannot become a child of itself or of something below it.");
                 return;
             }
             GameObject go = m_gameObject;

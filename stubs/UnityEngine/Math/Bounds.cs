@@ -42,10 +42,12 @@ namespace UnityEngine
 
         public void Expand(Vector3 amount) { size += amount; }
 
+        // The boxes meet (touching counts) when on every axis their centres lie no farther apart
+        // than their two half-sizes together.
         public bool Intersects(Bounds bounds)
         {
-            Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
-            return aMin.x <= bMax.x && aMax.x >= bMin.x && aMin.y <= bMax.y && aMax.y >= bMin.y && aMin.z <= bMax.z && aMax.z >= bMin.z;
+            Vector3 apart = m_Center - bounds.m_Center, reach = m_Extents + bounds.m_Extents;
+            return Math.Abs(apart.x) <= reach.x && Math.Abs(apart.y) <= reach.y && Math.Abs(apart.z) <= reach.z;
         }
 
         public bool Contains(Vector3 point)

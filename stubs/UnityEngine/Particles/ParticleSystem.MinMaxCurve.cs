@@ -11,31 +11,27 @@ namespace UnityEngine
         [System.Serializable]
         public partial struct MinMaxCurve
         {
-            [SerializeField] private ParticleSystemCurveMode m_Mode;
-            [SerializeField] private float m_CurveMultiplier;
-            [SerializeField] private AnimationCurve m_CurveMin;
-            [SerializeField] private AnimationCurve m_CurveMax;
-            [SerializeField] private float m_ConstantMin;
-            [SerializeField] private float m_ConstantMax;
+            [SerializeField] private ParticleSystemCurveMode m_kind;
+            [SerializeField] private float m_scale;
+            [SerializeField] private AnimationCurve m_lowCurve;
+            [SerializeField] private AnimationCurve m_highCurve;
+            [SerializeField] private float m_low;
+            [SerializeField] private float m_high;
 
             public MinMaxCurve(float constant)
             {
-                m_Mode = ParticleSystemCurveMode.Constant;
-                m_CurveMultiplier = 0f;
-                m_CurveMin = null;
-                m_CurveMax = null;
-                m_ConstantMin = 0f;
-                m_ConstantMax = constant;
+                this = default;
+                m_high = constant;
             }
 
-            public ParticleSystemCurveMode mode { get { return m_Mode; } set { m_Mode = value; } }
-            public float curveMultiplier { get { return m_CurveMultiplier; } set { m_CurveMultiplier = value; } }
-            public AnimationCurve curveMax { get { return m_CurveMax; } set { m_CurveMax = value; } }
-            public AnimationCurve curveMin { get { return m_CurveMin; } set { m_CurveMin = value; } }
-            public float constantMax { get { return m_ConstantMax; } set { m_ConstantMax = value; } }
-            public float constantMin { get { return m_ConstantMin; } set { m_ConstantMin = value; } }
-            public float constant { get { return m_ConstantMax; } set { m_ConstantMax = value; } }
-            public AnimationCurve curve { get { return m_CurveMax; } set { m_CurveMax = value; } }
+            public ParticleSystemCurveMode mode { get { return m_kind; } set { m_kind = value; } }
+            public float curveMultiplier { get { return m_scale; } set { m_scale = value; } }
+            public AnimationCurve curveMax { get { return m_highCurve; } set { m_highCurve = value; } }
+            public AnimationCurve curveMin { get { return m_lowCurve; } set { m_lowCurve = value; } }
+            public float constantMax { get { return m_high; } set { m_high = value; } }
+            public float constantMin { get { return m_low; } set { m_low = value; } }
+            public float constant { get { return m_high; } set { m_high = value; } }
+            public AnimationCurve curve { get { return m_highCurve; } set { m_highCurve = value; } }
 
             /// <summary>
             /// The value at a normalized time. Of a random range, as in the engine's one-argument
@@ -43,13 +39,13 @@ namespace UnityEngine
             /// </summary>
             public float Evaluate(float time)
             {
-                switch (m_Mode)
+                switch (m_kind)
                 {
                     case ParticleSystemCurveMode.Constant:
                     case ParticleSystemCurveMode.TwoConstants:
-                        return m_ConstantMax;
+                        return m_high;
                     default:
-                        return m_CurveMax == null ? 0f : m_CurveMax.Evaluate(time) * m_CurveMultiplier;
+                        return m_highCurve == null ? 0f : m_highCurve.Evaluate(time) * m_scale;
                 }
             }
 

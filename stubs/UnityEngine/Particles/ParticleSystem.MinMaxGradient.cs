@@ -10,27 +10,25 @@ namespace UnityEngine
         [System.Serializable]
         public partial struct MinMaxGradient
         {
-            [SerializeField] private ParticleSystemGradientMode m_Mode;
-            [SerializeField] private Gradient m_GradientMin;
-            [SerializeField] private Gradient m_GradientMax;
-            [SerializeField] private Color m_ColorMin;
-            [SerializeField] private Color m_ColorMax;
+            [SerializeField] private ParticleSystemGradientMode m_kind;
+            [SerializeField] private Gradient m_lowGradient;
+            [SerializeField] private Gradient m_highGradient;
+            [SerializeField] private Color m_low;
+            [SerializeField] private Color m_high;
 
             public MinMaxGradient(Color color)
             {
-                m_Mode = ParticleSystemGradientMode.Color;
-                m_GradientMin = null;
-                m_GradientMax = null;
-                m_ColorMin = Color.black;
-                m_ColorMax = color;
+                this = default;
+                m_kind = ParticleSystemGradientMode.Color;
+                m_high = color;
             }
 
-            public ParticleSystemGradientMode mode { get { return m_Mode; } set { m_Mode = value; } }
-            public Gradient gradientMax { get { return m_GradientMax; } set { m_GradientMax = value; } }
-            public Gradient gradientMin { get { return m_GradientMin; } set { m_GradientMin = value; } }
-            public Color colorMax { get { return m_ColorMax; } set { m_ColorMax = value; } }
-            public Color colorMin { get { return m_ColorMin; } set { m_ColorMin = value; } }
-            public Color color { get { return m_ColorMax; } set { m_ColorMax = value; } }
+            public ParticleSystemGradientMode mode { get { return m_kind; } set { m_kind = value; } }
+            public Gradient gradientMax { get { return m_highGradient; } set { m_highGradient = value; } }
+            public Gradient gradientMin { get { return m_lowGradient; } set { m_lowGradient = value; } }
+            public Color colorMax { get { return m_high; } set { m_high = value; } }
+            public Color colorMin { get { return m_low; } set { m_low = value; } }
+            public Color color { get { return m_high; } set { m_high = value; } }
 
             public static implicit operator MinMaxGradient(Color color)
             {

@@ -124,7 +124,7 @@ namespace UnityEngine
         {
             PropertyInfo[] props = Properties;
             if (propertyIndex < 0 || propertyIndex >= props.Length)
-                throw new ArgumentOutOfRangeException(nameof(propertyIndex), "Property index is out of bounds.");
+                throw new ArgumentOutOfRangeException(nameof(propertyIndex), "The shader has " + GetPropertyCount() + " properties; there is no property " + propertyIndex + ".");
             return props[propertyIndex];
         }
 
