@@ -80,6 +80,9 @@ public static partial class Prefabs
         animation.skinnedRenderer = model.AddComponent<SkinnedMeshRenderer>();
         animation.skinnedRenderer.sharedMesh = new Mesh { name = key };
         animation.skinnedRenderer.sharedMaterial = new Material(Shader.Find("Standard")) { name = key };
+        // The ragdoll that takes the player's place when it dies.
+        animation.playerRagdoll = new GameObject(key + "Ragdoll", typeof(Rigidbody), typeof(SkinnedMeshRenderer));
+        Runtime.RegisterAsset(key + "/Ragdoll", animation.playerRagdoll);
         Component component = player.AddComponent(type);
         ((CharacterBase)component).playerAnim = animation;
         if (component is Movement movement)
@@ -288,8 +291,17 @@ public static partial class Prefabs
                         child.AddComponent<UIMinigameScoreText>();
                         typeof(UIMinigameScoreText).GetField("m_scoreGainPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(child.GetComponent<UIMinigameScoreText>(), gain);
                     }
+                    else if (fieldType == typeof(Text) && component is MinigameUIHealthBar)
+                    {
+                        // The health text is coloured by the gradient beside it.
+                        child.AddComponent<UIGradient>();
+                    }
                     Component added = child.GetComponent(fieldType) ?? child.AddComponent(fieldType);
                     field.SetValue(component, added);
+                    if (added is Renderer renderer)
+                    {
+                        renderer.sharedMaterial = new Material(Shader.Find("Standard")) { name = field.Name };
+                    }
                     if (added is MonoBehaviour)
                     {
                         FillMinigameFields(added, depth - 1);

@@ -1774,6 +1774,7 @@ public class EditorSystem : MonoBehaviour
                     // real workshop item and is never queued for reinstall.
                     ulong pubID = CurrentMod.workshopItem.publishedFileId;
                     WorkshopController.Instance.RemoveMod(CurrentMod);
+                    WorkshopController.Instance.UnprepareMods();
                     if (pubID != 256UL)
                     {
                         AddModToReinstallOnExit(pubID);

@@ -523,6 +523,7 @@ public class GameBoardController : NetBehaviour
         {
             OnEndBoardGame(GameManager.CurMap);
         }
+        WorkshopController.Instance.UnprepareMods();
     }
 
     /// <summary>
@@ -1064,6 +1065,8 @@ public class GameBoardController : NetBehaviour
     public void LoadTurnSave(TurnSave save)
     {
         m_currentTurn = save.CurrentTurnNumber;
+        m_seed = save.ShellGameSeed;
+        m_rand = new System.Random(m_seed);
         List<BoardNode> goals = new List<BoardNode>();
         if (save.GoalNodeIDs != null)
         {

@@ -460,6 +460,11 @@ public static partial class GameManager
         Minigame = null;
         CurrentMinigameDef = null;
         CaptureInput = false;
+        // A minigame played on its own ends the match; one between board rounds does not.
+        if (partyGameMode == PartyGameMode.MinigamesOnly)
+        {
+            WorkshopController.Instance.UnprepareMods();
+        }
         OnMinigameEnded?.Invoke();
     }
     #endregion

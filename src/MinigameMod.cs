@@ -21,6 +21,12 @@ public class MinigameMod : PummelMod
     /// </summary>
     private readonly MinigameDefinition m_minigameDefinition = ScriptableObject.CreateInstance<MinigameDefinition>();
 
+    /// <summary>
+    /// The id given to the last minigame mod added to the game; the built-in minigames' ids are
+    /// 256 and below.
+    /// </summary>
+    private static int s_lastMinigameID = 256;
+
     #endregion
 
     #region Properties
@@ -290,6 +296,7 @@ public class MinigameMod : PummelMod
     /// </summary>
     public override void RuntimeAddToGameManager()
     {
+        m_minigameDefinition.MinigameID = ++s_lastMinigameID;
         GameManager.AddMinigame(m_minigameDefinition);
     }
 
