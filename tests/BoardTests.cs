@@ -186,6 +186,7 @@ public class BoardTests
             Assert.Equal(player.CurrrentNodeID, board.GetNodeID(boardPlayer.CurrentNode));
         }
         Assert.Equal(checkpoint.GoalNodeIDs, board.GoalNode.Select(board.GetNodeID));
+        Assert.Equal(checkpoint.ShellGameSeed, board.CreateTurnSave().ShellGameSeed);
 
         log += RunUntilGameOver();
         Assert.Equal(GameBoardState.EndingGame, board.BoardState);

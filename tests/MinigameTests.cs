@@ -21,7 +21,7 @@ public class MinigameTests : System.IDisposable
     /// <summary>
     /// Runs frames until the minigame's results are shown (or the frames run out) and returns the log.
     /// </summary>
-    private static string RunUntilResults(MinigameResults previous = null)
+    internal static string RunUntilResults(MinigameResults previous = null)
     {
         string log = "";
         for (int i = 0; i < 300 && GameManager.LastMinigameResults == previous; i++)
@@ -98,6 +98,24 @@ public class MinigameTests : System.IDisposable
         Assert.Equal(4, results.players.Count);
         AssertPlacementsFollowScores(results);
         Assert.All(results.players, p => Assert.True(p.MinigameScore > 0));
+
+        // The toolbar's stop, and a second play-test with health and health bars: every player
+        // spawns again, and a player's death leaves its ragdoll.
+        GameManager.disconnectUserEvent = DisconnectUserEventType.LeftGame;
+        WELLAVIO.Net.NetSystem.OnDisconnect("Left");
+        log += ModDataTests.Run(10);
+        settings.SimpleModPlayerSettings.useHealth = settings.SimpleModPlayerSettings.showHealthBar = true;
+        EditorSystem.Instance.SaveCurrentMod();
+        EditorSystem.Instance.SetEditorState(EditorState.EnteringPlayMode);
+        log += WorkshopTests.RunUntil(() => GameManager.Minigame != null && GameManager.Minigame.Playable);
+        controller = Assert.IsType<SimpleModController>(GameManager.Minigame);
+        Assert.Equal(4, controller.GetPlayerCount());
+        Assert.Equal(4, GameManager.UIController.MinigameUIRoot.GetComponentsInChildren<MinigameUIHealthBar>().Length);
+        log += ModDataTests.Run(100);
+        SimpleModPlayer victim = (SimpleModPlayer)controller.players[1];
+        victim.KillPlayer();
+        Assert.True(victim.IsDead);
+        Assert.NotNull(GameObject.Find("SimpleModPlayerRagdoll(Clone)"));
         string[] exceptions = log.Split('\n').Where(line => line.Contains("Exception") && !line.Contains("PreviewRender")).ToArray();
         Assert.True(exceptions.Length == 0, string.Join("\n", exceptions.Distinct()));
     }

@@ -101,6 +101,8 @@ public class WorkshopTests
         ModDataReaderWriter.LoadObjectFromJson(Path.Combine(content, "Data", "Meta.json"), out ModMetaData meta);
         meta.Name = title;
         ModDataReaderWriter.SaveObjectToJson(Path.Combine(content, "Data", "Meta.json"), meta);
+        string definition = Path.Combine(content, "Data", "MinigameDefinitionData.json");
+        File.WriteAllText(definition, File.ReadAllText(definition).Replace("Minigame Template", title));
         ModWorkshopItem item = new ModWorkshopItem { publishedFileId = id.m_PublishedFileId, title = title };
         ModDataReaderWriter.SaveObjectToJson(Path.Combine(content, "Data", "WorkshopItem.json"), item);
 
@@ -264,22 +266,49 @@ public class WorkshopTests
     {
         StartTests.Start(Scenes.FirstScene, 600);
         PublishedFileId_t id = PublishOnWorkshop("Sky Tag");
-        // Subscribed outside the game, on the item's workshop page.
+        PublishedFileId_t second = PublishOnWorkshop("Sky Race");
+        // Subscribed outside the game, on the items' workshop pages.
         SteamUGC.SubscribeItem(id);
+        SteamUGC.SubscribeItem(second);
         try
         {
             string log = StartTests.Start(Scenes.FirstScene, 600);
-            log += RunUntil(() => GameManager.MinigameList.Count(m => m.isWorkshop) >= 6);
+            log += RunUntil(() => GameManager.MinigameList.Count(m => m.isWorkshop) >= 7);
 
             MinigameDefinition[] builtIn = GameManager.MinigameList.Where(m => m.isInternalMod).ToArray();
             Assert.Equal(new[] { "Aftershock Arena", "Foggy Fall", "House Hunting", "Pummel Prison", "Pummel Punch" }, builtIn.Select(m => m.minigameName).OrderBy(n => n));
             Assert.Contains(GameManager.MinigameList, m => m.isWorkshop && !m.isInternalMod && m.publishedFileId == id.m_PublishedFileId);
             Assert.True(WorkshopUIController.Instance.IsItemInstalled(id.m_PublishedFileId));
             Assert.True(!log.Contains("Failed to load mod") && !log.Contains("Error Adding Mod") && !log.Contains("Exception Installing Mod"), log);
+
+            // Each starts as itself from the minigames-only choice: the first is played to its end,
+            // the second is left for the main menu, where the vote popup asks after it.
+            GameManager.partyGameMode = PartyGameMode.MinigamesOnly;
+            string play = "";
+            foreach (string title in new[] { "Sky Tag", "Sky Race" })
+            {
+                MinigameDefinition minigame = GameManager.MinigameList.Single(m => m.minigameName == title);
+                Scenes.BuildMinigameChoiceWindow().Buttons.Single(b => b.button_text.text == title).OnButtonPress();
+                Assert.Same(minigame, GameManager.CurrentMinigameDef);
+                play += RunUntil(() => GameManager.Minigame != null && GameManager.Minigame.Playable);
+                Assert.Equal(GameManager.GetPlayerCount(), GameManager.Minigame.GetPlayerCount());
+                if (title == "Sky Tag")
+                {
+                    play += MinigameTests.RunUntilResults() + ModDataTests.Run(400);
+                    Assert.Null(GameManager.Minigame);
+                }
+            }
+            GameManager.OpenScene("MainMenu");
+            MainMenuWindow window = null;
+            play += RunUntil(() => (window = Object.FindObjectOfType<WorkshopVotePopup>().GetComponent<MainMenuWindow>()).IsInteractable);
+            Assert.Equal("Sky Race", window.GetComponent<WorkshopVotePopup>().GetModTitle());
+            Assert.True(!play.Contains("Exception"), play);
         }
         finally
         {
+            GameManager.partyGameMode = PartyGameMode.BoardGame;
             SteamUGC.UnsubscribeItem(id);
+            SteamUGC.UnsubscribeItem(second);
         }
     }
 
