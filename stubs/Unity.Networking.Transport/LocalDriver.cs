@@ -92,7 +92,7 @@ namespace Unity.Networking.Transport
             lock (s_lock)
             {
                 if (!Bound)
-                    throw new InvalidOperationException("Connect can only be called after a successful call to Bind");
+                    throw new InvalidOperationException("Bind the driver to an endpoint before calling Connect.");
                 if (!m_hasRelay || m_relay.IsHost)
                     throw new InvalidOperationException("Connect without an endpoint needs the relay data of a joined allocation");
 
