@@ -27,8 +27,10 @@ public class ArrayContextMenu : EditorPopup
         {
             if (ImGui.Selectable("Duplicate Element"))
             {
-                var t = array.AddElement(value.ElementType);
-                // Arrays cannot grow in place, so the array returned here is written back into the
+                var t = Array.CreateInstance(array.GetType().GetElementType(), array.Length + 1);
+                Array.Copy(array, t, array.Length);
+                t.SetValue(array.GetValue(index), array.Length);
+                // Arrays cannot grow in place, so the array built here is written back into the
                 // field on comp.
                 value.SetValue(comp, t);
             }
