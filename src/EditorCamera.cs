@@ -90,7 +90,7 @@ public class EditorCamera : MonoBehaviour
         {
             var p = Rewired.ReInput.players.SystemPlayer;
             // The joystick look axes are only read when Rewired is ready; otherwise the joystick
-            // delta stays zero and dragging does not move the camera.
+            // delta stays zero.
             joystickDelta = new Vector2(p.GetAxisRaw(InputActions.ThirdPersonLookHorizontal),
                                             p.GetAxisRaw(InputActions.ThirdPersonLookVertical));
         }
@@ -166,13 +166,12 @@ public class EditorCamera : MonoBehaviour
         if (m_isPanningCamera)
             inputRot = mouseDelta;
 
-		// Dragging moves the camera against the joystick look axes only; the mouse delta is not
-		// used here.
+		// Dragging moves the camera against the mouse movement and the joystick look axes.
 		if(m_isDraggingCamera)
 		{
             cursorTextureToUse = m_dragClickCursorTexture;
-			inputRotAxis -= transform.right * joystickDelta.x;
-			inputRotAxis -= transform.up * joystickDelta.y;
+			inputRotAxis -= transform.right * (joystickDelta.x + mouseDelta.x);
+			inputRotAxis -= transform.up * (joystickDelta.y + mouseDelta.y);
 		}
 
 
