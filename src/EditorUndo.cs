@@ -55,8 +55,8 @@ public class EditorUndo
 	}
 	/// <summary>
 	/// Rewinds the shared writer to the start, so each call overwrites the previous snapshot. The
-	/// selection is limited to 1024 objects and the serialized data to 5242880 bytes (5 MB) by the
-	/// fixed arrays.
+	/// object array grows with the selection; the serialized data is limited to 5242880 bytes (5 MB)
+	/// by the fixed buffer.
 	/// </summary>
 	public void SerializeUndoEvent()
 	{
@@ -68,6 +68,10 @@ public class EditorUndo
 		this.m_binaryWriter.Seek(0, SeekOrigin.Begin);
 		EditorSelectionManager selectionManager = EditorSystem.Instance.GetSelectionManager();
 		this.m_curObjectLength = selectionManager.GetSelectedObjectCount();
+		if (this.m_curObjectLength > this.gameObjects.Length)
+		{
+			Array.Resize(ref this.gameObjects, this.m_curObjectLength);
+		}
 
 		for (int i = 0; i < this.m_curObjectLength; i++)
 		{
