@@ -374,9 +374,13 @@ public static class Extensions
         {
             try
             {
-                // Invokes with no arguments even when parameters is supplied, and a missing method
+                // Invokes with the supplied parameters, and a missing method
                 // raises a NullReferenceException that the catch below swallows.
-                monoList[i].GetType().GetMethod(methodName, BindingFlags.IgnoreCase | BindingFlags.InvokeMethod | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(monoList[i], null);
+                monoList[i].GetType().GetMethod(methodName, BindingFlags.IgnoreCase | BindingFlags.InvokeMethod | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(monoList[i], parameters);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException ?? e);
             }
             catch (Exception e)
             {
@@ -625,8 +629,7 @@ public static class Extensions
         for (int i = 0; i < levels; i++)
         {
             // Iteration starts at t, the deepest node, so minOffset skips levels counted from t's
-            // end. t only walks up while names are being prepended, which means a non-zero
-            // minOffset repeats t's own name.
+            // end. t walks up one level on every iteration, including skipped ones.
             if (i >= minOffset && i < levels - maxOffset)
             {
                 path = t.name + path;
@@ -635,6 +638,10 @@ public static class Extensions
                     t = t.parent;
                     path = "/" + path;
                 }
+            }
+            else
+            {
+                t = t.parent;
             }
         }
 
