@@ -264,6 +264,9 @@ public struct FpsGraph {
         }
         catch (Exception e) {
             Debug.LogError("Couldn't load fps graph: " + e.Message + "\n" + e.StackTrace);
+            if (frameTimes == null) {
+                frameTimes = new float[0];
+            }
         }
     }
 }
