@@ -88,7 +88,7 @@ public class ForkliftFlingPlayer : CharacterBase {
         base.Start();
         m_minigameController = (ForkliftFlingController) GameManager.Minigame;
         m_minigameController.AddPlayer(this);
-        m_minigameController.Root.GetComponentInChildren<CameraFollow>().AddTarget(m_minigameController.transform);
+        m_minigameController.Root.GetComponentInChildren<CameraFollow>().AddTarget(m_rollyCar.transform);
     }
 
     private void Update() {
