@@ -43,8 +43,8 @@ public struct GameObjectUndoEvent : BaseUndoEvent
 			}
 		}
 
-		// Null objects are skipped without reading, so a destroyed object shifts every later
-		// record off its data.
+		// Null objects have their record read into a temporary placeholder, so later records
+		// stay aligned with their objects.
 		using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(this.data)))
 		{
 			for (int j = 0; j < this.objects.Length; j++)
@@ -52,6 +52,12 @@ public struct GameObjectUndoEvent : BaseUndoEvent
 				if (this.objects[j] != null)
 				{
 					ModHierarchySerializer.LoadTransform(binaryReader, this.objects[j].transform, false, true);
+				}
+				else
+				{
+					GameObject placeholder = new GameObject();
+					ModHierarchySerializer.LoadTransform(binaryReader, placeholder.transform, false, true);
+					GameObject.Destroy(placeholder);
 				}
 			}
 		}
