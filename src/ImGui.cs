@@ -251,7 +251,7 @@ public class ImGui
 	/// native side writes exactly eight bytes.
 	/// </summary>
 	[DllImport(ModEditorDLL, CallingConvention = CallingConvention.Cdecl)] public static extern bool InputScalar(string label, ImGuiDataType data_type, ref ulong p_data, ulong p_step = 0, ulong p_step_fast = 0, string format = null, ImGuiInputTextFlags flags = ImGuiInputTextFlags.None);
-	[DllImport(ModEditorDLL, CallingConvention = CallingConvention.Cdecl)] public static extern bool InputScalar(string label, ImGuiDataType data_type, ref long p_data, long p_step = 0, long p_step_fast = 0, string format = "", ImGuiInputTextFlags flags = ImGuiInputTextFlags.None);
+	[DllImport(ModEditorDLL, CallingConvention = CallingConvention.Cdecl)] public static extern bool InputScalar(string label, ImGuiDataType data_type, ref long p_data, long p_step = 0, long p_step_fast = 0, string format = null, ImGuiInputTextFlags flags = ImGuiInputTextFlags.None);
 
 
 	#endregion
@@ -472,11 +472,11 @@ public class ImGui
 	public static bool SetDragDropPayload(string type, int payload) {return SetDragDropPayloadInt(type, payload); }
 	[DllImport(ModEditorDLL)] public static extern bool SetDragDropPayload([MarshalAs(UnmanagedType.LPStr)] string type, string payload, int size, ImGuiCond cond = ImGuiCond.None);
 	/// <summary>
-	/// The byte count is computed as UTF-16, at two bytes per char, while the string itself is
-	/// marshalled with the default ANSI conversion. Any change to either side must keep the size
-	/// and the encoding consistent.
+	/// The byte count is computed with the default encoding, matching the default ANSI conversion
+	/// used to marshal the string, plus one for its terminating zero. Any change to either side
+	/// must keep the size and the encoding consistent.
 	/// </summary>
-	public static bool SetDragDropPayload(string type, string payload) { return SetDragDropPayload(type, payload, Encoding.Unicode.GetByteCount(payload), ImGuiCond.None); }
+	public static bool SetDragDropPayload(string type, string payload) { return SetDragDropPayload(type, payload, Encoding.Default.GetByteCount(payload) + 1, ImGuiCond.None); }
 	#endregion
 
 	#region Buffers
