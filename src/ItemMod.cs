@@ -160,12 +160,15 @@ public class ItemMod : PummelMod
             else
             {
                 Debug.LogError("Failed loading Item Mod data");
+                m_modSettings = new ItemModSettings(this, m_itemDetails);
             }
         }
+        else
+        {
+            // Without a settings file, new settings are built from the current details.
+            m_modSettings = new ItemModSettings(this, m_itemDetails);
+        }
 
-        // This runs on every path, so settings just loaded from the file are replaced with new
-        // ones built from the current details.
-        m_modSettings = new ItemModSettings(this, m_itemDetails);
         return ModLoadResult.Success;
     }
 
