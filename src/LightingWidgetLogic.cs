@@ -238,9 +238,9 @@ public class LightingWidgetLogic
             ImGui.Indent(16.0f);
 
             m_selectedBuiltinProfileIndexToLoad = ModEditorGui.InputCombo("Built-in profile to load", m_presetNames, m_selectedBuiltinProfileIndexToLoad);
-            // Index 0 is used until a pick is made. If "Custom" is chosen, the button loads
-            // "Custom.json", for which no built-in file was listed.
-            if (ImGui.Button("Load " + m_presetNames[m_selectedBuiltinProfileIndexToLoad] + " lighting profile"))
+            // Index 0 is used until a pick is made. If "Custom" is chosen, the button does
+            // nothing, since no built-in file was listed for it.
+            if (ImGui.Button("Load " + m_presetNames[m_selectedBuiltinProfileIndexToLoad] + " lighting profile") && m_presetNames[m_selectedBuiltinProfileIndexToLoad] != "Custom")
             {
                 string fileToLoad = m_presetNames[m_selectedBuiltinProfileIndexToLoad] + ".json";
                 string filePath = System.IO.Path.Combine(m_builtinLightingProfileFolderPath, fileToLoad);
