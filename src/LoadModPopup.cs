@@ -28,8 +28,8 @@ public class LoadModPopup : ModSelectPopup
             MetaData = metaData;
             Path = path;
             PreviewImage = previewImage;
-            // The view handle is released in Close, so every option added to the list must later
-            // pass through Close.
+            // The view handle is released in Close or when the list is read again, so every option
+            // added to the list must later pass through one of them.
             PreviewImagePointer = ImGui.GetTextureShaderResourceView(previewImage.GetNativeTexturePtr(), true);
             ModWorkshopItem = modWorkshopItem;
         }
@@ -65,6 +65,10 @@ public class LoadModPopup : ModSelectPopup
         EditorAvailableModManager availableModManager = EditorSystem.Instance.GetAvailableModManager();
         availableModManager.ReadListOfAvailableMods(EditorSystem.ModFolder);
 
+        foreach (LoadModOption option in m_loadModOptions)
+        {
+            EditorSystem.Instance.DelayedReleaseTextureShaderResourceView(option.PreviewImagePointer, option.PreviewImage != EditorSystem.Instance.MissingImage? option.PreviewImage : null);
+        }
         m_loadModOptions.Clear();
         for (int i = 0;i < availableModManager.GetAvailableModCount();i++)
         {
@@ -97,7 +101,7 @@ public class LoadModPopup : ModSelectPopup
 
         // Sorting makes option indices differ from the manager's order, and m_selectedIndex keeps
         // its old value across reloads.
-        m_loadModOptions.Sort((mod1, mod2) => { return mod1.MetaData.Name.CompareTo(mod2.MetaData.Name); });
+        m_loadModOptions.Sort((mod1, mod2) => { return string.Compare(mod1.MetaData.Name, mod2.MetaData.Name); });
     }
 
     /// <summary>
