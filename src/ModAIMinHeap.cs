@@ -20,8 +20,8 @@ public class ModAIMinHeap
 			return;
 		}
 
-		// The item goes in front of the head only when the head's next field is null.
-		if (listHead.next == null && item.cost <= listHead.cost)
+		// The item goes in front of the head when it costs no more than the head.
+		if (item.cost <= listHead.cost)
 		{
 			item.nextListElem = listHead;
 			listHead = item;
