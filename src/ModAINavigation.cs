@@ -64,7 +64,7 @@ public class ModAINavigation : ModBehaviour
 
 	/// <summary>
 	/// In play mode a node's ID is its index in Nodes at registration. GetPath sizes its visited
-	/// set by Nodes.Count and indexes it by ID, so IDs are only valid for nodes registered here.
+	/// set by the highest ID and indexes it by ID, so IDs are only valid for nodes registered here.
 	/// </summary>
 	protected override void Awake()
 	{
@@ -267,7 +267,12 @@ public class ModAINavigation : ModBehaviour
 		modAIMinHeap.Add(node);
 		// A node is marked visited when it is enqueued, not when it is extracted. The first route
 		// that reaches a node is the one kept, even if a cheaper route is found later.
-		BitArray bitArray = new BitArray(ModAINavigation.Nodes.Count);
+		int num = ModAINavigation.Nodes.Count;
+		foreach (ModAINavigation modAINavigation3 in ModAINavigation.Nodes)
+		{
+			num = Math.Max(num, modAINavigation3.GetNodeID() + 1);
+		}
+		BitArray bitArray = new BitArray(num);
 		while (modAIMinHeap.HasNext())
 		{
 			ModAISearchNode modAISearchNode = modAIMinHeap.ExtractFirst();
