@@ -132,9 +132,18 @@ public class ModAssetExternal : ModAsset, ISerializationCallbackReceiver
             try
             {
                 File.Move(filePath, newFilePath);
-                // The meta file is moved second; if this throws, the asset file has already moved
-                // while name and filePath still hold the old values.
-                File.Move(filePath + GameManager.MetaFileExtension, newFilePath + GameManager.MetaFileExtension);
+                // The meta file is moved second, when it exists; if this throws, the asset file is
+                // moved back so it still matches name and filePath.
+                try
+                {
+                    if (File.Exists(filePath + GameManager.MetaFileExtension))
+                        File.Move(filePath + GameManager.MetaFileExtension, newFilePath + GameManager.MetaFileExtension);
+                }
+                catch
+                {
+                    File.Move(newFilePath, filePath);
+                    throw;
+                }
 
                 name = newName;
                 // Extension is read from filePath before it is reassigned below, so it is still
