@@ -109,7 +109,7 @@ public class ModAssetGroup : MonoBehaviour
         // The object's own name is excluded; the path covers its parents, each followed by "/".
         Transform currentTransform = g.transform.parent;
         string path = "";
-        while (currentTransform != null)
+        while (currentTransform != null && currentTransform != currentTransform.root)
         {
             path = currentTransform.name + "/" + path;
 
