@@ -389,10 +389,10 @@ public class ModBehaviour : MonoBehaviour
                         // visible filter wins, and the loop then stops.
                         if ( !filter.gameObject.hideFlags.HasFlag( HideFlags.HideInHierarchy ) )
                         {
-                            // The collider is recreated only when there is none or its mesh
-                            // differs. It is added on the filter's own object, which may be a
-                            // child.
-                            if ( m_clickableCollider == null || filter.sharedMesh != ( ( MeshCollider )m_clickableCollider ).sharedMesh )
+                            // The collider is recreated only when there is none, it is not a mesh
+                            // collider, or its mesh differs. It is added on the filter's own
+                            // object, which may be a child.
+                            if ( m_clickableCollider == null || !( m_clickableCollider is MeshCollider ) || filter.sharedMesh != ( ( MeshCollider )m_clickableCollider ).sharedMesh )
                             {
                                 if ( m_clickableCollider != null )
                                 {
