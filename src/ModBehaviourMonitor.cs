@@ -83,7 +83,7 @@ public class ModBehaviourMonitor : MonoBehaviour
 
             if (active)
             {
-                FindAndRemoveNullBehaviours();
+                ClearNullBehaviours();
             }
         }
     }
