@@ -585,13 +585,14 @@ public class ModBoardSpace : ModBehaviour, IEventReceiver, INetID
     }
     
     private readonly List<ModLogicTrigger> m_additionalRegisteredTriggers = new List<ModLogicTrigger>();
+    private ushort m_lastAdditionalTriggerIndex = byte.MaxValue;
     public ushort RegisterAdditionalTrigger(ModLogicTrigger trigger)
     {
         m_additionalRegisteredTriggers.Add(trigger);
         // Extra triggers are numbered from 256 up, keeping clear of the fixed indexes 0 and 1.
-        // Indexes come from the list count, so unregistering and then registering can hand out a
-        // number already in use.
-        return (ushort)((m_additionalRegisteredTriggers.Count + byte.MaxValue));
+        // Indexes come from a counter that only grows, so unregistering never frees a number for
+        // reuse.
+        return ++m_lastAdditionalTriggerIndex;
     }
     public void UnregisterAdditionalTrigger(ModLogicTrigger trigger)
     {
