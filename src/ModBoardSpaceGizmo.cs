@@ -481,6 +481,11 @@ public class ModBoardSpaceGizmo : SelectableModGizmo
             {
                 Ray ray = EditorSystem.Instance.m_sceneView.LastRay;
                 float distanceToPlane = (m_node.transform.position.y - ray.origin.y) / ray.direction.y;
+                if (!(distanceToPlane > 0f) || float.IsInfinity(distanceToPlane))
+                {
+                    lastClickedBoardNode = null;
+                    yield break;
+                }
                 endPosition = ray.origin + (ray.direction * distanceToPlane);
             }
             
