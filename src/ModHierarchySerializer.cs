@@ -258,6 +258,13 @@ public class ModHierarchySerializer : MonoBehaviour
                     {
                         type = null;
                     }
+                    string componentGuid = br.ReadString();
+                    bool componentEnabled = br.ReadBoolean();
+                    if (type == null)
+                    {
+                        Debug.LogError("Unknown component type: " + typeName);
+                        continue;
+                    }
                     
                     // Index counts repeats of a type on one object. Two stored entries of the same
                     // type map to the first and second existing component of that type, with index
@@ -277,8 +284,8 @@ public class ModHierarchySerializer : MonoBehaviour
                     {
                         ModBehaviour modBehaviour = (ModBehaviour)(gameObjects[i].GetOrAddComponent(type, index - 1));
                         behaviours.Add(modBehaviour);
-                        modBehaviour.guid = br.ReadString();
-                        modBehaviour.enabled = br.ReadBoolean();
+                        modBehaviour.guid = componentGuid;
+                        modBehaviour.enabled = componentEnabled;
                         // A component that already existed is kept without setup. Only newly added
                         // components get SetupComponents.
                         if (toDestroy.Contains(modBehaviour))
