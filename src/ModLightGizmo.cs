@@ -20,9 +20,9 @@ public class ModLightGizmo : ModGizmo
             // The circle takes the light's forward as its normal, so it faces the light direction
             // even under an identity rotation.
             DebugDraw.Instance.DrawWireCircle(Vector3.zero, .5f, light.transform.forward, 32, 0, 360);
-            // The arrow is given world-space points, so it relies on the matrix set above having
-            // no rotation or scale.
-            DebugDraw.Instance.DrawWireArrow(prefabPositionInWorldSpace, prefabPositionInWorldSpace + (light.transform.forward * 2), light.transform.right);
+            // The arrow is given points relative to the light's position, so it relies on the matrix
+            // set above having no rotation or scale.
+            DebugDraw.Instance.DrawWireArrow(Vector3.zero, light.transform.forward * 2, light.transform.right);
         }
         else if (light.type == InternalLight.Spot)
         {
