@@ -373,6 +373,12 @@ public class ModLightingSettings
 
         if (m_cloudShadow)
         {
+            if (AreCloudShadowsEnabled() && !m_cloudNoiseTextureHandle.IsValid())
+            {
+                m_cloudNoiseTextureHandle = Addressables.LoadAssetAsync<Texture2D>("CloudNoise");
+                m_cloudShadow.noiseTex = m_cloudNoiseTextureHandle.WaitForCompletion();
+            }
+
             // Cloud shadows stay off whenever the light casts no shadows, even with cloudShadows
             // set.
             if (m_cloudShadow.enabled != AreCloudShadowsEnabled())
@@ -427,8 +433,8 @@ public class ModLightingSettings
         {
             m_directionalLight = m_cloudShadow.GetComponent<Light>(); //update light reference so it's always accurate
 
-            // The noise texture is loaded only for a shadow-casting light; a light with shadows
-            // off never loads it and its handle stays invalid.
+            // The noise texture is loaded only for a shadow-casting light; with shadows off the
+            // handle stays invalid until an apply enables cloud shadows.
             if (m_directionalLight.shadows != LightShadows.None)
             {
                 // A second call with shadows on starts a new load and overwrites the handle, so
