@@ -365,10 +365,9 @@ public class ModParticleSystem : ModRenderer
     } }
 
     /// <summary>
-    /// This alias reads and writes only the stored copy. It does not reach the main module, so a
-    /// value set here shows in startSizeX but does not affect particles until startSizeX is set.
+    /// This alias forwards to startSizeX, so it updates both the main module and the copy.
     /// </summary>
-    public ParticleSystem.MinMaxCurve startSize { get => StartSizeX; set => StartSizeX = value; }
+    public ParticleSystem.MinMaxCurve startSize { get => startSizeX; set => startSizeX = value; }
     public ParticleSystem.MinMaxCurve startSizeX { get => StartSizeX; set 
     {
         var main = m_particleSystem.main;
