@@ -307,6 +307,7 @@ public class ModPlayerSpawn : ModBehaviour
         var validSpawns = FilterSpawnsForPlayerCount(totalPlayers, spawns);
 
         int i;
+        int assigned = 0;
         for (i = 0; i < totalPlayers && validSpawns.Count > 0; ++i)
         {
             List<ModPlayerSpawn> allowedSpawns = FilterSpawnPointsPlayerIndex(i, validSpawns);
@@ -321,6 +322,7 @@ public class ModPlayerSpawn : ModBehaviour
                 spawn = allowedSpawns[spawnIndex];
 
                 spawn.GetSpawnPoint(i, totalPlayers, ref positions[i], ref rotations[i]);
+                assigned++;
 
                 // A non-shared spawn is used by one player only, and removing it can leave later
                 // players with nothing.
@@ -339,7 +341,7 @@ public class ModPlayerSpawn : ModBehaviour
             positions[i] += Vector3.up * (GameManager.PlayerHeight * 0.5f);
         }
 
-        return i >= totalPlayers - 1;
+        return assigned >= totalPlayers;
     }
 
     public static List<ModPlayerSpawn> FilterSpawnPointsPlayerIndex(int index, List<ModPlayerSpawn> spawns)
