@@ -76,7 +76,7 @@ public class ModPrefabInstance : ModBehaviour
         if (m_instantiatedObject != null)
             Destroy(m_instantiatedObject);
 
-        if (m_prefabReference != null)
+        if (m_prefabReference != null && m_prefabReference.PrefabObject != null)
         {
             if (m_prefabReference.PrefabObject != null)
                 m_extraDetailsText = "(" + m_prefabReference.UIName + ")";
