@@ -217,18 +217,24 @@ public class ModProp : ModRenderer
 
                 case PropCollisionType.Box:
                     {
+                        if (m_collider != null && !(m_collider is BoxCollider))
+                            Destroy(m_collider);
                         m_collider = gameObject.GetOrAddComponent<BoxCollider>(GetIndex);
                         break;
                     }
 
                 case PropCollisionType.Mesh:
                     {
+                        if (m_collider != null && !(m_collider is MeshCollider))
+                            Destroy(m_collider);
                         m_collider = gameObject.GetOrAddComponent<MeshCollider>(GetIndex);
                         break;
                     }
 
                 case PropCollisionType.Sphere:
                     {
+                        if (m_collider != null && !(m_collider is SphereCollider))
+                            Destroy(m_collider);
                         m_collider = gameObject.GetOrAddComponent<SphereCollider>(GetIndex);
                         break;
                     }
