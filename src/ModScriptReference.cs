@@ -176,6 +176,10 @@ public class ModScriptReference : ModBehaviour
 
                     }
                 }
+                if (scriptObject != null && scriptObject != newComponent)
+                {
+                    UnityEngine.Object.Destroy(scriptObject);
+                }
                 scriptObject = (Component)newComponent;
 
                 // This restores the bytes saved before compilation failed, using the newly built
