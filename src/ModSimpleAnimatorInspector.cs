@@ -11,7 +11,7 @@ public class ModSimpleAnimatorInspector : ModInspector
 
         ModEditorGui.DrawValue( "UseLocalPosition", component );
         ModEditorGui.DrawValue( "UseLocalRotation", component );
-        ModEditorGui.DrawValue( "UseBaseRotation", component );
+        ModEditorGui.DrawValue( "UseLateUpdate", component );
         ModEditorGui.DrawValue( "TimeOffset", component );
 
         if ( ImGui.Button( "Add Animation" ) )
