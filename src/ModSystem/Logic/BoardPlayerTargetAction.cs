@@ -38,7 +38,7 @@ public class BoardPlayerTargetAction : TargetAction
 
 	/// <summary>
 	/// LastPlayer is run first and slots after it. A player who is both LastPlayer and in a slot is
-	/// handled twice.
+	/// handled only once.
 	/// </summary>
 	private void ExecuteOnPlayersOnBoardNode(BoardNode boardNode)
 	{
@@ -48,7 +48,7 @@ public class BoardPlayerTargetAction : TargetAction
 		}
 		foreach (BoardPlayer nodeSlot in boardNode.NodeSlots)
 		{
-			if (nodeSlot != null)
+			if (nodeSlot != null && nodeSlot != boardNode.LastPlayer)
 			{
 				PerformEventActionOnPlayer(nodeSlot);
 			}
