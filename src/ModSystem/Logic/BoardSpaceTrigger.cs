@@ -25,11 +25,12 @@ namespace ModSystem.Logic {
         }
 
         /// <summary>
-        /// The copy leaves out m_hitType, so it starts with the default hit type.
+        /// The copy keeps m_hitType, so it starts with the same hit type.
         /// </summary>
         public override ModLogicTrigger GetShallowCopy() {
             BoardSpaceTrigger trigger = new BoardSpaceTrigger {
-                Actions = m_actions
+                Actions = m_actions,
+                HitType = m_hitType
             };
 
             return trigger;
