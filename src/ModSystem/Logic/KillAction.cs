@@ -29,8 +29,8 @@ namespace ModSystem.Logic
             else if (component is ModItem modItem)
             {
                 // If the item sits under a ModItemTrigger, the whole trigger is hidden; an item
-                // with no parent makes this line throw.
-                if (modItem.transform.parent.TryGetComponent(out ModItemTrigger _))
+                // with no parent is hidden on its own.
+                if (modItem.transform.parent != null && modItem.transform.parent.TryGetComponent(out ModItemTrigger _))
                 {
                     MarkTransformAsDestroyed(modItem.transform.parent);
                     modItem.transform.parent.gameObject.SetActive(false);
