@@ -76,8 +76,8 @@ namespace ModSystem.Logic {
             }
             
             IsRunningActions = true;
-            // A handler is added on every call, even when the runner already exists.
-            // RemoveActionRunner takes off only one, so a reused runner keeps the extra handlers.
+            // Any earlier handler is taken off first, so a reused runner holds only one.
+            m_modActionRunners[modEvent.Seed].OnFinishedRunningActions -= RemoveActionRunner;
             m_modActionRunners[modEvent.Seed].OnFinishedRunningActions += RemoveActionRunner;
             m_modActionRunners[modEvent.Seed].RunActions();
         }
