@@ -22,8 +22,8 @@ namespace ModSystem.Logic
         public SetActiveAction() : base(ModActionType.SetActive) { }
 
         /// <summary>
-        /// A null target or a player only logs a warning. A board space target has its node state
-        /// changed, then still falls through to the type checks below.
+        /// A null target or a player only logs a warning. A board space target has only its node
+        /// state changed.
         /// </summary>
         protected override void ExecuteOnTarget(Component component)
 		{
@@ -46,6 +46,7 @@ namespace ModSystem.Logic
                 // works when it is misused on a board space.
                 var node = (component as ModBoardSpace).GetBoardNode();
                 node.EnabledState = GetNewState(node.EnabledState);
+                return;
             }
 
 			// The exact runtime type is compared, so a subclass of Transform or ModLogic falls
