@@ -134,9 +134,9 @@ namespace ModSystem.Logic
                             ConnectionSetActiveOperation newState = mapping.GetOperation();
 
                             ImGui.Indent(16f);
-                            // The j suffix keeps ImGui widget IDs unique across several
-                            // connections that share one label.
-                            newState = (ConnectionSetActiveOperation)ModEditorGui.InputEnum($"State##{j}", typeof(ConnectionSetActiveOperation), (int)newState, false);
+                            // The i and j suffix keeps ImGui widget IDs unique across several
+                            // board spaces and connections that share one label.
+                            newState = (ConnectionSetActiveOperation)ModEditorGui.InputEnum($"State##{i}_{j}", typeof(ConnectionSetActiveOperation), (int)newState, false);
                             ImGui.Unindent(16f);
 
                             mapping.SetOperation(newState);
