@@ -96,9 +96,13 @@ namespace ModSystem.Logic
             }
             if (TargetFlags.HasFlag( ModActionTargets.Advanced ))
             {
-                // Unlike Execute, null targets are not skipped here, so a null entry throws.
+                // Like Execute, null targets are skipped, so the indexes stay aligned with it.
                 foreach (Component component in Targets)
                 {
+                    if (component == null)
+                    {
+                        continue;
+                    }
                     Transform transform = component.transform;
                     positions.Add( transform.position + transform.TransformDirection( m_targetPositionOffset ) );
                 }
@@ -127,6 +131,10 @@ namespace ModSystem.Logic
             {
                 foreach (Component component in Targets)
                 {
+                    if (component == null)
+                    {
+                        continue;
+                    }
                     eulerAngles.Add( ( component.transform.rotation * Quaternion.Euler( m_targetRotationOffset ) ).eulerAngles );
                 }
             }
