@@ -60,31 +60,51 @@ public class ModTrigger : ModBehaviour, INetID, IEventReceiver
     public Vector3 Size
     {
         get => m_size;
-        set => m_size = value;
+        set
+        {
+            m_size = value;
+            UpdateColliderSize();
+        }
     }
 
     public Vector3 Center
     {
         get => m_center;
-        set => m_center = value;
+        set
+        {
+            m_center = value;
+            UpdateColliderSize();
+        }
     }
 
     public float Radius
     {
         get => m_radius;
-        set => m_radius = value;
+        set
+        {
+            m_radius = value;
+            UpdateColliderSize();
+        }
     }
 
     public float Height
     {
         get => m_height;
-        set => m_height = value;
+        set
+        {
+            m_height = value;
+            UpdateColliderSize();
+        }
     }
 
     public bool TriggerOnHit
     {
         get => m_triggerOnHit;
-        set => m_triggerOnHit = value;
+        set
+        {
+            m_triggerOnHit = value;
+            UpdateColliderSize();
+        }
     }
 
     public bool TriggerOnEnter
