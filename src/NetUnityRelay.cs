@@ -74,12 +74,14 @@ public class NetUnityRelay : MonoBehaviour, INetRelay
 
             if (!await JoinGame(joinCode))
             {
+                m_connectionInProgress = false;
                 callback?.Invoke(UnityRelayResultType.Failure);
                 return;
             }
 
             if (!BindPlayer())
             {
+                m_connectionInProgress = false;
                 callback?.Invoke(UnityRelayResultType.Failure);
                 return;
             }
@@ -92,6 +94,7 @@ public class NetUnityRelay : MonoBehaviour, INetRelay
 
             if (!ConnectPlayer())
             {
+                m_connectionInProgress = false;
                 callback?.Invoke(UnityRelayResultType.Failure);
                 return;
             }
@@ -102,6 +105,7 @@ public class NetUnityRelay : MonoBehaviour, INetRelay
             // On timeout the Connect event never arrived, so the flag is still false.
             if (m_isClientConnected==false)
             {
+                m_connectionInProgress = false;
                 callback?.Invoke(UnityRelayResultType.Failure);
                 return;
             }
