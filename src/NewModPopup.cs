@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -171,6 +172,7 @@ public class NewModPopup : ModSelectPopup
         var buttonWidth = ImGui.GetWindowContentRegionWidth() - ImGui.GetStyleVec2(ImGuiStyleVar.ItemSpacing).x;
 
         var nameIsValid = IsValidModnameInput(m_modName);
+        var canCreate = nameIsValid && m_selectedIndex < modOptions.Count;
 
         ModEditorGui.StartForceItemWidth(-1f);
         ModEditorGui.CalcLabelMinWidth(new string[] { "Mod Name" });
@@ -191,8 +193,8 @@ public class NewModPopup : ModSelectPopup
 
         ImGui.Separator();
 
-        ImGui.StartButtonStatus(nameIsValid);
-        if (ImGui.Button("OK", new Vector2(buttonWidth / 2f, m_bottomButtonHeight)))
+        ImGui.StartButtonStatus(canCreate);
+        if (ImGui.Button("OK", new Vector2(buttonWidth / 2f, m_bottomButtonHeight)) && canCreate)
         {
             // All popups close before the mod is made; with unsaved changes, the unsaved-changes
             // popup runs CreateNewMod only if the user continues.
@@ -208,7 +210,7 @@ public class NewModPopup : ModSelectPopup
             }
         }
 
-        ImGui.EndButtonStatus(nameIsValid);
+        ImGui.EndButtonStatus(canCreate);
         ImGui.SetItemDefaultFocus();
         ImGui.SameLine();
 
@@ -223,7 +225,7 @@ public class NewModPopup : ModSelectPopup
         // The mod folder and its available-mod entry both use the typed name as given.
         var modPath = Path.Combine(EditorSystem.ModFolder, m_modName);
         // The index comes from whichever tab's list was drawn; it is shared by both tabs, so
-        // moving to a shorter list can leave it out of range.
+        // moving to a shorter list can leave it out of range, and OK is then disabled.
         EditorSystem.Instance.CreateNewMod(modPath, modOptions[m_selectedIndex].ModType, modOptions[m_selectedIndex].Path);
         EditorSystem.Instance.GetAvailableModManager().AddAvailableMod(new EditorAvailableMod(m_modName, m_modName, modOptions[m_selectedIndex].ModType, DateTime.Now));
     }
@@ -353,12 +355,12 @@ public class NewModPopup : ModSelectPopup
     }
 
     /// <summary>
-    /// Only built-in options are released here; workshop option views are not freed.
+    /// Built-in and workshop options are both released here.
     /// </summary>
     public override void Close()
     {
         // Release data
-        foreach (var option in m_builtinModOptions)
+        foreach (var option in m_builtinModOptions.Concat(m_unlockedWorkshopModOptions))
         {
             var texture = option.PreviewImage;
             if (texture == EditorSystem.Instance.MissingImage || texture == EditorSystem.Instance.EmptyBoardImage || texture == EditorSystem.Instance.EmptyMinigameImage)
