@@ -88,7 +88,7 @@ public class NodeCurrency : MonoBehaviour
                 }
                 j++;
             }
-            if(currencyPointsPPool.Count == 0)
+            if(currencyPointsPPool.Count == 0 && cPs.Count < points)
             {
                 // If candidates run out before 5 are picked, positions is left unchanged.
                 return;
