@@ -329,7 +329,7 @@ public class PummelAudioPreviewRenderer : PummelPreviewRenderer
             // Because sum starts at 0 and is incremented after the check, the first chunk adds
             // ratio + 1 samples. Fewer than 64 samples make ratio 0 and the division gives
             // infinity or NaN.
-            if (sum >= ratio)
+            if (sum >= ratio && k < drawSamples.Length)
             {
                 drawSamples[k] = total / ratio;
                 k++;
@@ -530,8 +530,9 @@ public class PummelMeshRenderer : PummelPreviewRenderer
         Vector2 texSize = new Vector2(atlas.texture.width / atlas.gridElements, atlas.texture.height / atlas.gridElements);
 
         RenderTexture previousTarget = RenderTexture.active;
-        // Unlike the other renderers, this one reads from the full atlas-sized texture from Setup,
-        // so each ReadPixels takes the bottom-left cell-sized corner of it.
+        // Replaces the target from Setup with one cell-sized texture, and makes it active so
+        // ReadPixels reads from it.
+        cam.cam.targetTexture = new RenderTexture((int)texSize.x, (int)texSize.y, 24, RenderTextureFormat.ARGB32);
         RenderTexture.active = cam.cam.targetTexture;
         Rect rect = new Rect();
         cam.cam.rect = new Rect(Vector2.zero, Vector2.one);
@@ -571,6 +572,7 @@ public class PummelMeshRenderer : PummelPreviewRenderer
             ((ModAssetExternal)assets[i]).runtimeAtlas = atlas;
         }
 
+        GameObject.DestroyImmediate(cam.cam.targetTexture);
         GameObject.Destroy(go);
     }
 }
