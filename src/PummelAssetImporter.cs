@@ -54,9 +54,14 @@ public class PummelAssetImporter
 
     public static List<ModAssetExternal> LoadFile(PummelMod currentMod, FileInfo file, bool isRuntime, bool loadingInBackground, bool forceNewGuid = false)
     {
-        // GetImporter returns null for an unknown extension. LoadFile, unlike LoadFiles, does not
-        // check for that.
+        // GetImporter returns null for an unknown extension. LoadFile, like LoadFiles, checks
+        // for that, and returns null as a failed load does.
         PummelAssetImporter importer = GetImporter(file.Extension);
+        if (importer == null)
+        {
+            Debug.LogWarning("No asset importer for file type: " + file.Extension);
+            return null;
+        }
         importer.SetCurrentMod(currentMod);
         return importer.Load(file, isRuntime, loadingInBackground, forceNewGuid);
     }
