@@ -67,14 +67,25 @@ public class PummelImageImporter : PummelAssetImporter
                 // A failed web request leaves the texture null, so this returns null.
                 if ((Object)this.m_asyncLoadedTexture == (Object)null)
                     return (List<ModAssetExternal>)null;
-                // Queued without waiting, so m_loadedSuccessfully may still be false when the
-                // result below is read.
-                GameManager.RunOnMainThread((System.Action)(() =>
+                // Queued on the main thread; this thread waits for it so m_loadedSuccessfully is set
+                // before the result below is read.
+                using (ManualResetEvent setTextureDataDone = new ManualResetEvent(false))
                 {
-                    if (exisitingModAsset != null)
-                        exisitingModAsset.unityObjectAddressable = this.m_asyncLoadedTexture;
-                    this.SetTextureData(pummelTexture, this.m_asyncLoadedTexture, name, loadingInBackground);
-                }));
+                    GameManager.RunOnMainThread((System.Action)(() =>
+                    {
+                        try
+                        {
+                            if (exisitingModAsset != null)
+                                exisitingModAsset.unityObjectAddressable = this.m_asyncLoadedTexture;
+                            this.SetTextureData(pummelTexture, this.m_asyncLoadedTexture, name, loadingInBackground);
+                        }
+                        finally
+                        {
+                            setTextureDataDone.Set();
+                        }
+                    }));
+                    setTextureDataDone.WaitOne();
+                }
             }
 
             return this.m_loadedSuccessfully
