@@ -1117,24 +1117,24 @@ public abstract class PummelMod {
                 // Prime the asset + thumbnail
                 var unused = m_newAssets[i].unityObjectAddressable;
             }
+
+            // The 0.18 preview delta is split evenly across asset types. For example, 3 types report
+            // 0.06 each.
+            float fileToProgressRatio = m_loadingBarProgressStages[8].ProgressDelta / importedTypes.Count;
+            for (int i = 0; i < importedTypes.Count; i++) {
+                string typeName = importedTypes[i].ToString().Split('.').Last();
+                Type importedType = importedTypes[i];
+
+                GameManager.RunOnMainThread(() => {
+                    // The lambda captures this iteration's type, so a queued callback renders it.
+                    Assets.RenderItemPreviews(importedType);
+                });
+
+                OnLoadingProgressChange?.Invoke(new LoadingBarProgressStage("Rendering " + typeName + " Previews", fileToProgressRatio));
+            }
+
+            m_newAssets.Clear();
         });
-
-        // The 0.18 preview delta is split evenly across asset types. For example, 3 types report
-        // 0.06 each.
-        float fileToProgressRatio = m_loadingBarProgressStages[8].ProgressDelta / importedTypes.Count;
-        for (int i = 0; i < importedTypes.Count; i++) {
-            string typeName = importedTypes[i].ToString().Split('.').Last();
-
-            GameManager.RunOnMainThread(() => {
-                // The lambda captures i, not its value. If a queued callback runs after the loop
-                // has moved on, it reads a later index.
-                Assets.RenderItemPreviews(importedTypes[i]);
-            });
-
-            OnLoadingProgressChange?.Invoke(new LoadingBarProgressStage("Rendering " + typeName + " Previews", fileToProgressRatio));
-        }
-
-        m_newAssets.Clear();
 
         // Reload the selected object to get the thumbnail
         EditorSystem.Instance.GetSelectionManager().SerializeSelectedObject();
