@@ -22,6 +22,8 @@ public class PummelPrefabImporter : PummelAssetImporter
         // afterwards, so its contents depend on the callback having already run.
         GameManager.RunOnMainThread(() =>
         {
+            try
+            {
             LoadMetaData(files, forceNewGuid);
             newAssets.Clear();
             newAssets.AddRange(m_newPrefabs.Cast<ModAssetExternal>());
@@ -42,18 +44,21 @@ public class PummelPrefabImporter : PummelAssetImporter
                 asset.CalculateAndSetSizeTag(bounds);
                 asset.AddTag("Prefabs");
             }
-
-            for (int i = 0; i < m_newPrefabs.Count; i++)
-            {
-                // Readers are opened in LoadHierarchy and only closed here, after all passes are
-                // done.
-                m_binaryReaders[i].Dispose();
             }
+            finally
+            {
+                for (int i = 0; i < m_binaryReaders.Count; i++)
+                {
+                    // Readers are opened in LoadHierarchy and only closed here, once the passes
+                    // have finished or failed.
+                    m_binaryReaders[i].Dispose();
+                }
 
-            m_newPrefabs.Clear();
-            m_objectLists.Clear();
-            m_behaviourLists.Clear();
-            m_binaryReaders.Clear();
+                m_newPrefabs.Clear();
+                m_objectLists.Clear();
+                m_behaviourLists.Clear();
+                m_binaryReaders.Clear();
+            }
         });
         return this.newAssets;
     }
@@ -159,11 +164,13 @@ public class PummelPrefabImporter : PummelAssetImporter
 
         if (forceNewGuid)
         {
-            var root = WorkshopController.Instance.GetCurrentPrefabRoot();
-            // Takes the last child of the prefab root to be the prefab just loaded.
-            var prefab = root.GetChild(root.childCount - 1);
-            PummelPrefabReferenceUpdater.AssignAndRecordNewGUIDsToComponents(prefab);
-            PummelPrefabReferenceUpdater.UpdateActionSelfReferences(prefab);
+            for (int i = 0; i < m_newPrefabs.Count; i++)
+            {
+                // Takes the object of each prefab just loaded.
+                var prefab = m_newPrefabs[i].PrefabObject.transform;
+                PummelPrefabReferenceUpdater.AssignAndRecordNewGUIDsToComponents(prefab);
+                PummelPrefabReferenceUpdater.UpdateActionSelfReferences(prefab);
+            }
         }
         
         ModBehaviourMonitor.Instance.UpdateAllBehaviours(WorkshopController.Instance.GetCurrentPrefabRoot());
