@@ -75,7 +75,12 @@ public static class PummelPrefabReferenceUpdater
         for (int i = 0; i < oldBehaviours.Length; i++)
         {
             m_originalToNewGUIDMapping.Add(oldBehaviours[i].guid, newBehaviours[i].guid);
-            m_originalGUIDToNewBehaviourMapping.Add(oldBehaviours[i].guid, newBehaviours[i]);        
+            if (newBehaviours[i] is ModTransform)
+                m_originalGUIDToNewBehaviourMapping.Add(oldBehaviours[i].guid, newBehaviours[i].transform);
+            else if (newBehaviours[i] is ModAudioSource)
+                m_originalGUIDToNewBehaviourMapping.Add(oldBehaviours[i].guid, ((ModAudioSource)newBehaviours[i]).Component);
+            else
+                m_originalGUIDToNewBehaviourMapping.Add(oldBehaviours[i].guid, newBehaviours[i]);
         }
     }
 
