@@ -110,9 +110,9 @@ public class PummelTargetRenderer
             // below.
             int rectY = (int)(viewportRect.y * screenResolution.y);
 
-            // The source rect's y is flipped: the read starts at (1 - cellHeight + v) * height.
+            // The source rect's y is flipped: the read starts at (1 - cellHeight - v) * height.
             // For a 3x3 grid at 300 px, row 0 is read from y = 200.
-            viewportRect.Set(viewportRect.x * screenResolution.x, (1f - uvScale.y + viewportRect.y) * screenResolution.y, viewportRect.width * screenResolution.x, viewportRect.height * screenResolution.y);
+            viewportRect.Set(viewportRect.x * screenResolution.x, (1f - uvScale.y - viewportRect.y) * screenResolution.y, viewportRect.width * screenResolution.x, viewportRect.height * screenResolution.y);
             
             targetTexture.ReadPixels(viewportRect, (int)viewportRect.x, rectY);
         }
