@@ -87,7 +87,11 @@ public class PummelVisualScriptImporter : PummelAssetImporter
         }
         for (int i = 0; i < files.Length; i++)
         {
-            ret.AddRange(Load(files[i], runTime, loadingInBackground, forceNewGuid));
+            List<ModAssetExternal> loaded = Load(files[i], runTime, loadingInBackground, forceNewGuid);
+            if (loaded != null)
+            {
+                ret.AddRange(loaded);
+            }
         }
         return ret;
     }
