@@ -121,9 +121,15 @@ public class ReflectedProperty : ReflectedValue
             uiName = textInfo.ToTitleCase(uiName);
         }
 
-        // This looks up the full name as given, so a dotted name has to resolve as a direct member
-        // of the parent here too.
+        // A dotted name is resolved to its last segment on the owner reached through the earlier ones.
         MemberInfo member = isField ? (MemberInfo)parentType.GetField(name) : parentType.GetProperty(name);
+        if (isNested)
+        {
+            int lastDot = name.LastIndexOf('.');
+            Type owner = GetNestedPropType(parentType, name.Substring(0, lastDot));
+            string leaf = name.Substring(lastDot + 1);
+            member = isField ? (MemberInfo)owner.GetField(leaf) : owner.GetProperty(leaf);
+        }
 
         // Only the first header attribute is used.
         var headers = member.GetCustomAttributes<ModHeader>().ToArray();
@@ -253,7 +259,7 @@ public class ReflectedProperty : ReflectedValue
     }
 
     /// <summary>
-    /// The index is ignored on this path, so a nested array always gets replaced whole. Exceptions
+    /// An index other than -1 writes one element of a nested array member. Exceptions
     /// are not caught here, unlike the plain path.
     /// </summary>
     private void SetNestedPropValue(object src, string propName, object value, int index)
@@ -265,6 +271,18 @@ public class ReflectedProperty : ReflectedValue
         {
             Type type = src.GetType();
             src = isField ? type.GetField(parts[i]).GetValue(src) : type.GetProperty(parts[i]).GetValue(src, null);
+        }
+
+        if (isArray && index != -1)
+        {
+            Type owner = src.GetType();
+            string last = parts[parts.Length - 1];
+            IList list = (IList)(isField ? owner.GetField(last).GetValue(src) : owner.GetProperty(last).GetValue(src, null));
+            if (list != null)
+            {
+                list[index] = value;
+            }
+            value = list;
         }
 
         if (isField)
