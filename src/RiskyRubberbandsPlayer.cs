@@ -506,7 +506,7 @@ public class RiskyRubberbandsPlayer : CharacterBase
         m_scaledBandAddDelay = m_unscaledBandAddDelay * (1 / m_bandMoveSpeed);
     }
 
-    [NetRPC(true, NetRPCSecurity.ALL, NetRPCSecurity.ALL)]
+    [NetRPC(true, NetRPCSecurity.SERVER, NetRPCSecurity.ALL)]
     public void RPCExplodeMelon(NetPlayer sender)
     {
         ExplodeMelon();
