@@ -23,7 +23,8 @@ public class RuntimeAtlas
 
     public Vector2 GridElementSize
     {
-        get { return TexSize / gridElements; }
+        // TexSize is already one cell's pixel size.
+        get { return TexSize; }
     }
 
     public Vector2 RectSize
