@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -149,13 +150,13 @@ public class ScriptGenerator {
                     code.AppendFormat("[NetSend(-1, NetSendOwner.{0}, NetSendFlags.{1})]\n", sendOwner, sendFlags);
                     code.AppendFormat("{0} {1} {2} = {3};\n", access, netTypeName, variableName, initialValue);
                 } else {
-                    code.AppendFormat("{0} {1} {2} = {3};\n", access, typeName, variableName, initialValue);
+                    code.AppendFormat(initialValue == "" ? "{0} {1} {2};\n" : "{0} {1} {2} = {3};\n", access, typeName, variableName, initialValue);
                 }
             }
 
             code.Append("\n");
             code.Append("public void Initialize(PummelVisualScript scriptReference)\n{\n");
-            code.Append("m_scriptInstance.InitializeFromScript(scriptReference, this); \n}\n\n");
+            code.Append(hybridScript ? "m_scriptInstance.InitializeFromScript(scriptReference, this); \n}\n\n" : "}\n\n");
 
             foreach (VisualScripting.Graph graph in m_script.Graphs) {
                 if (hybridScript) {
@@ -198,6 +199,7 @@ public class ScriptGenerator {
                                 }
                                 code.AppendFormat("{0} {1}", slot.DataType.baseDataType.QualifiedTypeName, slot.BaseSlot.name);
                                 arguments += slot.BaseSlot.name;
+                                firstParameter = false;
                             }
                         }
 
@@ -290,7 +292,7 @@ public class ScriptGenerator {
                 }
                 if (systemType == typeof(float)) {
                     // 1.5 becomes "1.5f". The suffix keeps it a float literal.
-                    return string.Format("{0}{1}", ((float)value).ToString(), "f");
+                    return string.Format("{0}{1}", ((float)value).ToString(CultureInfo.InvariantCulture), "f");
                 }
                 if (systemType == typeof(int)) {
                     return ((int)value).ToString();
@@ -311,10 +313,10 @@ public class ScriptGenerator {
                     return ((ushort)value).ToString();
                 }
                 if (systemType == typeof(string)) {
-                    return string.Format("\"{0}\"", (string)value);
+                    return string.Format("\"{0}\"", EscapeString((string)value));
                 }
                 if (systemType == typeof(double)) {
-                    return string.Format("{0}", ((double)value).ToString());
+                    return string.Format("{0}", ((double)value).ToString(CultureInfo.InvariantCulture));
                 }
                 if (systemType == typeof(byte)) {
                     return ((byte)value).ToString();
@@ -327,19 +329,19 @@ public class ScriptGenerator {
                 // Struct fields are read from dataType.Value rather than from the value argument.
                 if (systemType == typeof(Vector2)) {
                     Vector2 vector2 = (Vector2)dataType.Value;
-                    return string.Format("new Vector2({0}, {1})", vector2.x, vector2.y);
+                    return string.Format(CultureInfo.InvariantCulture, "new Vector2({0}, {1})", vector2.x, vector2.y);
                 }
                 if (systemType == typeof(Vector3)) {
                     Vector3 vector3 = (Vector3)dataType.Value;
-                    return string.Format("new Vector3({0}, {1}, {2})", vector3.x, vector3.y, vector3.z);
+                    return string.Format(CultureInfo.InvariantCulture, "new Vector3({0}, {1}, {2})", vector3.x, vector3.y, vector3.z);
                 }
                 if (systemType == typeof(Vector4)) {
                     Vector4 vector4 = (Vector4)dataType.Value;
-                    return string.Format("new Vector4({0}, {1}, {2}, {3})", vector4.x, vector4.y, vector4.z, vector4.w);
+                    return string.Format(CultureInfo.InvariantCulture, "new Vector4({0}, {1}, {2}, {3})", vector4.x, vector4.y, vector4.z, vector4.w);
                 }
                 if (systemType == typeof(Color)) {
                     Color color = (Color)dataType.Value;
-                    return string.Format("new Color({0}, {1}, {2}, {3})", color.r, color.g, color.b, color.a);
+                    return string.Format(CultureInfo.InvariantCulture, "new Color({0}, {1}, {2}, {3})", color.r, color.g, color.b, color.a);
                 }
                 if (systemType == typeof(Color32)) {
                     Color32 color32 = (Color32)dataType.Value;
@@ -347,11 +349,11 @@ public class ScriptGenerator {
                 }
                 if (systemType == typeof(Rect)) {
                     Rect rect = (Rect)dataType.Value;
-                    return string.Format("new Rect({0},{1},{2},{3})", rect.x, rect.y, rect.width, rect.height);
+                    return string.Format(CultureInfo.InvariantCulture, "new Rect({0},{1},{2},{3})", rect.x, rect.y, rect.width, rect.height);
                 }
                 if (systemType == typeof(Quaternion)) {
                     Quaternion quaternion = (Quaternion)dataType.Value;
-                    return string.Format("new Quaternion({0}, {1}, {2}, {3})", quaternion.x, quaternion.y, quaternion.z, quaternion.w);
+                    return string.Format(CultureInfo.InvariantCulture, "new Quaternion({0}, {1}, {2}, {3})", quaternion.x, quaternion.y, quaternion.z, quaternion.w);
                 }
             } else if (dataType.baseDataType.typeClass == VisualScripting.DataTypeClass.Enum) {
                 // Full type name plus member name, e.g. "UnityEngine.KeyCode.Space".
@@ -362,5 +364,12 @@ public class ScriptGenerator {
         }
 
         return "";
+    }
+
+    private static string EscapeString (string s) {
+        if (s == null) {
+            return "";
+        }
+        return s.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n").Replace("\r", "\\r").Replace("\t", "\\t");
     }
 }
