@@ -155,13 +155,13 @@ public class SimpleModControllerSettings : ISerializationCallbackReceiver
 
     /// <summary>
     /// Rewrites both GUIDs from the cached clips before saving; a clip never resolved (null cache)
-    /// saves as an empty GUID.
+    /// keeps its stored GUID.
     /// </summary>
     public void OnBeforeSerialize() {
         ModAsset modMusicAsset = WorkshopController.Instance.GetAssetWithObject(m_musicClip);
-        MusicGUID = modMusicAsset == null ? SerializableGuid.Empty : modMusicAsset.guid;
+        MusicGUID = modMusicAsset == null ? (m_musicClip == null ? MusicGUID : SerializableGuid.Empty) : modMusicAsset.guid;
         ModAsset modAmbienceAsset = WorkshopController.Instance.GetAssetWithObject(m_ambienceClip);
-        AmbienceGUID = modAmbienceAsset == null ? SerializableGuid.Empty : modAmbienceAsset.guid;
+        AmbienceGUID = modAmbienceAsset == null ? (m_ambienceClip == null ? AmbienceGUID : SerializableGuid.Empty) : modAmbienceAsset.guid;
     }
 
     /// <summary>
