@@ -169,6 +169,7 @@ public class SimpleModPlayer : Movement, IEventReceiver, INetID
     private float m_lastRespawnTime;
     private bool m_playingRespawningAnimation;
     private PortalEffect m_portalEffect;
+    private Coroutine m_portalRespawnCoroutine;
     private SimpleModPlayer m_lastSourceOfPlayerDamage;
 	List<IEventReceiver> newHits = new List<IEventReceiver>();
     public MonoBehaviour m_storedOnHitObj;
@@ -183,7 +184,7 @@ public class SimpleModPlayer : Movement, IEventReceiver, INetID
 	ModAINavigation m_lastTargetNode;
 	ModAISearchNode m_curPathNode;
 	private static float m_targetReachedDist = 1.5f;
-	private static float m_targetReachedDistSqr = m_targetReachedDist * m_targetReachedDist;
+	private float m_targetReachedDistSqr = m_targetReachedDist * m_targetReachedDist;
 	private static float m_minTargetDist = 3.0f;
 	private static float m_minTargetDistSqr = m_minTargetDist * m_minTargetDist;
 	private static float m_nodeReachedDist = 1.6f;
@@ -1155,7 +1156,7 @@ public class SimpleModPlayer : Movement, IEventReceiver, INetID
         {
 			if(m_respawnAnimationType == SimpleModPlayerRespawnAnimationType.Portal)
 			{
-            	StartCoroutine(PortalRespawnAnimation());
+            	m_portalRespawnCoroutine = StartCoroutine(PortalRespawnAnimation());
 			} else
 			{
 				StartCoroutine(ShowInvulnSkin());
@@ -2104,11 +2105,11 @@ public class SimpleModPlayer : Movement, IEventReceiver, INetID
         }
 
 		float finalPunchSpeed = m_defaultPunchSwingDuration;
-		if(cooldown < finalPunchSpeed)
+		if(cooldown > 0.0f && cooldown < finalPunchSpeed)
 		{
 			float animSpeed = finalPunchSpeed / cooldown;
 			playerAnim.Animator.SetFloat("MeleeSpeed", animSpeed);
-			finalPunchSpeed = finalPunchSpeed * animSpeed;
+			finalPunchSpeed = finalPunchSpeed / animSpeed;
 		} else
 		{
 			playerAnim.Animator.SetFloat("MeleeSpeed", 1.0f);
@@ -2431,7 +2432,11 @@ public class SimpleModPlayer : Movement, IEventReceiver, INetID
 
     public void StopPortalRespawnAnimation()
     {
-        StopCoroutine(PortalRespawnAnimation());
+        if (m_portalRespawnCoroutine != null)
+        {
+            StopCoroutine(m_portalRespawnCoroutine);
+            m_portalRespawnCoroutine = null;
+        }
         m_playingRespawningAnimation = false;
         if (m_portalEffect != null)
         {
@@ -2753,7 +2758,7 @@ public class SimpleModPlayer : Movement, IEventReceiver, INetID
     [ContextMenu("Spawn Player Animation")]
     public void TESTSPAWNPLAYERANIMATION()
     {
-        StartCoroutine(PortalRespawnAnimation());
+        m_portalRespawnCoroutine = StartCoroutine(PortalRespawnAnimation());
     }
 
     [ContextMenu("Fadeout Mesh Skin")]
