@@ -22,7 +22,7 @@ public class SkipMinigameButton : MonoBehaviour
 		bool isWorkshopMinigame = GameManager.Minigame != null && GameManager.CurrentMinigameDef != null && GameManager.CurrentMinigameDef.IsWorkshopNotInternal;
 		
 		//the button is only shown for workshop minigames.
-		base.gameObject.SetActive(isWorkshopMinigame);
+		m_button.gameObject.SetActive(isWorkshopMinigame);
 		
 		// Only the server can click it, and only while a minigame is running. Clients always get a
 		// disabled button.
