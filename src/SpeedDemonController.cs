@@ -108,7 +108,7 @@ public class SpeedDemonController : MinigameController
                     // Heron's formula with p as the half perimeter. For example, sides 3, 4 and 5
                     // give p = 6 and area sqrt(6*3*2*1) = 6.
                     float p = (sideLength1 + sideLength2 + sideLength3) / 2f;
-                    float area = Mathf.Sqrt(p * (p - sideLength1) * (p - sideLength2) * (p - sideLength3));
+                    float area = Mathf.Sqrt(Mathf.Max(0f, p * (p - sideLength1) * (p - sideLength2) * (p - sideLength3)));
 
                     // Each entry stores the running total before this triangle, so it is that
                     // triangle's start offset. For example, areas 2 and 3 give entries [0, 2] and
