@@ -136,15 +136,22 @@ public static class StandardShaderInspector
         var material = pmat.UnityMaterial;
 
         var currentRenderMode = (MaterialRenderingMode)material.GetFloat("_Mode");
-        // Both Cutout and Fade turn on alpha test and alpha blend together.
-        if (currentRenderMode == MaterialRenderingMode.Cutout || currentRenderMode == MaterialRenderingMode.Fade)
+        // Cutout turns on alpha test and Fade turns on alpha blend.
+        if (currentRenderMode == MaterialRenderingMode.Cutout)
         {
             material.EnableKeyword("_ALPHATEST_ON");
-            material.EnableKeyword("_ALPHABLEND_ON");
         }
         else
         {
             material.DisableKeyword("_ALPHATEST_ON");
+        }
+
+        if (currentRenderMode == MaterialRenderingMode.Fade)
+        {
+            material.EnableKeyword("_ALPHABLEND_ON");
+        }
+        else
+        {
             material.DisableKeyword("_ALPHABLEND_ON");
         }
 
