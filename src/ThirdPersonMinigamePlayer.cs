@@ -149,7 +149,7 @@ public class ThirdPersonMinigamePlayer : Movement
             playerAnim.MovementAxisByte = net_movement_axis.Value;
             playerAnim.SpineRotation = ZPMath.DecompressFloat(net_z_rotation.Value, -45f, 45f);
         }
-        playerAnim.SetPlayerRotation(rotation.Value + 10f);
+        playerAnim.SetPlayerRotation(rotation.Value);
     }
 
     private CharacterMoverInput GetAIInput()
