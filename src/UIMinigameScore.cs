@@ -15,7 +15,10 @@ public class UIMinigameScore : MonoBehaviour
 
 	public void Start()
 	{
-		this.m_deathIndicatorImage.enabled = false;
+		if (this.m_deathIndicatorImage != null)
+		{
+			this.m_deathIndicatorImage.enabled = false;
+		}
 		this.m_finishedIndicatorImage.enabled = false;
 		this.m_scoreSpawnAnimator = base.GetComponent<Animator>();
 		// The layout is adjusted only in solo mode, and only when a HorizontalLayoutGroup sits
