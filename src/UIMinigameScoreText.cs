@@ -24,6 +24,8 @@ public class UIMinigameScoreText : MonoBehaviour
 			this.m_teamScoreText = base.GetComponent<Text>();
 		}
 		this.m_textColor = color;
+		this.m_lastScore = startingScore;
+		this.m_currentScore = startingScore;
 		this.m_teamScoreText.text = startingScore.ToString();
 		this.m_teamScoreText.color = this.m_textColor;
 	}
