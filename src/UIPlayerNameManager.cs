@@ -28,8 +28,8 @@ public class UIPlayerNameManager : MonoBehaviour
     {
         if (m_instance != null)
         {
-            // A newer instance destroys the older one, so the most recently loaded manager wins.
-            Destroy(m_instance.gameObject);
+            // A newer instance destroys the older one and its persistent parent, so the most recently loaded manager wins.
+            Destroy(m_instance.transform.parent.gameObject);
         }
 
         m_instance = this;
@@ -88,7 +88,8 @@ public class UIPlayerNameManager : MonoBehaviour
     {
         foreach (UIPlayerName name in m_nameTags)
         {
-            name.Refresh();
+            if (name != null)
+                name.Refresh();
         }
     }
 }
