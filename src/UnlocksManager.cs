@@ -280,13 +280,15 @@ public class UnlocksManager : MonoBehaviour
         }
         
         // Special case - always show at top of list
-        if (a.CosmeticUniqueIdentifier.Type == CosmeticType.Hat && a.CosmeticUniqueIdentifier.Id == UnlockedHatCountBeforeNewUnlockSystem)
+        if (a.CosmeticUniqueIdentifier.Type == CosmeticType.Hat && a.CosmeticUniqueIdentifier.Id == UnlockedHatCountBeforeNewUnlockSystem
+            && !(b.CosmeticUniqueIdentifier.Type == CosmeticType.Hat && b.CosmeticUniqueIdentifier.Id == UnlockedHatCountBeforeNewUnlockSystem))
         {
             return -1;
         }
         
         // Special case - always show at top of list
-        if (b.CosmeticUniqueIdentifier.Type == CosmeticType.Hat && b.CosmeticUniqueIdentifier.Id == UnlockedHatCountBeforeNewUnlockSystem)
+        if (b.CosmeticUniqueIdentifier.Type == CosmeticType.Hat && b.CosmeticUniqueIdentifier.Id == UnlockedHatCountBeforeNewUnlockSystem
+            && !(a.CosmeticUniqueIdentifier.Type == CosmeticType.Hat && a.CosmeticUniqueIdentifier.Id == UnlockedHatCountBeforeNewUnlockSystem))
         {
             return 1;
         }
@@ -494,8 +496,8 @@ public class UnlocksManager : MonoBehaviour
     
     /// <summary>
     /// Old binary layout is one Int32 trophy count followed by 64 booleans. Boolean i unlocks cape
-    /// i + 1, so index 0 is cape 1 and index 63 is cape 64. Any read failure returns empty data and
-    /// leaves the file in place.
+    /// i + 1, so index 0 is cape 1 and index 63 is cape 64. A file that ends early keeps what was
+    /// read. Any other read failure returns empty data and leaves the file in place.
     /// </summary>
     private UnlockSaveData LoadOldSavesFile()
     {
@@ -519,6 +521,11 @@ public class UnlocksManager : MonoBehaviour
             }
             
         }
+        catch (EndOfStreamException e)
+        {
+            // A shorter file keeps the values read before its end.
+            Debug.LogWarning("Old unlocks file ended early: " + e);
+        }
         catch (Exception e)
         {
             Debug.LogError("Loading unlocks failed: " + e);
@@ -526,7 +533,7 @@ public class UnlocksManager : MonoBehaviour
             return new UnlockSaveData();
         }
 
-        // Renaming only after a full read means a half-read file is never moved away.
+        // Renaming only after the read ends means a file that could not be read is never moved away.
         ConvertOldSaveFileToBackupFile();
 
         UnlockSaveData prePlaygroundSaveData = new UnlockSaveData();
