@@ -41,7 +41,7 @@ public class VisualScriptInstance {
             foreach (VisualScripting.GraphVariable variable in script.Variables) {
                 // Only public instance fields are found, matched by variable name.
                 FieldInfo field = componentType.GetField(variable.Name, BindingFlags.Instance | BindingFlags.Public);
-                if (variable.NetworkSync) {
+                if (variable.NetworkSync && field != null) {
                     PropertyInfo valueProperty = field.FieldType.GetProperty("Value");
                     if (valueProperty != null) {
                         // Stores the object held in the field now, and reads and writes go through
