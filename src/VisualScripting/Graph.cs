@@ -60,6 +60,11 @@ namespace VisualScripting
 
                 m_pool.AddID(node.ID);
             }
+
+            foreach (var link in m_links)
+            {
+                m_pool.AddID(link.LinkID);
+            }
         }
 
         public Graph(IDPool pool, string name = "DefaultGraph", VisualScriptingGraphType graphType = VisualScriptingGraphType.Class)
