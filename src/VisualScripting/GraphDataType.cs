@@ -96,11 +96,19 @@ namespace VisualScripting
 
             if(baseDataType.SystemType == typeof(Color) || baseDataType.SystemType == typeof(Color32))
             {
-                var col = (Color)m_value;
+                var isColor32 = baseDataType.SystemType == typeof(Color32);
+                var col = isColor32 ? (Color)(Color32)m_value : (Color)m_value;
                 // The ## prefix hides the label in ImGui while still using it to keep the widget
                 // ID unique per slot.
                 ImGui.ColorEdit4("##hidelabel_" + label, ref col, ImGuiColorEditFlags.NoInputs | ImGuiColorEditFlags.NoSidePreview | ImGuiColorEditFlags.AlphaPreviewHalf);
-                m_value = col;
+                if (isColor32)
+                {
+                    m_value = (Color32)col;
+                }
+                else
+                {
+                    m_value = col;
+                }
                 return;
             }
 
