@@ -25,7 +25,7 @@ namespace VisualScripting
             {
                 // The value is stored boxed and cast back to int, so this assumes an int-backed
                 // enum.
-                m_value = StartEnum(label, baseDataType.SystemType, (int)m_value);
+                m_value = Enum.ToObject(baseDataType.SystemType, StartEnum(label, baseDataType.SystemType, (int)m_value));
             }
             else
             {
