@@ -182,13 +182,15 @@ namespace VisualScripting
         }
 
         /// <summary>
-        /// TryGetValue sets col to the default, which is all-zero, not white, when the type is
-        /// missing.
+        /// Returns white when the type is missing.
         /// </summary>
         public Color GetTypeColor(GraphDataType type)
         {
             Color col = Color.white;
-            m_typeColors.TryGetValue(type, out col);
+            if (!m_typeColors.TryGetValue(type, out col))
+            {
+                col = Color.white;
+            }
             return col;
         }
 
@@ -329,8 +331,8 @@ namespace VisualScripting
                 {
 
                     // Loops over the raw variant list, so a variant whose base node was not found
-                    // has a null baseNode here.
-                    if (variant.baseNode.searchVisibility != SlotSearchVisibility.Never)
+                    // has a null baseNode here and is skipped.
+                    if (variant.baseNode != null && variant.baseNode.searchVisibility != SlotSearchVisibility.Never)
                     {
                         foreach (GraphSlotDetails slot in variant.slots)
                         {
@@ -365,7 +367,7 @@ namespace VisualScripting
             foreach (NodeVariantDetails variant in variantList.nodeVariants)
             {
 
-                if (variant.baseNode.searchVisibility != SlotSearchVisibility.Never)
+                if (variant.baseNode != null && variant.baseNode.searchVisibility != SlotSearchVisibility.Never)
                 {
                     foreach (GraphSlotDetails slot in variant.slots)
                     {
