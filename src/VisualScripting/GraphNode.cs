@@ -313,7 +313,14 @@ namespace VisualScripting
                 newSlots.Add(slot);
             }
             // Existing slots missing from the variant are not added back, so data slots and their
-            // values are discarded; their links are not cleared here.
+            // values are discarded; their links are cleared here.
+            foreach (var slot in m_slots)
+            {
+                if (!newSlots.Contains(slot))
+                {
+                    graph.ClearLinksOnSlot(slot.ID);
+                }
+            }
             m_slots = newSlots;
         }
 
