@@ -71,6 +71,10 @@ namespace VisualScripting
                     // definition, so a definition whose type changed loads the old string into the
                     // new type.
                     m_dataType = GraphUtility.CreateDataType(m_baseSlot.dataType.ToString());
+                    if (m_dataType == null)
+                    {
+                        return false;
+                    }
                     m_dataType.LoadFromString(m_data);
                 }
                 else
