@@ -87,7 +87,7 @@ public class VisualScriptingNodeBuilder
         // Resets the stage to Invalid, so the next Begin always counts as a real stage change.
         currentNodeID = 0;
         ImGui.PopID();
-        NodeEditor.nePopStyleVar(1);
+        NodeEditor.nePopStyleVar(2);
         SetStage(Stage.Invalid);
     }
 
