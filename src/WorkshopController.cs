@@ -473,6 +473,11 @@ public class WorkshopController : MonoBehaviour
 
         var md = GameManager.CurMap;
         var mapMod = m_mods.Find(p => p.ModType == PummelModType.Board && ((BoardMod)p).GetMapDetails().publishedFileId == md.publishedFileId);
+        if (mapMod == null)
+        {
+            Debug.LogError("Board mod for map " + md.publishedFileId + " is not loaded.");
+            return;
+        }
 
         //can't show loading information if loading your own custom map
         if (((BoardMod)mapMod).GetMapDetails().IsWorkshopNotInternal)
@@ -526,8 +531,11 @@ public class WorkshopController : MonoBehaviour
         var mapMod = m_mods.Find(p => p.ModType == PummelModType.Board && ((BoardMod)p).GetMapDetails().publishedFileId == md.publishedFileId);
 
         //setup camera
-        var settings = ((BoardModSettings)((BoardMod)mapMod).GetModSettings()).CameraSettings;
-        FindObjectOfType<BoardCamera>().SetupCameraSettings(settings);
+        if (mapMod != null)
+        {
+            var settings = ((BoardModSettings)((BoardMod)mapMod).GetModSettings()).CameraSettings;
+            FindObjectOfType<BoardCamera>().SetupCameraSettings(settings);
+        }
 
         yield return LoadPummelModCoroutine(mapMod, md.IsWorkshopNotInternal);
     }
