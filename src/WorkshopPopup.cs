@@ -28,8 +28,8 @@ public class WorkshopPopup : EditorPopup {
     /// </summary>
     bool m_updatePreviewFiles = false;
     /// <summary>
-    /// Latched from the first non-None controller result after a publish; it is never reset here,
-    /// so later results only change the message text, not this value or the attempt count.
+    /// Latched from the first non-None controller result after a publish; it is reset when a new
+    /// publish starts, so each publish latches its own result and attempt count.
     /// </summary>
     EResult m_lastPublishResult = EResult.k_EResultNone;
     /// <summary>
@@ -196,9 +196,8 @@ public class WorkshopPopup : EditorPopup {
             Callback_SteamUGCQuery = CallResult<SteamUGCQueryCompleted_t>.Create(OnSteamUGCQueryCheckFileSizeForPublished);
             Callback_SteamUGCQuery.Set(SteamUGC.SendQueryUGCRequest(queryResult));
 
-            // The handle is released right after sending; the completion callback reads results
-            // through the handle carried in the reply.
-            SteamUGC.ReleaseQueryUGCRequest(queryResult);
+            // The completion callback reads results through the handle carried in the reply and
+            // releases it afterwards.
         }
     }
 
@@ -231,6 +230,8 @@ public class WorkshopPopup : EditorPopup {
             // replace media added on the Steam page.
             m_updatePreviewFiles = false;
         }
+
+        SteamUGC.ReleaseQueryUGCRequest(result.m_handle);
     }
 
     public override void Init() {
@@ -608,6 +609,7 @@ public class WorkshopPopup : EditorPopup {
 
         if (WorkshopUIController.Instance != null && IsSteamOnline()) {
             WorkshopUIController.Instance.ClearLastSubmittedItemResult();
+            m_lastPublishResult = EResult.k_EResultNone;
 
             pm.Save();
 
