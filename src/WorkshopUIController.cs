@@ -911,6 +911,7 @@ public class WorkshopUIController : MonoBehaviour
 			}
 			
 			item.installed = true;
+			item.installing = false;
 
 			// Marks the ruleset as changed when the new mod is one of its minigames.
 			if (GameManager.RulesetManager.ActiveRuleset.Minigames.IsMinigameInRuleset(fileId.m_PublishedFileId))
