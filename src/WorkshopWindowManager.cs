@@ -42,9 +42,9 @@ public class WorkshopWindowManager : MonoBehaviour
 	private int curTab = 0;
 
 	// Types of UGC queries we can do against all UGC.
-	readonly EUGCQuery[] queryTypes = { EUGCQuery.k_EUGCQuery_RankedByVotesUp, 
-		EUGCQuery.k_EUGCQuery_RankedByVotesUp, 
-		EUGCQuery.k_EUGCQuery_RankedByVotesUp, 
+	readonly EUGCQuery[] queryTypes = { EUGCQuery.k_EUGCQuery_RankedByTrend, 
+		EUGCQuery.k_EUGCQuery_RankedByTrend, 
+		EUGCQuery.k_EUGCQuery_RankedByTrend, 
 		EUGCQuery.k_EUGCQuery_RankedByVote, 
 		EUGCQuery.k_EUGCQuery_RankedByLifetimePlaytimeSessions, 
 		EUGCQuery.k_EUGCQuery_RankedByTotalPlaytime, 
@@ -184,7 +184,7 @@ public class WorkshopWindowManager : MonoBehaviour
 		SteamUGC.SetAllowCachedResponse(handle, 5); // 5 seconds
 		SteamUGC.SetReturnMetadata(handle, true);
 
-		// The first three order choices all rank by up votes and differ only in the trend window:
+		// The first three order choices all rank by trend and differ only in the trend window:
 		// 7, 31 or 365 days.
 		if (orderBy.value == 0) {
 			SteamUGC.SetRankedByTrendDays(handle, 7);
