@@ -13,9 +13,9 @@ public class ModWeaponGizmo : ModGizmo
         DebugDraw.Instance.DrawLine(pos, pos + (weapon.transform.forward * weapon.WeaponInfo.scanInfo.range));
 
         DebugDraw.Instance.SetColor(new Color(0.8f, 0.6f, 0.2f, 1));
-        // The arrow is given world-space points under a rotated matrix, so any offset or rotation
-        // here moves it again.
+        // The arrow is given points in the weapon's own space, since the matrix already moves and
+        // rotates it.
         DebugDraw.Instance.SetMatrix(Matrix4x4.TRS(weapon.transform.position, weapon.transform.rotation, Vector3.one));
-        DebugDraw.Instance.DrawWireArrow(pos, pos + (weapon.transform.forward * 2), weapon.transform.right);
+        DebugDraw.Instance.DrawWireArrow(Vector3.zero, Vector3.forward * 2, Vector3.right);
     }
 }
