@@ -97,6 +97,29 @@ public class EditorTests
     }
 
     [Fact]
+    public void UndoAfterASelectedObjectWasDestroyedRestoresTheOthers()
+    {
+        ModDataTests.OpenEditor();
+        EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "UndoDestroyed"), PummelModType.Minigame);
+        string log = ModDataTests.RunUntilLoaded();
+        GameObject first = EditorSystem.Instance.AddGameObject(ObjectType.Empty, EditorSystem.Instance.Root());
+        GameObject second = EditorSystem.Instance.AddGameObject(ObjectType.Empty, EditorSystem.Instance.Root());
+        first.GetComponent<ModTransform>().position = new Vector3(1, 0, 0);
+        second.GetComponent<ModTransform>().position = new Vector3(0, 2, 0);
+        EditorSystem.Instance.GetSelectionManager().SetSelectedObjects(new[] { first, second });
+        log += ModDataTests.Run(10);
+        second.GetComponent<ModTransform>().position = new Vector3(0, 5, 0);
+        log += ModDataTests.Run(10);
+
+        EditorSystem.Instance.GetSelectionManager().SetSelectedObject(second);
+        Object.DestroyImmediate(first);
+        EditorSystem.Instance.GetUndoManager().Undo();
+        log += ModDataTests.Run(2);
+        Assert.Equal(new Vector3(0, 2, 0), second.transform.localPosition);
+        Assert.True(!log.Contains("Exception"), log);
+    }
+
+    [Fact]
     public void TheAutomatedTestsDriveTheEditor()
     {
         ModDataTests.OpenEditor();

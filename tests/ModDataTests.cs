@@ -144,6 +144,23 @@ public class ModDataTests
     }
 
     [Fact]
+    public void AShortAudioClipGetsItsPreviewRendered()
+    {
+        OpenEditor();
+        EditorSystem.Instance.CreateNewMod(Path.Combine(Application.persistentDataPath, "WorkshopMods", "AudioPreviewTest"), PummelModType.Minigame);
+        RunUntilLoaded();
+        PummelMod mod = EditorSystem.Instance.CurrentMod;
+        string inputs = Path.Combine(Application.persistentDataPath, "Inputs");
+        Directory.CreateDirectory(inputs);
+        File.WriteAllBytes(Path.Combine(inputs, "Short.wav"), Wav(1000));
+
+        ModAssetExternal clip = mod.AddAsset(Path.Combine(inputs, "Short.wav"), "Imported")[0];
+        mod.OnPostImport();
+        string log = Run(5);
+        Assert.True(clip.runtimeAtlas != null, log);
+    }
+
+    [Fact]
     public void ValidationReportsByTheSeverityAndFixesWhatItCan()
     {
         OpenEditor();
