@@ -39,12 +39,20 @@ public class PummelAssetImporter
             {
                 GameManager.RunOnMainThread(() =>
                 {
-                    newAssets.AddRange(Load(files[i], runTime, loadingInBackground, forceNewGuid));
+                    List<ModAssetExternal> loaded = Load(files[i], runTime, loadingInBackground, forceNewGuid);
+                    if (loaded != null)
+                    {
+                        newAssets.AddRange(loaded);
+                    }
                 });
             }
             else
             {
-                newAssets.AddRange(Load(files[i], runTime, loadingInBackground, forceNewGuid));
+                List<ModAssetExternal> loaded = Load(files[i], runTime, loadingInBackground, forceNewGuid);
+                if (loaded != null)
+                {
+                    newAssets.AddRange(loaded);
+                }
             }
 
             i++;
