@@ -252,4 +252,47 @@ public class ModDataTests
         Assert.Equal(0.7f, loaded.GetFloat("_Glossiness"));
         Assert.True(!log.Contains("Exception"), log);
     }
+
+    [Fact]
+    public void ASavedComponentWhoseTypeIsGoneIsSkippedAndTheRestLoads()
+    {
+        OpenEditor();
+        EditorSystem.Instance.CreateNewMod(Path.Combine(Application.persistentDataPath, "WorkshopMods", "GoneTypeTest"), PummelModType.Minigame);
+        RunUntilLoaded();
+        GameObject light = EditorSystem.Instance.AddGameObject(ObjectType.PointLight, EditorSystem.Instance.Root());
+        light.name = "Lamp";
+        light.transform.position = new Vector3(1, 2, 3);
+        Run(2);
+        MemoryStream saved = new MemoryStream();
+        ModHierarchySerializer.SaveTransform(new BinaryWriter(saved), light.transform);
+
+        // The file names a component type that no longer exists (same length, so the rest stays).
+        byte[] bytes = saved.ToArray();
+        byte[] typeName = System.Text.Encoding.UTF8.GetBytes("ModLight");
+        int at = Enumerable.Range(0, bytes.Length - typeName.Length).First(i => bytes.Skip(i).Take(typeName.Length).SequenceEqual(typeName));
+        System.Text.Encoding.UTF8.GetBytes("ModLamp_").CopyTo(bytes, at);
+
+        GameObject loaded = null;
+        string log = Capture(() => loaded = ModHierarchySerializer.LoadTransform(new BinaryReader(new MemoryStream(bytes)), EditorSystem.Instance.Root()));
+        Assert.Equal("Lamp", loaded.name);
+        Assert.Null(loaded.GetComponent<ModLight>());
+        Assert.Equal(new Vector3(1, 2, 3), loaded.transform.position);
+        Assert.Contains("Unknown component type: ModLamp_", log);
+    }
+
+    [Fact]
+    public void AFileWithNoImporterIsRefusedAndItsCopyRemoved()
+    {
+        OpenEditor();
+        EditorSystem.Instance.CreateNewMod(Path.Combine(Application.persistentDataPath, "WorkshopMods", "NoImporterTest"), PummelModType.Minigame);
+        RunUntilLoaded();
+        PummelMod mod = EditorSystem.Instance.CurrentMod;
+        string notes = Path.Combine(Application.persistentDataPath, "Notes.txt");
+        File.WriteAllText(notes, "not an asset");
+
+        List<ModAssetExternal> added = null;
+        Assert.Contains("Couldn't import", Capture(() => added = mod.AddAsset(notes, "Imported")));
+        Assert.Null(added);
+        Assert.False(File.Exists(Path.Combine(mod.FullAssetsFolder, "Imported", "Notes.txt")));
+    }
 }
