@@ -234,4 +234,27 @@ public class MinigameTests : System.IDisposable
         string[] exceptions = log.Split('\n').Where(line => line.Contains("Exception")).ToArray();
         Assert.True(exceptions.Length == 0, string.Join("\n", exceptions.Distinct()));
     }
+
+    [Fact]
+    public void APropWhoseCollisionTypeChangesInPlayKeepsOnlyTheNewCollider()
+    {
+        ModDataTests.OpenEditor();
+        string template = Path.Combine(Application.streamingAssetsPath, "WorkshopTemplates", "Templates", "Minigame Template");
+        EditorSystem.Instance.CreateNewMod(Path.Combine(EditorSystem.ModFolder, "PropPlay"), PummelModType.Minigame, template);
+        ModDataTests.RunUntilLoaded();
+        EditorSystem.Instance.AddGameObject(ObjectType.Cube, EditorSystem.Instance.Root()).name = "Crate";
+        EditorSystem.Instance.AddGameObject(ObjectType.PlayerSpawn, EditorSystem.Instance.Root());
+        ModDataTests.Run(2);
+        EditorSystem.Instance.SaveCurrentMod();
+        ModDataTests.Run(2);
+
+        EditorSystem.Instance.SetEditorState(EditorState.EnteringPlayMode);
+        string log = WorkshopTests.RunUntil(() => GameManager.Minigame != null && GameManager.Minigame.Playable);
+        ModProp crate = Object.FindObjectsOfType<ModProp>().Single(p => p.gameObject.name.StartsWith("Crate"));
+        crate.collisionType = PropCollisionType.Box;
+        crate.collisionType = PropCollisionType.Sphere;
+        log += ModDataTests.Run(2);
+        Assert.True(crate.GetComponents<BoxCollider>().Length == 0, log);
+        Assert.Single(crate.GetComponents<SphereCollider>());
+    }
 }
