@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -50,6 +51,35 @@ public class MinigameTests : System.IDisposable
                 Assert.Equal(System.Math.Sign(scoreOrder), System.Math.Sign(results.placements[i].CompareTo(results.placements[j])));
             }
         }
+    }
+
+    [Fact]
+    public void AIPathsTakeTheShortestRouteOverTheNavigationNodesLeftAfterOneIsDestroyed()
+    {
+        StartTests.Start("MainMenu", 10);
+        ModAINavigation.ClearNodes();
+        ModAINavigation[] nodes = new[] { 0f, 1f, 2f, 3f, 4f, 5f }.Select(x =>
+        {
+            GameObject node = new GameObject("Node");
+            node.transform.position = new Vector3(x, 0f, 0f);
+            return node.AddComponent<ModAINavigation>();
+        }).ToArray();
+        Object.DestroyImmediate(nodes[0].gameObject);
+        // start 1 -> 2 -> 3 -> target 4 is 3 long; start 1 -> far 5 -> target 4 is 5 long.
+        ModAINavigation start = nodes[1], near = nodes[2], next = nodes[3], target = nodes[4], far = nodes[5];
+        start.ConnectToNode(near);
+        start.ConnectToNode(far);
+        near.ConnectToNode(next);
+        next.ConnectToNode(target);
+        far.ConnectToNode(target);
+
+        List<ModAINavigation> route = new List<ModAINavigation>();
+        for (ModAISearchNode step = ModAINavigation.GetPath(start, target); step != null; step = step.next)
+        {
+            route.Add(step.node);
+        }
+        ModAINavigation.ClearNodes();
+        Assert.Equal(new[] { target, target, next, near, start }, route);
     }
 
     [Fact]
