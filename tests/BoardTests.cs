@@ -152,6 +152,28 @@ public class BoardTests
     }
 
     [Fact]
+    public void AGiveKeysActionOnABoardSpaceGivesEachPlayerOnItTheKeysOnce()
+    {
+        ModDataTests.OpenEditor();
+        CreateBoardMod("BoardKeysOnce", BoardNodeType.Start, BoardNodeType.Gold, BoardNodeType.Hazard, BoardNodeType.Gold);
+        ModDataTests.Run(2);
+        EditorSystem.Instance.SaveCurrentMod();
+        ModDataTests.Run(2);
+        AddAIPlayers(2);
+        EditorSystem.Instance.SetEditorState(EditorState.EnteringPlayMode);
+        RunUntilBoardState(GameBoardState.DetermineTurnOrder);
+
+        // Both players stand on one space, the second one arrived last.
+        BoardNode node = GameManager.Board.Players[0].CurrentNode;
+        GameManager.Board.Players[1].MoveTeleport(node);
+        BoardPlayer[] onNode = node.NodeSlots.Where(p => p != null).ToArray();
+        Assert.Equal(2, onNode.Length);
+        int[] gold = onNode.Select(p => p.Gold).ToArray();
+        new GiveKeysAction { TargetFlags = ModActionTargets.Receiver }.Execute(new ModEvent { Receiver = node.modBoardSpace });
+        Assert.Equal(gold.Select(g => g + 1), onNode.Select(p => p.Gold));
+    }
+
+    [Fact]
     public void TheBoardSavesEveryRoundAndALoadedSavePutsThePlayersBack()
     {
         ModDataTests.OpenEditor();
