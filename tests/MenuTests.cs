@@ -181,6 +181,25 @@ public class MenuTests
         Assert.Equal(new byte[] { 17, 2, 3, 5 }, new[] { loadout.HatId, loadout.SkinId, loadout.CapeId, loadout.PreferredColorId });
         Assert.Equal(0, Settings.LoadoutManager.GetLoadout(0).SkinId);
     }
+
+    [Fact]
+    public void AnOldSaveThatEndsEarlyKeepsItsTrophiesAndCapesOnMigration()
+    {
+        // The old save: the trophy count, then one flag per cape, here only four of them.
+        string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dataPath);
+        using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(dataPath, "Save.pps"))))
+        {
+            writer.Write(12);
+            writer.Write(new[] { true, false, true, false }.Select(b => (byte)(b ? 1 : 0)).ToArray());
+        }
+
+        StartMenu(dataPath);
+        Assert.Equal(12, UnlocksManager.Instance.TrophyBalance);
+        Assert.True(UnlocksManager.Instance.IsCosmeticUnlocked(new CosmeticIdentifier(CosmeticType.Cape, 1)));
+        Assert.True(UnlocksManager.Instance.IsCosmeticUnlocked(new CosmeticIdentifier(CosmeticType.Cape, 3)));
+        Assert.False(UnlocksManager.Instance.IsCosmeticUnlocked(new CosmeticIdentifier(CosmeticType.Cape, 2)));
+    }
     [Fact]
     public void AchievementsNameAndTextGoThroughThePlatform()
     {
