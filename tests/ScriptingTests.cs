@@ -10,6 +10,7 @@ using Xunit;
 public class ScriptingTests
 {
     private const string IntType = "414ef7ea-8ccf-5169-9c51-c3ac509d0d81";
+    private const string StringType = "4309f060-82e8-5260-8072-ccbd70d0a4f7";
 
     /// <summary>
     /// Adds the node of the node list with that name to the graph.
@@ -105,6 +106,29 @@ public class ScriptingTests
         Assert.Equal("Greeter", component.GetType().Name);
         Assert.Equal(42, component.GetType().GetField("score").GetValue(component));
         BoardTests.AssertNoExceptions(log);
+    }
+
+    [Fact]
+    public void AVisualScriptWithQuotedTextAndAPrivateSyncedVariableCompilesAndInitializes()
+    {
+        ModDataTests.OpenEditor();
+        EditorSystem.Instance.CreateNewMod(Path.Combine(Application.persistentDataPath, "WorkshopMods", "QuoteMod"), PummelModType.Minigame);
+        ModDataTests.RunUntilLoaded();
+        PummelVisualScript script = EditorSystem.Instance.CreateNewVisualScript("Quoter", VisualScriptType.Basic);
+        script.AddVariable("line", GraphUtility.CreateDataType(StringType));
+        script.Variables[0].Value = "Say \"hi\" to C:\\";
+        script.AddVariable("turns", GraphUtility.CreateDataType(IntType));
+        script.Variables[1].IsPublic = false;
+        script.Variables[1].NetworkSync = true;
+        script.Generate();
+
+        Pummel.Compiler.CompileResult compiled = Pummel.Compiler.ScriptCompiler.Compile("Quoter", new[] { script.ScriptString });
+        Assert.True(compiled.errors == null, compiled.errors == null ? "" : string.Join("\n", compiled.errors));
+        GameObject holder = new GameObject("Quoter object");
+        holder.AddComponent<ModScriptReference>();
+        Component component = holder.AddComponent(compiled.assembly.GetType("Quoter"));
+        ((IVisualScriptComponent)component).Initialize(script);
+        Assert.Equal("Say \"hi\" to C:\\", component.GetType().GetField("line").GetValue(component));
     }
 
     [Fact]
