@@ -13,9 +13,12 @@ namespace VisualScripting
 
         public int GetNextID()
         {
-            // IDs are random non-negative ints and are not checked against m_usedIDs, so a repeat
-            // is possible though unlikely.
-            int nextID = m_rand.Next();
+            // IDs are random non-negative ints, drawn again while one is already in m_usedIDs.
+            int nextID;
+            do
+            {
+                nextID = m_rand.Next();
+            } while (HasID(nextID));
             m_usedIDs.Add(nextID);
             return nextID;
         }
