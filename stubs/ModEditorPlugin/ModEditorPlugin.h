@@ -21,7 +21,7 @@ struct MepGradientAlphaKey { float alpha; float time; };
 // src/NodeCanvas.cs ImRect.
 struct MepImRect { MepVector2 Min; MepVector2 Max; };
 
-// src/ImGui.2.cs ImGuiDisplayInfo (explicit offsets 0, 8, 16; 20 bytes).
+// src/ImGuiTypes.cs ImGuiDisplayInfo (explicit offsets 0, 8, 16; 20 bytes).
 struct MepDisplayInfo
 {
     MepVector2 displaySize;
@@ -29,7 +29,7 @@ struct MepDisplayInfo
     float deltaTime;
 };
 
-// src/ImGui.2.cs ImGuiMouseInfo as the runtime marshals it: each bool becomes a 4-byte BOOL
+// src/ImGuiTypes.cs ImGuiMouseInfo as the runtime marshals it: each bool becomes a 4-byte BOOL
 // written at offsets 12, 13 and 14 in turn, so one byte per button survives and the native
 // struct is 20 bytes.
 struct MepMouseInfo
