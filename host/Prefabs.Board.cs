@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.StandIn;
-using PelbeRa.Decals;
+using LlockhamIndustries.Decals;
 
 /// <summary>
 /// The board's prefabs: the projected line and arrow that draw a mod space's links, and the loot

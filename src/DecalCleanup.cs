@@ -1,5 +1,5 @@
 using UnityEngine;
-using PelbeRa.Decals;
+using LlockhamIndustries.Decals;
 
 public class DecalCleanup : MonoBehaviour
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PelbeRa.ExtensionMethods;
+using LlockhamIndustries.ExtensionMethods;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,5 @@
-using PelbeRa.Decals;
-using PelbeRa.ExtensionMethods;
+using LlockhamIndustries.Decals;
+using LlockhamIndustries.ExtensionMethods;
 using ModSystem.Logic;
 using System;
 using System.Collections;

@@ -61,7 +61,7 @@ public class ModCamera : ModBehaviour
     public override void OnDestroy()
     {
         // Removes the camera from the decal system before the base teardown runs.
-        PelbeRa.Decals.DynamicDecals.System.CleanCamera(m_camera);
+        LlockhamIndustries.Decals.DynamicDecals.System.CleanCamera(m_camera);
         base.OnDestroy();
     }
 

@@ -1,4 +1,4 @@
-namespace PelbeRa.Decals{
+namespace LlockhamIndustries.Decals{
 /// <summary>
 /// Default is 0 and Surface is 1.
 /// </summary>

@@ -1,4 +1,4 @@
-namespace PelbeRa.Decals{
+namespace LlockhamIndustries.Decals{
 /// <summary>
 /// Point is 0 and is the default cast method.
 /// </summary>

@@ -2,7 +2,7 @@
 // decal data and cleaning it up does nothing.
 using UnityEngine;
 
-namespace PelbeRa.Decals
+namespace LlockhamIndustries.Decals
 {
     public partial class DynamicDecals
     {

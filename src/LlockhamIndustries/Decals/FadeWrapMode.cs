@@ -1,4 +1,4 @@
-namespace PelbeRa.Decals{
+namespace LlockhamIndustries.Decals{
 /// <summary>
 /// Once is 0 and is the default wrap mode.
 /// </summary>

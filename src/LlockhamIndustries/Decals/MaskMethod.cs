@@ -1,4 +1,4 @@
-namespace PelbeRa.Decals{
+namespace LlockhamIndustries.Decals{
 /// <summary>
 /// DrawOnEverythingExcept is 0 and is the default mask method.
 /// </summary>

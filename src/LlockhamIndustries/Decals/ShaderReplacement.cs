@@ -1,4 +1,4 @@
-namespace PelbeRa.Decals{
+namespace LlockhamIndustries.Decals{
 /// <summary>
 /// Null is the 0 member, so an unset replacement is Null.
 /// </summary>

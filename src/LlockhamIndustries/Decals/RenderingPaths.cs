@@ -1,4 +1,4 @@
-namespace PelbeRa.Decals{
+namespace LlockhamIndustries.Decals{
 /// <summary>
 /// Both is 0 here, unlike the enums where Both comes last.
 /// </summary>

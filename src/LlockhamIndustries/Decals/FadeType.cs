@@ -1,4 +1,4 @@
-namespace PelbeRa.Decals{
+namespace LlockhamIndustries.Decals{
 /// <summary>
 /// Both is a separate value 2, not Alpha combined with Scale.
 /// </summary>

@@ -1,4 +1,4 @@
-namespace PelbeRa.Decals{
+namespace LlockhamIndustries.Decals{
 /// <summary>
 /// Only two paths; RenderingPaths adds Both as its 0.
 /// </summary>

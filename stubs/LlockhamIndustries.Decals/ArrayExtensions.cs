@@ -1,8 +1,8 @@
-// Stand-in for the decal plugin's array extension methods in PelbeRa.ExtensionMethods (the package is not here):
+// Stand-in for the decal plugin's array extension methods in LlockhamIndustries.ExtensionMethods (the package is not here):
 // each returns a new array without the element.
 using System;
 
-namespace PelbeRa.ExtensionMethods
+namespace LlockhamIndustries.ExtensionMethods
 {
     public static partial class ArrayExtensions
     {

@@ -1,4 +1,4 @@
-namespace PelbeRa.Decals{
+namespace LlockhamIndustries.Decals{
 /// <summary>
 /// Serializable pair of a pool id and an intersection strength, saved by Unity.
 /// </summary>

@@ -1,7 +1,7 @@
 // Stand-in for Dynamic Decals' ProjectionRenderer (the package is not here): a projected decal; its settings are kept, nothing is drawn.
 using UnityEngine;
 
-namespace PelbeRa.Decals
+namespace LlockhamIndustries.Decals
 {
     public partial class ProjectionRenderer : MonoBehaviour
     {
