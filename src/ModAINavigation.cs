@@ -115,19 +115,19 @@ public class ModAINavigation : ModBehaviour
 			// Neighbours are remembered in m_hiddenNodes, duplicates included, so re-enabling can
 			// relink them. The distinct list makes each neighbour get unlinked from both sides
 			// only once.
-			List<ModAINavigation> list = new List<ModAINavigation>();
-			foreach (ModAINavigation modAINavigation in this.m_connectedNodes)
+			List<ModAINavigation> distinctNeighbours = new List<ModAINavigation>();
+			foreach (ModAINavigation neighbour in this.m_connectedNodes)
 			{
-				this.m_hiddenNodes.Add(modAINavigation);
-				if (!list.Contains(modAINavigation))
+				this.m_hiddenNodes.Add(neighbour);
+				if (!distinctNeighbours.Contains(neighbour))
 				{
-					list.Add(modAINavigation);
+					distinctNeighbours.Add(neighbour);
 				}
 			}
-			foreach (ModAINavigation modAINavigation2 in list)
+			foreach (ModAINavigation neighbour in distinctNeighbours)
 			{
-				this.m_connectedNodes = this.m_connectedNodes.Remove(modAINavigation2);
-				modAINavigation2.ConnectedNodes = modAINavigation2.ConnectedNodes.Remove(this);
+				this.m_connectedNodes = this.m_connectedNodes.Remove(neighbour);
+				neighbour.ConnectedNodes = neighbour.ConnectedNodes.Remove(this);
 			}
 		}
 	}
@@ -141,19 +141,19 @@ public class ModAINavigation : ModBehaviour
 			// removes the entry and shifts the rest down. A neighbour that is still inactive stays
 			// hidden and is skipped.
 			int count = this.m_hiddenNodes.Count;
-			int num = 0;
+			int readIndex = 0;
 			for (int i = 0; i < count; i++)
 			{
-				ModAINavigation modAINavigation = this.m_hiddenNodes[num];
-				if (modAINavigation != null && modAINavigation.isActiveAndEnabled)
+				ModAINavigation hiddenNode = this.m_hiddenNodes[readIndex];
+				if (hiddenNode != null && hiddenNode.isActiveAndEnabled)
 				{
-					this.ConnectToNode(modAINavigation);
-					modAINavigation.ConnectToNode(this);
-					this.m_hiddenNodes.Remove(modAINavigation);
+					this.ConnectToNode(hiddenNode);
+					hiddenNode.ConnectToNode(this);
+					this.m_hiddenNodes.Remove(hiddenNode);
 				}
 				else
 				{
-					num++;
+					readIndex++;
 				}
 			}
 		}
@@ -165,9 +165,9 @@ public class ModAINavigation : ModBehaviour
 	/// </summary>
 	public void ConnectToNode(ModAINavigation node)
 	{
-		int num = this.m_connectedNodes.Length + 1;
-		Array.Resize<ModAINavigation>(ref this.m_connectedNodes, num);
-		this.m_connectedNodes[num - 1] = node;
+		int newLength = this.m_connectedNodes.Length + 1;
+		Array.Resize<ModAINavigation>(ref this.m_connectedNodes, newLength);
+		this.m_connectedNodes[newLength - 1] = node;
 	}
 
 	public int GetNodeID()
@@ -190,19 +190,19 @@ public class ModAINavigation : ModBehaviour
 	/// </summary>
 	private static ModAINavigation FindClosest(Vector3 pos)
 	{
-		float num = float.MaxValue;
-		ModAINavigation modAINavigation = null;
-		foreach (ModAINavigation modAINavigation2 in ModAINavigation.Nodes)
+		float closestSqrDistance = float.MaxValue;
+		ModAINavigation closest = null;
+		foreach (ModAINavigation node in ModAINavigation.Nodes)
 		{
-			float sqrMagnitude = (pos - modAINavigation2.transform.position).sqrMagnitude;
+			float sqrMagnitude = (pos - node.transform.position).sqrMagnitude;
 			RaycastHit raycastHit;
-			if (sqrMagnitude < num && !Physics.Linecast(modAINavigation2.transform.position, pos, out raycastHit, 3073, QueryTriggerInteraction.Ignore))
+			if (sqrMagnitude < closestSqrDistance && !Physics.Linecast(node.transform.position, pos, out raycastHit, 3073, QueryTriggerInteraction.Ignore))
 			{
-				modAINavigation = modAINavigation2;
-				num = sqrMagnitude;
+				closest = node;
+				closestSqrDistance = sqrMagnitude;
 			}
 		}
-		return modAINavigation;
+		return closest;
 	}
 
 	public static ModAINavigation GetAIGoalNode()
@@ -262,38 +262,36 @@ public class ModAINavigation : ModBehaviour
 	public static ModAISearchNode GetPath(ModAINavigation start, ModAINavigation target)
 	{
 		// The start node is never marked visited, so a link back to it can enqueue it again.
-		ModAISearchNode node = new ModAISearchNode(start, 0f, 0f, null);
-		ModAIMinHeap modAIMinHeap = new ModAIMinHeap();
-		modAIMinHeap.Add(node);
+		ModAIMinHeap openNodes = new ModAIMinHeap();
+		openNodes.Add(new ModAISearchNode(start, 0f, 0f, null));
 		// A node is marked visited when it is enqueued, not when it is extracted. The first route
 		// that reaches a node is the one kept, even if a cheaper route is found later.
-		int num = ModAINavigation.Nodes.Count;
-		foreach (ModAINavigation modAINavigation3 in ModAINavigation.Nodes)
+		int idCount = ModAINavigation.Nodes.Count;
+		foreach (ModAINavigation navNode in ModAINavigation.Nodes)
 		{
-			num = Math.Max(num, modAINavigation3.GetNodeID() + 1);
+			idCount = Math.Max(idCount, navNode.GetNodeID() + 1);
 		}
-		BitArray bitArray = new BitArray(num);
-		while (modAIMinHeap.HasNext())
+		BitArray visited = new BitArray(idCount);
+		while (openNodes.HasNext())
 		{
-			ModAISearchNode modAISearchNode = modAIMinHeap.ExtractFirst();
-			if (modAISearchNode != null && !(modAISearchNode.node == null))
+			ModAISearchNode current = openNodes.ExtractFirst();
+			if (current != null && !(current.node == null))
 			{
-				if (modAISearchNode.node == target)
+				if (current.node == target)
 				{
 					// A fresh node for the target is appended on top of the found entry, adding 1
 					// to both costs. The chain therefore ends with the target twice.
-					return new ModAISearchNode(target, modAISearchNode.pathCost + 1f, modAISearchNode.cost + 1f, modAISearchNode);
+					return new ModAISearchNode(target, current.pathCost + 1f, current.cost + 1f, current);
 				}
-				for (int i = 0; i < modAISearchNode.node.ConnectedNodes.Length; i++)
+				for (int i = 0; i < current.node.ConnectedNodes.Length; i++)
 				{
-					ModAINavigation modAINavigation = modAISearchNode.node.ConnectedNodes[i];
-					if (!(modAINavigation == null) && !bitArray.Get(modAINavigation.GetNodeID()))
+					ModAINavigation neighbour = current.node.ConnectedNodes[i];
+					if (!(neighbour == null) && !visited.Get(neighbour.GetNodeID()))
 					{
-						bitArray.Set(modAINavigation.GetNodeID(), true);
+						visited.Set(neighbour.GetNodeID(), true);
 						// The step cost is the straight-line distance between the two node
 						// positions. Both cost fields receive the same running total.
-						ModAISearchNode node2 = new ModAISearchNode(modAINavigation, modAISearchNode.pathCost + (modAISearchNode.node.transform.position - modAINavigation.transform.position).magnitude, modAISearchNode.pathCost + (modAISearchNode.node.transform.position - modAINavigation.transform.position).magnitude, modAISearchNode);
-						modAIMinHeap.Add(node2);
+						openNodes.Add(new ModAISearchNode(neighbour, current.pathCost + (current.node.transform.position - neighbour.transform.position).magnitude, current.pathCost + (current.node.transform.position - neighbour.transform.position).magnitude, current));
 					}
 				}
 			}
