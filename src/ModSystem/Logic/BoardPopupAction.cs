@@ -180,8 +180,8 @@ public class BoardPopupAction : BoardPlayerTargetAction
 		m_choiceCount = ModEditorGui.InputSliderInt("Choice Buttons", m_choiceCount, 0, 4);
 		if (m_choices.Count < m_choiceCount)
 		{
-			int num = m_choiceCount - m_choices.Count;
-			for (int i = 0; i < num; i++)
+			int missingChoiceCount = m_choiceCount - m_choices.Count;
+			for (int i = 0; i < missingChoiceCount; i++)
 			{
 				m_choices.Add(new InteractionPopupChoice());
 			}
@@ -258,50 +258,49 @@ public class BoardPopupAction : BoardPlayerTargetAction
 	/// </summary>
 	private void DrawPopupPreview()
 	{
-		Color color = new Color32(40, 40, 40, byte.MaxValue);
-		Color color2 = new Color32(20, 20, 20, byte.MaxValue);
+		Color backgroundColor = new Color32(40, 40, 40, byte.MaxValue);
+		Color sectionColor = new Color32(20, 20, 20, byte.MaxValue);
 		Vector2 cursorScreenPos = ImGui.GetCursorScreenPos();
-		float num = 128f;
-		float num2 = 6f;
-		float num3 = 4f;
+		float speakerSize = 128f;
+		float spacing = 6f;
+		float buttonGap = 4f;
 		float fontSize = ImGui.GetFontSize();
-		float num4 = fontSize * 2f;
-		float windowContentRegionWidth = ImGui.GetWindowContentRegionWidth();
-		float x = windowContentRegionWidth - ImGui.GetCursorPos().x;
-		float num5 = num + num2 + num4;
-		float num6 = fontSize * 2f;
-		Vector2 vector = new Vector2(x, num5);
-		ImGui.DrawRectFilled(cursorScreenPos, cursorScreenPos + vector, color, 0f, ImDrawCornerFlags.All);
-		ImGui.Dummy(vector + Vector2.up * num2);
+		float titleHeight = fontSize * 2f;
+		float previewWidth = ImGui.GetWindowContentRegionWidth() - ImGui.GetCursorPos().x;
+		float previewHeight = speakerSize + spacing + titleHeight;
+		float buttonRowHeight = fontSize * 2f;
+		Vector2 previewSize = new Vector2(previewWidth, previewHeight);
+		ImGui.DrawRectFilled(cursorScreenPos, cursorScreenPos + previewSize, backgroundColor, 0f, ImDrawCornerFlags.All);
+		ImGui.Dummy(previewSize + Vector2.up * spacing);
 		Vector2 cursorPos = ImGui.GetCursorPos();
-		ImGui.DrawRectFilled(cursorScreenPos, cursorScreenPos + new Vector2(x, num4), color2, 0f, ImDrawCornerFlags.All);
-		Vector2 vector2 = cursorScreenPos + new Vector2(num + num2, num4 + num2);
-		float x2 = x - num2 - num;
+		ImGui.DrawRectFilled(cursorScreenPos, cursorScreenPos + new Vector2(previewWidth, titleHeight), sectionColor, 0f, ImDrawCornerFlags.All);
+		Vector2 bodyTopLeft = cursorScreenPos + new Vector2(speakerSize + spacing, titleHeight + spacing);
+		float bodyWidth = previewWidth - spacing - speakerSize;
 		// Body height is what is left after the title bar, two gaps and the button row. For
 		// example, 128+6+26 = 160 total with a 13px font gives 160-6-26-6-26 = 96.
-		float num7 = num5 - num2 - num4 - num2 - num6;
-		ImGui.DrawRectFilled(vector2, vector2 + new Vector2(x2, num7), color2, 0f, ImDrawCornerFlags.All);
-		Vector2 vector3 = vector2 + new Vector2(0f, num7 + num2);
-		ImGui.DrawRectFilled(vector3, vector3 + new Vector2(x2, num6), color2, 0f, ImDrawCornerFlags.All);
-		Vector2 vector4 = cursorScreenPos + new Vector2(0f, num4 + num2);
-		ImGui.DrawRectFilled(vector4, vector4 + Vector2.one * num, color2, 0f, ImDrawCornerFlags.All);
-		int num8 = m_choiceCount + (ShouldShowCloseButton() ? 1 : 0);
-		// Splits the button row evenly with 4px gaps. With 0 choices and no close button num8 is
+		float bodyHeight = previewHeight - spacing - titleHeight - spacing - buttonRowHeight;
+		ImGui.DrawRectFilled(bodyTopLeft, bodyTopLeft + new Vector2(bodyWidth, bodyHeight), sectionColor, 0f, ImDrawCornerFlags.All);
+		Vector2 buttonRowTopLeft = bodyTopLeft + new Vector2(0f, bodyHeight + spacing);
+		ImGui.DrawRectFilled(buttonRowTopLeft, buttonRowTopLeft + new Vector2(bodyWidth, buttonRowHeight), sectionColor, 0f, ImDrawCornerFlags.All);
+		Vector2 speakerTopLeft = cursorScreenPos + new Vector2(0f, titleHeight + spacing);
+		ImGui.DrawRectFilled(speakerTopLeft, speakerTopLeft + Vector2.one * speakerSize, sectionColor, 0f, ImDrawCornerFlags.All);
+		int buttonCount = m_choiceCount + (ShouldShowCloseButton() ? 1 : 0);
+		// Splits the button row evenly with 4px gaps. With 0 choices and no close button buttonCount is
 		// 0, the width is NaN, and the loop draws nothing.
-		float num9 = (x2 - num3 - (float)num8 * num3) / (float)num8;
-		float y = num6 - 2f * num3;
-		Vector2 vector5 = vector3 + Vector2.one * num3;
-		for (int i = 0; i < num8; i++)
+		float buttonWidth = (bodyWidth - buttonGap - buttonCount * buttonGap) / buttonCount;
+		float buttonHeight = buttonRowHeight - 2f * buttonGap;
+		Vector2 buttonTopLeft = buttonRowTopLeft + Vector2.one * buttonGap;
+		for (int i = 0; i < buttonCount; i++)
 		{
-			DrawPopupPreviewButton(i, vector5, new Vector2(num9, y));
-			vector5 += Vector2.right * (num9 + num3);
+			DrawPopupPreviewButton(i, buttonTopLeft, new Vector2(buttonWidth, buttonHeight));
+			buttonTopLeft += Vector2.right * (buttonWidth + buttonGap);
 		}
 		ImGui.SetCursorScreenPos(cursorScreenPos + Vector2.one * fontSize / 2f);
 		ImGui.Text(m_titleText);
-		ImGui.SetCursorScreenPos(vector2 + Vector2.one * fontSize / 2f);
+		ImGui.SetCursorScreenPos(bodyTopLeft + Vector2.one * fontSize / 2f);
 		ImGui.Text(m_bodyText);
-		ImGui.SetCursorScreenPos(vector4);
-		WorkshopController.Instance.GetAssetWithObject(m_speakerImageReference?.Asset)?.DrawPreview(Vector2.one * num);
+		ImGui.SetCursorScreenPos(speakerTopLeft);
+		WorkshopController.Instance.GetAssetWithObject(m_speakerImageReference?.Asset)?.DrawPreview(Vector2.one * speakerSize);
 		// Restores the cursor saved after the Dummy, so later widgets lay out below the preview
 		// and not where the text was drawn.
 		ImGui.ImGuiSetCursorPos(cursorPos);
@@ -312,94 +311,94 @@ public class BoardPopupAction : BoardPlayerTargetAction
 	{
 		// When the close button is shown it takes the first slot, so choice indices shift down by
 		// one.
-		int num = drawnButtonindex;
+		int choiceIndex = drawnButtonindex;
 		if (ShouldShowCloseButton())
 		{
-			num = drawnButtonindex - 1;
+			choiceIndex = drawnButtonindex - 1;
 			if (drawnButtonindex == 0)
 			{
 				DrawPreviewButton(buttonTopLeft, buttonSize, m_closeButtonText, m_closeButtonColor);
 				return;
 			}
 		}
-		if (num < 0 || m_choices.Count <= num || m_choices[num] == null)
+		if (choiceIndex < 0 || m_choices.Count <= choiceIndex || m_choices[choiceIndex] == null)
 		{
 			return;
 		}
-		Color color = m_greenButtonColor;
-		Color white = Color.white;
-		string choiceLabel = m_choices[num].ChoiceLabel;
-		Texture2D texture2D = m_choices[num].ChoiceIcon;
-		if (m_choices[num].CostType == InteractionCostType.None)
+		Color buttonColor = m_greenButtonColor;
+		Color iconColor = Color.white;
+		string choiceLabel = m_choices[choiceIndex].ChoiceLabel;
+		Texture2D icon = m_choices[choiceIndex].ChoiceIcon;
+		if (m_choices[choiceIndex].CostType == InteractionCostType.None)
 		{
-			DrawPreviewButton(buttonTopLeft, buttonSize, choiceLabel, color);
-			DrawPreviewButtonIcon(buttonTopLeft, buttonSize, color, white, texture2D);
+			DrawPreviewButton(buttonTopLeft, buttonSize, choiceLabel, buttonColor);
+			DrawPreviewButtonIcon(buttonTopLeft, buttonSize, buttonColor, iconColor, icon);
 			return;
 		}
-		bool flag = false;
+		bool useItemAtlas = false;
 		Items itemCostType = Items.BoxingGlove;
-		switch (m_choices[num].CostType)
+		switch (m_choices[choiceIndex].CostType)
 		{
 		case InteractionCostType.Key:
-			color = m_goldColor;
-			white = m_goldColor;
-			texture2D = EditorSystem.Instance.BoardPopupKeyIcon;
+			buttonColor = m_goldColor;
+			iconColor = m_goldColor;
+			icon = EditorSystem.Instance.BoardPopupKeyIcon;
 			break;
 		case InteractionCostType.Health:
-			color = m_bloodColor;
-			white = m_bloodColor;
-			texture2D = EditorSystem.Instance.BoardPopupBloodIcon;
+			buttonColor = m_bloodColor;
+			iconColor = m_bloodColor;
+			icon = EditorSystem.Instance.BoardPopupBloodIcon;
 			break;
 		case InteractionCostType.Item:
-			color = m_itemColor;
-			white = Color.white;
-			texture2D = EditorSystem.Instance.BoardPopupItemIcon;
-			itemCostType = m_choices[num].ItemCostType;
+			buttonColor = m_itemColor;
+			iconColor = Color.white;
+			icon = EditorSystem.Instance.BoardPopupItemIcon;
+			itemCostType = m_choices[choiceIndex].ItemCostType;
 			// Real items use a cell from the 4x4 item atlas. SwapItem has its own whole-texture
 			// icon instead.
-			if (m_choices[num].ItemCostType != Items.SwapItem)
+			if (m_choices[choiceIndex].ItemCostType != Items.SwapItem)
 			{
-				flag = true;
+				useItemAtlas = true;
 			}
 			else
 			{
-				texture2D = EditorSystem.Instance.BoardPopupSwapItemIcon;
+				icon = EditorSystem.Instance.BoardPopupSwapItemIcon;
 			}
 			break;
 		case InteractionCostType.Trophy:
-			color = m_trophyColor;
-			white = m_trophyColor;
-			texture2D = EditorSystem.Instance.BoardPopupTrophyIcon;
+			buttonColor = m_trophyColor;
+			iconColor = m_trophyColor;
+			icon = EditorSystem.Instance.BoardPopupTrophyIcon;
 			break;
 		}
 		string costText = "";
 		// The "xN" count is shown only with the built-in cost icon; a custom icon replaces both
 		// the icon and the count.
-		if (m_choices[num].HasACost && m_choices[num].ChoiceIcon == null)
+		if (m_choices[choiceIndex].HasACost && m_choices[choiceIndex].ChoiceIcon == null)
 		{
-			costText = $"x{m_choices[num].CostAmount}";
+			costText = $"x{m_choices[choiceIndex].CostAmount}";
 		}
-		if (m_choices[num].ChoiceIcon != null)
+		if (m_choices[choiceIndex].ChoiceIcon != null)
 		{
-			texture2D = m_choices[num].ChoiceIcon;
-			white = Color.white;
+			icon = m_choices[choiceIndex].ChoiceIcon;
+			iconColor = Color.white;
 		}
-		DrawPreviewButton(buttonTopLeft, buttonSize, choiceLabel, color);
-		DrawPreviewButtonIcon(buttonTopLeft, buttonSize, color, white, texture2D, costText, flag ? 4 : 1, flag ? m_itemEnumToAtlasIndexMap.IndexOf(itemCostType) : 0);
+		DrawPreviewButton(buttonTopLeft, buttonSize, choiceLabel, buttonColor);
+		DrawPreviewButtonIcon(buttonTopLeft, buttonSize, buttonColor, iconColor, icon, costText, useItemAtlas ? 4 : 1, useItemAtlas ? m_itemEnumToAtlasIndexMap.IndexOf(itemCostType) : 0);
 	}
 
 	private void DrawPreviewButtonIcon(Vector2 topLeft, Vector2 size, Color costTextColor, Color iconColor, Texture2D icon, string costText = "", int gridSize = 1, int atlasIndex = 0)
 	{
 		if (icon != null)
 		{
-			float num = 20f;
-			float num2 = 4f;
-			ImGui.SetCursorScreenPos(topLeft + new Vector2(size.x - num - num2, num2));
-			DrawPreviewImage(icon, Vector2.one * num, iconColor, gridSize, atlasIndex);
+			float iconSize = 20f;
+			float margin = 4f;
+			ImGui.SetCursorScreenPos(topLeft + new Vector2(size.x - iconSize - margin, margin));
+			DrawPreviewImage(icon, Vector2.one * iconSize, iconColor, gridSize, atlasIndex);
 			if (costText != "")
 			{
-				float num3 = 20f;
-				ImGui.SetCursorScreenPos(topLeft + new Vector2(size.x - num - num2 * 2f, num2 + num3));
+				float costTextOffset = 20f;
+				ImGui.SetCursorScreenPos(topLeft + new Vector2(size.x - iconSize - margin * 2f, margin + costTextOffset));
 				ImGui.PushStyleColor(ImGuiCol.Text, costTextColor);
 				ImGui.Text(costText);
 				ImGui.PopStyleColor();
@@ -409,11 +408,11 @@ public class BoardPopupAction : BoardPlayerTargetAction
 
 	private void DrawPreviewButton(Vector2 topLeft, Vector2 size, string text, Color color)
 	{
-		Color color2 = new Color32(10, 10, 10, byte.MaxValue);
+		Color backgroundColor = new Color32(10, 10, 10, byte.MaxValue);
 		ImGui.SetCursorScreenPos(topLeft);
 		ImGui.PushStyleColor(ImGuiCol.Text, color);
 		ImGui.PushStyleColor(ImGuiCol.Border, color);
-		ImGui.PushStyleColor(ImGuiCol.Button, color2);
+		ImGui.PushStyleColor(ImGuiCol.Button, backgroundColor);
 		ImGui.PushStyleVar(ImGuiStyleVar.FrameRounding, 0f);
 		ImGui.PushItemFlag(ImGuiItemFlags.Disabled, enabled: true);
 		ImGui.Button(text, size);
@@ -426,19 +425,19 @@ public class BoardPopupAction : BoardPlayerTargetAction
 	{
 		// A zero native handle skips drawing, so textures without a GPU resource show nothing.
 		nint textureShaderResourceView = ImGui.GetTextureShaderResourceView(texture.GetNativeTexturePtr());
-		bool flag = texture.texelSize.x > texture.texelSize.y;
-		float num = (flag ? (texture.texelSize.y / texture.texelSize.x) : (texture.texelSize.x / texture.texelSize.y));
-		Vector2 vector = new Vector2(previewSize.x * (flag ? num : 1f), previewSize.y * (flag ? 1f : num));
+		bool isTall = texture.texelSize.x > texture.texelSize.y;
+		float aspectScale = (isTall ? (texture.texelSize.y / texture.texelSize.x) : (texture.texelSize.x / texture.texelSize.y));
+		Vector2 imageSize = new Vector2(previewSize.x * (isTall ? aspectScale : 1f), previewSize.y * (isTall ? 1f : aspectScale));
 		if (textureShaderResourceView != IntPtr.Zero)
 		{
-			Vector2 vector2 = new Vector2(1f / (float)gridSize, 1f / (float)gridSize);
+			Vector2 cellSize = new Vector2(1f / gridSize, 1f / gridSize);
 			// The V origin starts one cell down and the span below is negative, flipping the image
 			// vertically. For example, with grid 4 and index 5 the cell is u 0.25–0.5 and v 0.5
 			// falling to 0.25.
-			Vector2 vector3 = new Vector2(vector2.x * (float)(atlasIndex % gridSize), vector2.y + vector2.y * (float)(atlasIndex / gridSize));
+			Vector2 uvOrigin = new Vector2(cellSize.x * (atlasIndex % gridSize), cellSize.y + cellSize.y * (atlasIndex / gridSize));
 			// Interpolation is passed true only for point-filtered textures, as the code sets it.
 			bool interpolate = texture.filterMode == FilterMode.Point;
-			ImGui.ImageEmpty(textureShaderResourceView, vector, vector3, vector3 + new Vector2(vector2.x, 0f - vector2.y), tintColor, Vector4.zero, interpolate);
+			ImGui.ImageEmpty(textureShaderResourceView, imageSize, uvOrigin, uvOrigin + new Vector2(cellSize.x, 0f - cellSize.y), tintColor, Vector4.zero, interpolate);
 		}
 	}
 
