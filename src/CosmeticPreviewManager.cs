@@ -117,12 +117,12 @@ public class CosmeticPreviewManager : MonoBehaviour
 	{
 		if (cosmetic is CharacterCapeCosmetic)
 		{
-			Vector3 vector = targetPositions[index].position;
+			Vector3 position = targetPositions[index].position;
 			// A target at (0, 0, 0) puts the cape at (0, -0.9, -1.5).
-			vector += new Vector3(0f, m_capePreviewObjectYOffset, m_zDistanceToBackground);
-			GameObject gameObject = Object.Instantiate((cosmetic as CharacterCapeCosmetic).Prefab, vector, Quaternion.identity, targetPositions[index]);
-			previewObjects[index] = gameObject;
-			gameObject.SetActive(value: true);
+			position += new Vector3(0f, m_capePreviewObjectYOffset, m_zDistanceToBackground);
+			GameObject cape = Object.Instantiate((cosmetic as CharacterCapeCosmetic).Prefab, position, Quaternion.identity, targetPositions[index]);
+			previewObjects[index] = cape;
+			cape.SetActive(value: true);
 			m_allowZoom[index] = true;
 			return;
 		}
@@ -130,106 +130,106 @@ public class CosmeticPreviewManager : MonoBehaviour
 		{
 			// The hat hangs under a spinning "Rotator" object, so the spin does not disturb the
 			// hat's own tilt and scale.
-			GameObject gameObject2 = new GameObject("Rotator");
-			gameObject2.transform.parent = targetPositions[index];
-			Vector3 vector2 = targetPositions[index].position;
-			vector2 += new Vector3(0f, m_hatPreviewObjectYOffset, m_zDistanceToBackground);
-			vector2 += characterHatCosmetic.position;
-			gameObject2.transform.position = vector2;
-			Rotator rotator = gameObject2.AddComponent<Rotator>();
+			GameObject rotatorObject = new GameObject("Rotator");
+			rotatorObject.transform.parent = targetPositions[index];
+			Vector3 position = targetPositions[index].position;
+			position += new Vector3(0f, m_hatPreviewObjectYOffset, m_zDistanceToBackground);
+			position += characterHatCosmetic.position;
+			rotatorObject.transform.position = position;
+			Rotator rotator = rotatorObject.AddComponent<Rotator>();
 			rotator.axis = Vector3.up;
 			rotator.speed = 20f;
 			rotator.local_rotation = true;
 			// Loads synchronously, and the handle is kept so Hide can release the instance.
-			AsyncOperationHandle<GameObject> asyncOperationHandle = Addressables.InstantiateAsync(characterHatCosmetic.prefabName, gameObject2.transform);
-			handles.Add(asyncOperationHandle);
-			GameObject result = asyncOperationHandle.WaitForCompletion();
+			AsyncOperationHandle<GameObject> handle = Addressables.InstantiateAsync(characterHatCosmetic.prefabName, rotatorObject.transform);
+			handles.Add(handle);
+			GameObject hat = handle.WaitForCompletion();
 			// A hat scale of 1 becomes 1.5.
-			result.transform.localScale = characterHatCosmetic.scale * m_hatPreviewObjectScaleMultiplier;
-			result.transform.localRotation = Quaternion.Euler(m_hatPreviewTiltDegrees, 160f, 0f);
-			result.SetLayer(LayerMask.NameToLayer("ScoreScreen"), true);
-			previewObjects[index] = gameObject2;
+			hat.transform.localScale = characterHatCosmetic.scale * m_hatPreviewObjectScaleMultiplier;
+			hat.transform.localRotation = Quaternion.Euler(m_hatPreviewTiltDegrees, 160f, 0f);
+			hat.SetLayer(LayerMask.NameToLayer("ScoreScreen"), true);
+			previewObjects[index] = rotatorObject;
 			m_allowZoom[index] = true;
 			return;
 		}
 		if (cosmetic is CharacterColorCosmetic characterColorCosmetic)
 		{
-			Vector3 vector3 = targetPositions[index].position;
-			vector3 += new Vector3(0f, -2.2f, m_zDistanceToBackground);
-			GameObject gameObject3 = Object.Instantiate(m_scoreScreenPlayerPrefab, vector3, Quaternion.identity, targetPositions[index]);
-			gameObject3.transform.localScale = Vector3.one * 1.78f;
-			gameObject3.SetActive(value: true);
-			ScoreScreenPlayer component = gameObject3.GetComponent<ScoreScreenPlayer>();
+			Vector3 position = targetPositions[index].position;
+			position += new Vector3(0f, -2.2f, m_zDistanceToBackground);
+			GameObject player = Object.Instantiate(m_scoreScreenPlayerPrefab, position, Quaternion.identity, targetPositions[index]);
+			player.transform.localScale = Vector3.one * 1.78f;
+			player.SetActive(value: true);
+			ScoreScreenPlayer scoreScreenPlayer = player.GetComponent<ScoreScreenPlayer>();
 			// A colour is shown on a full player wearing hat 38 and a skin with id 0 to 3;
 			// Random.Range with ints excludes 4.
-			CharacterHatCosmetic characterHatCosmetic2 = (CharacterHatCosmetic)CosmeticsDatabase.Instance.GetCosmeticWithId(CosmeticType.Hat, 38);
-			component.SetPlayerHat(characterHatCosmetic2);
-			CharacterSkinCosmetic characterSkinCosmetic = (CharacterSkinCosmetic)CosmeticsDatabase.Instance.GetCosmeticWithId(CosmeticType.Skin, (byte)Random.Range(0, 4));
-			component.SetPlayerSkin(characterSkinCosmetic);
-			component.SetPlayerColor(characterColorCosmetic.Color);
-			PlayerAnimation componentInChildren = component.GetComponentInChildren<PlayerAnimation>();
-			componentInChildren.DisableIdleAnimations();
+			CharacterHatCosmetic hat = (CharacterHatCosmetic)CosmeticsDatabase.Instance.GetCosmeticWithId(CosmeticType.Hat, 38);
+			scoreScreenPlayer.SetPlayerHat(hat);
+			CharacterSkinCosmetic skin = (CharacterSkinCosmetic)CosmeticsDatabase.Instance.GetCosmeticWithId(CosmeticType.Skin, (byte)Random.Range(0, 4));
+			scoreScreenPlayer.SetPlayerSkin(skin);
+			scoreScreenPlayer.SetPlayerColor(characterColorCosmetic.Color);
+			PlayerAnimation playerAnimation = scoreScreenPlayer.GetComponentInChildren<PlayerAnimation>();
+			playerAnimation.DisableIdleAnimations();
 			// These bone scales are repeated in the skin branch. Change both together.
-			componentInChildren.GetBone(PlayerBone.Hips).localScale = Vector3.one * 0.1f;
-			componentInChildren.GetBone(PlayerBone.Spine1).localScale = Vector3.one * 10f;
-			componentInChildren.GetBone(PlayerBone.LeftHand).localScale = Vector3.one * 0.1f;
-			componentInChildren.GetBone(PlayerBone.RightHand).localScale = Vector3.one * 0.1f;
-			componentInChildren.GetBone(PlayerBone.LeftForeArm).localScale = Vector3.one * 0.5f;
-			componentInChildren.GetBone(PlayerBone.RightForeArm).localScale = Vector3.one * 0.5f;
-			componentInChildren.usePlayerRotation = false;
-			previewObjects[index] = gameObject3;
+			playerAnimation.GetBone(PlayerBone.Hips).localScale = Vector3.one * 0.1f;
+			playerAnimation.GetBone(PlayerBone.Spine1).localScale = Vector3.one * 10f;
+			playerAnimation.GetBone(PlayerBone.LeftHand).localScale = Vector3.one * 0.1f;
+			playerAnimation.GetBone(PlayerBone.RightHand).localScale = Vector3.one * 0.1f;
+			playerAnimation.GetBone(PlayerBone.LeftForeArm).localScale = Vector3.one * 0.5f;
+			playerAnimation.GetBone(PlayerBone.RightForeArm).localScale = Vector3.one * 0.5f;
+			playerAnimation.usePlayerRotation = false;
+			previewObjects[index] = player;
 			// Colour previews are the only kind that never zoom.
 			m_allowZoom[index] = false;
 			return;
 		}
 		if (cosmetic is CharacterSkinCosmetic newSkin)
 		{
-			Vector3 vector4 = targetPositions[index].position;
-			vector4 += new Vector3(0f, -2.2f, m_zDistanceToBackground);
-			GameObject gameObject4 = Object.Instantiate(m_scoreScreenPlayerPrefab, vector4, Quaternion.identity, targetPositions[index]);
-			gameObject4.transform.localScale = Vector3.one * 1.8f;
-			gameObject4.SetActive(value: true);
-			ScoreScreenPlayer component2 = gameObject4.GetComponent<ScoreScreenPlayer>();
-			CharacterHatCosmetic characterHatCosmetic3 = (CharacterHatCosmetic)CosmeticsDatabase.Instance.GetCosmeticWithId(CosmeticType.Hat, 38);
-			component2.SetPlayerHat(characterHatCosmetic3);
-			component2.SetPlayerSkin(newSkin);
+			Vector3 position = targetPositions[index].position;
+			position += new Vector3(0f, -2.2f, m_zDistanceToBackground);
+			GameObject player = Object.Instantiate(m_scoreScreenPlayerPrefab, position, Quaternion.identity, targetPositions[index]);
+			player.transform.localScale = Vector3.one * 1.8f;
+			player.SetActive(value: true);
+			ScoreScreenPlayer scoreScreenPlayer = player.GetComponent<ScoreScreenPlayer>();
+			CharacterHatCosmetic hat = (CharacterHatCosmetic)CosmeticsDatabase.Instance.GetCosmeticWithId(CosmeticType.Hat, 38);
+			scoreScreenPlayer.SetPlayerHat(hat);
+			scoreScreenPlayer.SetPlayerSkin(newSkin);
 			// A skin is shown with hat 38 and colour 16.
 			PlayerColor color = ((CharacterColorCosmetic)CosmeticsDatabase.Instance.GetCosmeticWithId(CosmeticType.Color, 16)).Color;
-			component2.SetPlayerColor(color);
-			PlayerAnimation componentInChildren2 = component2.GetComponentInChildren<PlayerAnimation>();
-			componentInChildren2.DisableIdleAnimations();
-			componentInChildren2.GetBone(PlayerBone.Hips).localScale = Vector3.one * 0.1f;
-			componentInChildren2.GetBone(PlayerBone.Spine1).localScale = Vector3.one * 10f;
-			componentInChildren2.GetBone(PlayerBone.LeftHand).localScale = Vector3.one * 0.1f;
-			componentInChildren2.GetBone(PlayerBone.RightHand).localScale = Vector3.one * 0.1f;
-			componentInChildren2.GetBone(PlayerBone.LeftForeArm).localScale = Vector3.one * 0.5f;
-			componentInChildren2.GetBone(PlayerBone.RightForeArm).localScale = Vector3.one * 0.5f;
-			componentInChildren2.usePlayerRotation = false;
-			previewObjects[index] = gameObject4;
+			scoreScreenPlayer.SetPlayerColor(color);
+			PlayerAnimation playerAnimation = scoreScreenPlayer.GetComponentInChildren<PlayerAnimation>();
+			playerAnimation.DisableIdleAnimations();
+			playerAnimation.GetBone(PlayerBone.Hips).localScale = Vector3.one * 0.1f;
+			playerAnimation.GetBone(PlayerBone.Spine1).localScale = Vector3.one * 10f;
+			playerAnimation.GetBone(PlayerBone.LeftHand).localScale = Vector3.one * 0.1f;
+			playerAnimation.GetBone(PlayerBone.RightHand).localScale = Vector3.one * 0.1f;
+			playerAnimation.GetBone(PlayerBone.LeftForeArm).localScale = Vector3.one * 0.5f;
+			playerAnimation.GetBone(PlayerBone.RightForeArm).localScale = Vector3.one * 0.5f;
+			playerAnimation.usePlayerRotation = false;
+			previewObjects[index] = player;
 			m_allowZoom[index] = true;
 			return;
 		}
 		if (cosmetic is CharacterBodyExtraCosmetic characterBodyExtraCosmetic)
 		{
 			// Built the same way as the hat, with no vertical offset.
-			GameObject gameObject5 = new GameObject("Rotator");
-			gameObject5.transform.parent = targetPositions[index];
-			Vector3 vector5 = targetPositions[index].position;
-			vector5 += new Vector3(0f, 0f, m_zDistanceToBackground);
-			vector5 += characterBodyExtraCosmetic.position;
-			gameObject5.transform.position = vector5;
-			Rotator rotator2 = gameObject5.AddComponent<Rotator>();
-			rotator2.axis = Vector3.up;
-			rotator2.speed = 20f;
-			rotator2.local_rotation = true;
-			AsyncOperationHandle<GameObject> asyncOperationHandle2 = Addressables.InstantiateAsync(characterBodyExtraCosmetic.prefabName, gameObject5.transform);
-			handles.Add(asyncOperationHandle2);
-			GameObject result2 = asyncOperationHandle2.WaitForCompletion();
-			Debug.Log($"<color=lime>Prefab: {result2}. handle: {asyncOperationHandle2.IsDone}</color>");
-			result2.transform.localScale = characterBodyExtraCosmetic.scale * m_bodyExtraPreviewObjectScaleMultiplier;
-			result2.transform.localRotation = Quaternion.Euler(0f, 160f, 0f);
-			result2.SetLayer(LayerMask.NameToLayer("ScoreScreen"), true);
-			previewObjects[index] = gameObject5;
+			GameObject rotatorObject = new GameObject("Rotator");
+			rotatorObject.transform.parent = targetPositions[index];
+			Vector3 position = targetPositions[index].position;
+			position += new Vector3(0f, 0f, m_zDistanceToBackground);
+			position += characterBodyExtraCosmetic.position;
+			rotatorObject.transform.position = position;
+			Rotator rotator = rotatorObject.AddComponent<Rotator>();
+			rotator.axis = Vector3.up;
+			rotator.speed = 20f;
+			rotator.local_rotation = true;
+			AsyncOperationHandle<GameObject> handle = Addressables.InstantiateAsync(characterBodyExtraCosmetic.prefabName, rotatorObject.transform);
+			handles.Add(handle);
+			GameObject bodyExtra = handle.WaitForCompletion();
+			Debug.Log($"<color=lime>Prefab: {bodyExtra}. handle: {handle.IsDone}</color>");
+			bodyExtra.transform.localScale = characterBodyExtraCosmetic.scale * m_bodyExtraPreviewObjectScaleMultiplier;
+			bodyExtra.transform.localRotation = Quaternion.Euler(0f, 160f, 0f);
+			bodyExtra.SetLayer(LayerMask.NameToLayer("ScoreScreen"), true);
+			previewObjects[index] = rotatorObject;
 			m_allowZoom[index] = true;
 		}
 	}
@@ -251,9 +251,9 @@ public class CosmeticPreviewManager : MonoBehaviour
 		}
 		// Handles are released in reverse order of acquisition, and the list is cleared so a later
 		// Hide does not release them again.
-		for (int num = m_handles.Count - 1; num >= 0; num--)
+		for (int i = m_handles.Count - 1; i >= 0; i--)
 		{
-			Addressables.Release(m_handles[num]);
+			Addressables.Release(m_handles[i]);
 		}
 		m_handles.Clear();
 		m_previewCamera.enabled = false;
