@@ -27,25 +27,25 @@ namespace ModSystem.Logic
         /// </summary>
         string Translate(string text)
         {
-            string text2 = text.ToLower();
-            if (text2.Equals("you were caught!"))
+            string lowerText = text.ToLower();
+            if (lowerText.Equals("you were caught!"))
             {
                 text = I2.Loc.LocalizationManager.GetTranslation("PrisonMapCaught", true, 0, true, false, null, null, true);
             }
-            else if (text2.Equals("you escaped!"))
+            else if (lowerText.Equals("you escaped!"))
             {
                 text = I2.Loc.LocalizationManager.GetTranslation("PrisonMapEscaped", true, 0, true, false, null, null, true);
             }
-            else if (text2.Equals("try again!"))
+            else if (lowerText.Equals("try again!"))
             {
                 text = I2.Loc.LocalizationManager.GetTranslation("TryAgain", true, 0, true, false, null, null, true);
             }
             else
             {
-                string text3;
-                if (I2.Loc.LocalizationManager.TryGetTranslation(text, out text3, true, 0, true, false, null, null, true))
+                string translation;
+                if (I2.Loc.LocalizationManager.TryGetTranslation(text, out translation, true, 0, true, false, null, null, true))
                 {
-                    text = text3;
+                    text = translation;
                 }
             }
 
