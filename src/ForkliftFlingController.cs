@@ -60,20 +60,20 @@ public class ForkliftFlingController : MinigameController
             SpawnPlayers("ForkliftFlingPlayer", null);
         }
 
-        Transform transform = Root.transform.Find("BoxDropLocations");
-        m_boxDropLocations = new Transform[transform.childCount];
-        m_isBoxDropLocationOccupied = new byte[transform.childCount];
+        Transform boxDropRoot = Root.transform.Find("BoxDropLocations");
+        m_boxDropLocations = new Transform[boxDropRoot.childCount];
+        m_isBoxDropLocationOccupied = new byte[boxDropRoot.childCount];
         for (int i = 0; i < m_boxDropLocations.Length; i++)
         {
-            m_boxDropLocations[i] = transform.GetChild(i);
+            m_boxDropLocations[i] = boxDropRoot.GetChild(i);
         }
 
-        Transform transform2 = Root.transform.Find("World/Bins");
-        int childCount = transform2.childCount;
+        Transform binsRoot = Root.transform.Find("World/Bins");
+        int childCount = binsRoot.childCount;
         m_binLocations = new Transform[childCount];
         for (int j = 0; j < m_binLocations.Length; j++)
         {
-            m_binLocations[j] = transform2.GetChild(j);
+            m_binLocations[j] = binsRoot.GetChild(j);
             if (GameManager.PlayingSoloMode)
             {
                 if (j < GameManager.PlayerList.Count)
@@ -107,12 +107,12 @@ public class ForkliftFlingController : MinigameController
 
     private void SetupBin(int index, int numberOfBins, Color color)
     {
-        MeshRenderer component = m_binLocations[index].GetComponent<MeshRenderer>();
-        Material material = new Material(component.sharedMaterial);
+        MeshRenderer binRenderer = m_binLocations[index].GetComponent<MeshRenderer>();
+        Material material = new Material(binRenderer.sharedMaterial);
         material.SetColor("_Color", color);
-        component.sharedMaterial = material;
+        binRenderer.sharedMaterial = material;
         m_binLocations[index].GetComponentInChildren<Light>().color = color;
-        float x = Mathf.Lerp(leftmostBinX, rightmostBinX, (float)index / (float)(numberOfBins - 1));
+        float x = Mathf.Lerp(leftmostBinX, rightmostBinX, (float)index / (numberOfBins - 1));
         m_binLocations[index].position = new Vector3(x, m_binLocations[index].position.y, m_binLocations[index].position.z);
     }
 
@@ -150,25 +150,25 @@ public class ForkliftFlingController : MinigameController
 
     private void SpawnNewPallet()
     {
-        int num = 1000;
-        int num2 = 0;
-        byte b = 0;
-        bool flag = false;
-        while (num2 < num && !flag)
+        int maxAttempts = 1000;
+        int attempts = 0;
+        byte locationIndex = 0;
+        bool foundFreeLocation = false;
+        while (attempts < maxAttempts && !foundFreeLocation)
         {
-            b = (byte)UnityEngine.Random.Range(0, m_boxDropLocations.Length);
-            if (m_isBoxDropLocationOccupied[b] == 0)
+            locationIndex = (byte)UnityEngine.Random.Range(0, m_boxDropLocations.Length);
+            if (m_isBoxDropLocationOccupied[locationIndex] == 0)
             {
-                m_isBoxDropLocationOccupied[b] = m_currentNetworkId;
-                flag = true;
+                m_isBoxDropLocationOccupied[locationIndex] = m_currentNetworkId;
+                foundFreeLocation = true;
             }
-            num2++;
+            attempts++;
         }
 
-        if (flag)
+        if (foundFreeLocation)
         {
-            bool flag2 = UnityEngine.Random.Range(0, 100) < m_goldPalletSpawnChance;
-            SpawnPallet(flag2 ? (byte)3 : (byte)UnityEngine.Random.Range(0, 3), b, m_currentNetworkId);
+            bool spawnGold = UnityEngine.Random.Range(0, 100) < m_goldPalletSpawnChance;
+            SpawnPallet(spawnGold ? (byte)3 : (byte)UnityEngine.Random.Range(0, 3), locationIndex, m_currentNetworkId);
             m_currentNetworkId++;
         }
     }
