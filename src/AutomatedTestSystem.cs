@@ -138,24 +138,24 @@ public class AutomatedTestSystem : MonoBehaviour
 	public static string GetRandomName()
 	{
 		string text = "";
-		int num = 0;
-		int num2 = 32;
+		int minLength = 0;
+		int maxLength = 32;
 		// Length is 0 to 31; empty names can come out.
-		int num3 = UnityEngine.Random.Range(num, num2);
+		int length = UnityEngine.Random.Range(minLength, maxLength);
 		// Half the names use raw char codes 0 to 254, control characters included. Callers check
 		// each name with IsValidModnameInput.
 		if (UnityEngine.Random.Range(0f, 1f) < 0.5f)
 		{
-			for (int i = 0; i < num3; i++)
+			for (int i = 0; i < length; i++)
 			{
-				int num4 = UnityEngine.Random.Range(0, 255);
-				text += ((char)num4).ToString();
+				int charCode = UnityEngine.Random.Range(0, 255);
+				text += ((char)charCode).ToString();
 			}
 		}
 		else
 		{
 			string str = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789._- ";
-			for (int j = 0; j < num3; j++)
+			for (int j = 0; j < length; j++)
 			{
 				int index = UnityEngine.Random.Range(0, str.Length);
 				text += str[index].ToString();
