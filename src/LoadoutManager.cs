@@ -14,16 +14,16 @@ public class LoadoutSaveData
 	/// </summary>
 	public LoadoutSaveData()
 	{
-		string[] array = new string[12] { "A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "K", "L" };
-		byte[] array2 = new byte[12] { 0, 1, 2, 3, 7, 6, 17, 35, 0, 0, 0, 0 };
-		byte[] array3 = new byte[12] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 0, 0 };
+		string[] names = new string[12] { "A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "K", "L" };
+		byte[] hatIds = new byte[12] { 0, 1, 2, 3, 7, 6, 17, 35, 0, 0, 0, 0 };
+		byte[] colorIds = new byte[12] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 0, 0 };
 		for (int i = 0; i < 12; i++)
 		{
 			CosmeticLoadout item = new CosmeticLoadout
 			{
-				Name = array[i],
-				PreferredColorId = array3[i],
-				HatId = array2[i]
+				Name = names[i],
+				PreferredColorId = colorIds[i],
+				HatId = hatIds[i]
 			};
 			Loadouts.Add(item);
 		}
