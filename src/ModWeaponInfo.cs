@@ -214,10 +214,10 @@ public class ModWeaponInfo
 	/// </summary>
 	private Vector2 ClampSpread(Vector2 input)
 	{
-		float num = -90f;
-		float num2 = 90f;
-		input.x = Mathf.Clamp(input.x, num, num2);
-		input.y = Mathf.Clamp(input.y, num, num2);
+		float minAngle = -90f;
+		float maxAngle = 90f;
+		input.x = Mathf.Clamp(input.x, minAngle, maxAngle);
+		input.y = Mathf.Clamp(input.y, minAngle, maxAngle);
 		if (input.y < input.x || input.x > input.y)
 		{
 			float x = input.y;
