@@ -135,11 +135,11 @@ public class MatchTransformAction : TargetAction
 		// Vector2.left * -16 is (16,0), which adds a 16 px horizontal gap after "All".
 		ImGui.Dummy(Vector2.left * -16f);
 		ImGui.SameLine();
-		int num = 0 + TransformValueCheckbox("X", valueX);
+		int maskX = TransformValueCheckbox("X", valueX);
 		ImGui.SameLine();
-		int num2 = num + TransformValueCheckbox("Y", valueY);
+		int maskXY = maskX + TransformValueCheckbox("Y", valueY);
 		ImGui.SameLine();
-		int result = num2 + TransformValueCheckbox("Z", valueZ);
+		int result = maskXY + TransformValueCheckbox("Z", valueZ);
 		ModEditorGui.EndItem();
 		return result;
 	}
