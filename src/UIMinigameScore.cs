@@ -134,10 +134,10 @@ public class UIMinigameScore : MonoBehaviour
 		{
 			// In team mode, the definition's hide flag suppresses per-player points even when
 			// points are visible in the UI.
-			bool flag = GameManager.PlayingTeamMode && GameManager.CurrentMinigameDef.hidePlayerPointsInTeamMode;
-			bool flag2 = GameManager.CurrentMinigameDef.pointsVisibleInUI && !flag;
-			this.m_scoreText.enabled = flag2;
-			this.m_scoreSection.SetActive(flag2);
+			bool hidePlayerPoints = GameManager.PlayingTeamMode && GameManager.CurrentMinigameDef.hidePlayerPointsInTeamMode;
+			bool showPoints = GameManager.CurrentMinigameDef.pointsVisibleInUI && !hidePlayerPoints;
+			this.m_scoreText.enabled = showPoints;
+			this.m_scoreSection.SetActive(showPoints);
 			bool showUIHealthBar = GameManager.CurrentMinigameDef.showUIHealthBar;
 			this.m_healthBar.gameObject.SetActive(showUIHealthBar);
 			this.m_healthBar.SetColor(player.Color.uiColor);
