@@ -162,14 +162,14 @@ public class WeaponComponent : MonoBehaviour
 	private void UpdateFireDirections(Quaternion rotation)
 	{
 		m_fireDirections.Clear();
-		Vector3 vector = rotation * Vector3.forward;
-		Vector3 vector2 = rotation * Vector3.up;
-		Vector3 vector3 = rotation * Vector3.right;
+		Vector3 forward = rotation * Vector3.forward;
+		Vector3 up = rotation * Vector3.up;
+		Vector3 right = rotation * Vector3.right;
 		int shotCount = m_weaponInfo.scanInfo.shotCount;
 		for (int i = 0; i < shotCount; i++)
 		{
-			Vector3 value = ApplyWeaponSpread(vector, vector2, vector3);
-			m_fireDirections.Add(value);
+			Vector3 direction = ApplyWeaponSpread(forward, up, right);
+			m_fireDirections.Add(direction);
 		}
 	}
 
@@ -315,15 +315,14 @@ public class WeaponComponent : MonoBehaviour
 		{
 			return false;
 		}
-		RaycastHit[] array = new RaycastHit[hitCount];
-		Array.Copy(allHits, array, hitCount);
+		RaycastHit[] sortedHits = new RaycastHit[hitCount];
+		Array.Copy(allHits, sortedHits, hitCount);
 		// RaycastNonAlloc returns hits in no set order, so they are sorted by distance and the
 		// nearest acceptable hit wins.
-		array = array.OrderBy((RaycastHit x) => Vector3.Distance(x.point, origin)).ToArray();
-		RaycastHit[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		sortedHits = sortedHits.OrderBy((RaycastHit x) => Vector3.Distance(x.point, origin)).ToArray();
+		for (int i = 0; i < sortedHits.Length; i++)
 		{
-			RaycastHit raycastHit = array2[i];
+			RaycastHit raycastHit = sortedHits[i];
 			// Colliders of the firing player on layer 8 are skipped so a shot cannot stop on its
 			// own shooter.
 			if (m_sourcePlayer != null && raycastHit.collider.gameObject.layer == 8 && raycastHit.collider.gameObject.GetComponentInParent<SimpleModPlayer>() == m_sourcePlayer)
@@ -354,11 +353,11 @@ public class WeaponComponent : MonoBehaviour
 		}
 		if (m_weaponInfo.scanInfo.weaponSpreadType == WeaponSpreadType.Random)
 		{
-			Quaternion quaternion = Quaternion.AngleAxis(NextFloat(m_weaponInfo.scanInfo.horizontalSpreadAngle.x, m_weaponInfo.scanInfo.horizontalSpreadAngle.y), up);
-			Quaternion quaternion2 = Quaternion.AngleAxis(NextFloat(m_weaponInfo.scanInfo.verticalSpreadAngle.x, m_weaponInfo.scanInfo.verticalSpreadAngle.y), right);
+			Quaternion horizontalTurn = Quaternion.AngleAxis(NextFloat(m_weaponInfo.scanInfo.horizontalSpreadAngle.x, m_weaponInfo.scanInfo.horizontalSpreadAngle.y), up);
+			Quaternion verticalTilt = Quaternion.AngleAxis(NextFloat(m_weaponInfo.scanInfo.verticalSpreadAngle.x, m_weaponInfo.scanInfo.verticalSpreadAngle.y), right);
 			// The vertical tilt is applied first, then the horizontal turn around the weapon's up
 			// axis.
-			return quaternion * quaternion2 * forward;
+			return horizontalTurn * verticalTilt * forward;
 		}
 		return forward;
 	}
@@ -615,9 +614,9 @@ public class WeaponComponent : MonoBehaviour
 		}
 		if (m_weaponInfo.weaponHitType == WeaponHitType.Beam)
 		{
-			GameObject obj2 = UnityEngine.Object.Instantiate(m_beamHitPfb);
-			obj2.transform.SetParent(base.transform, worldPositionStays: false);
-			m_beamHitEmitter = obj2.GetComponent<FX_WeaponParticleEmitter>();
+			GameObject beamHit = UnityEngine.Object.Instantiate(m_beamHitPfb);
+			beamHit.transform.SetParent(base.transform, worldPositionStays: false);
+			m_beamHitEmitter = beamHit.GetComponent<FX_WeaponParticleEmitter>();
 		}
 		m_effectsInitialized = true;
 	}
