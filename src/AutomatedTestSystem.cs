@@ -177,8 +177,8 @@ public class AutomatedTestSystem : MonoBehaviour
 		{
 			return null;
 		}
-		int num = UnityEngine.Random.Range(0, componentsInChildren.Length);
-		return componentsInChildren[num];
+		int index = UnityEngine.Random.Range(0, componentsInChildren.Length);
+		return componentsInChildren[index];
 	}
 
 #region Static members
