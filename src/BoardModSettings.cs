@@ -134,13 +134,13 @@ public class BoardModSettings : ModSettings
     public string[] GetSpaceNames()
     {
         var prefabs = CustomSpaceSettings.CustomSpacePrefabs;
-        string[] array = new string[prefabs.Length];
-        for(int i = 0; i < array.Length; i++)
+        string[] names = new string[prefabs.Length];
+        for(int i = 0; i < names.Length; i++)
         {
-            array[i] = prefabs[i] == null ? $"Empty ({i})" : prefabs[i].name;
+            names[i] = prefabs[i] == null ? $"Empty ({i})" : prefabs[i].name;
         }
 
-        return array;
+        return names;
     }
 
     public void SetMapDetails(MapDetails mapDetails)
