@@ -60,18 +60,18 @@ public class CurrencyEarnCollectUI : MonoBehaviour
 		m_imageParentRect.anchoredPosition = m_startPos;
 		// Shared start delay. The three rotations run back to back at 0.3, 0.45 and 0.75 seconds,
 		// and 25 − 40 + 15 = 0 leaves the icon upright.
-		float num = 0.3f;
-		m_imageRect.LeanSize(new Vector3(80f, 80f, 1f), m_showDuration).setEaseOutQuart().setDelay(num)
+		float startDelay = 0.3f;
+		m_imageRect.LeanSize(new Vector3(80f, 80f, 1f), m_showDuration).setEaseOutQuart().setDelay(startDelay)
 			.setOnComplete((Action)delegate
 			{
 				// Uses the same 0.5 delay and duration as the flight, so the icon shrinks while it
 				// moves.
 				m_imageRect.LeanSize(new Vector3(30f, 30f, 1f), m_moveDuration).setEaseInQuart().setDelay(0.5f);
 			});
-		m_imageParentRect.LeanRotateAroundLocal(Vector3.forward, 25f, 0.15f).setEaseInOutSine().setDelay(num);
-		m_imageParentRect.LeanRotateAroundLocal(Vector3.forward, -40f, 0.3f).setEaseInOutSine().setDelay(num + 0.15f);
-		m_imageParentRect.LeanRotateAroundLocal(Vector3.forward, 15f, 0.13f).setEaseInOutSine().setDelay(num + 0.3f + 0.15f);
-		m_imageParentRect.LeanMoveLocalY(m_startPos.y + m_upwardMovementDistance, m_showDuration).setEaseOutCirc().setDelay(num)
+		m_imageParentRect.LeanRotateAroundLocal(Vector3.forward, 25f, 0.15f).setEaseInOutSine().setDelay(startDelay);
+		m_imageParentRect.LeanRotateAroundLocal(Vector3.forward, -40f, 0.3f).setEaseInOutSine().setDelay(startDelay + 0.15f);
+		m_imageParentRect.LeanRotateAroundLocal(Vector3.forward, 15f, 0.13f).setEaseInOutSine().setDelay(startDelay + 0.3f + 0.15f);
+		m_imageParentRect.LeanMoveLocalY(m_startPos.y + m_upwardMovementDistance, m_showDuration).setEaseOutCirc().setDelay(startDelay)
 			.setOnComplete((Action)delegate
 			{
 				LeanTween.move(m_imageParentRect, m_endPos, m_moveDuration).setEaseInQuart().setDelay(0.5f)
