@@ -1287,14 +1287,14 @@ public class EditorSystem : MonoBehaviour
 
         screenshotRenderTexture.Release();
         byte[] bytes = screenShotImage.EncodeToJPG();
-        int num = 0;
+        int screenshotNumber = 0;
         string screenshotName;
         // Picks the first free name starting at Screenshot1.jpg, so existing screenshots are never
         // overwritten.
         do
         {
-            num++;
-            screenshotName = Path.Combine(CurrentMod.FullTexturesFolder, string.Format("Screenshot{0}.jpg", num));
+            screenshotNumber++;
+            screenshotName = Path.Combine(CurrentMod.FullTexturesFolder, string.Format("Screenshot{0}.jpg", screenshotNumber));
         }
         while (File.Exists(screenshotName));
 
