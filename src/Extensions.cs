@@ -784,12 +784,12 @@ public static class Extensions
         int count = br.ReadInt32();
         // three length-prefixed strings, one bool and three ints
         EnsureElementsAvailable(br, count, 3 + 1 + 3 * sizeof(int));
-        InputDetails[] array = new InputDetails[count];
-        for (int i = 0; i < array.Length; i++)
+        InputDetails[] details = new InputDetails[count];
+        for (int i = 0; i < details.Length; i++)
         {
-            array[i] = br.ReadInputDetails();
+            details[i] = br.ReadInputDetails();
         }
-        return array;
+        return details;
     }
     public static InputDetails ReadInputDetails(this BinaryReader br)
     {
