@@ -150,12 +150,11 @@ public class FpsRecorderUI : MonoBehaviour {
             gameObject.SetActive(true);
 
             float[] vals = new float[ARRAY_SIZE];
-            float num = Mathf.Min(ARRAY_SIZE, graph.frameTimes.Length);
-            num = ARRAY_SIZE;
+            float sampleCount = ARRAY_SIZE;
             // The recording is resampled to 256 points spaced total/258 seconds apart. For a 10 s
             // recording that is about 0.039 s. Each point is the FPS (1/frame time) of the first
             // frame whose running total reaches the sample time.
-            float spaceBetween = graph.totalFrameTime / (num + 2);
+            float spaceBetween = graph.totalFrameTime / (sampleCount + 2);
             for (int i = 0; i < vals.Length; i++) {
                 float val = i * spaceBetween;
                 float total = 0;
@@ -173,7 +172,7 @@ public class FpsRecorderUI : MonoBehaviour {
             UpdateMat();
             mat.SetFloat("uvRatio", bounds.x / bounds.y);
             // The shader gets the last index (255), not the count.
-            mat.SetFloat("GraphValues_Length", num - 1);
+            mat.SetFloat("GraphValues_Length", sampleCount - 1);
             mat.SetFloatArray("GraphValues", vals);
         }
 
