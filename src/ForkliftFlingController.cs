@@ -135,8 +135,8 @@ public class ForkliftFlingController : MinigameController
         {
             m_timeToNextSpawn = UnityEngine.Random.Range(m_minTimeBetweenPalletSpawns, m_maxTimeBetweenPalletSpawns) * m_spawnTimeRangeMultiplier;
             m_spawnTimeRangeMultiplier = 1f + ui_timer.time_test / roundLength;
-            int num = UnityEngine.Random.Range(1, 3);
-            for (int i = 0; i < num; i++)
+            int palletCount = UnityEngine.Random.Range(1, 3);
+            for (int i = 0; i < palletCount; i++)
             {
                 SpawnNewPallet();
             }
@@ -238,10 +238,10 @@ public class ForkliftFlingController : MinigameController
                 return;
             }
 
-            int num = Array.IndexOf(m_isBoxDropLocationOccupied, targetObjectId);
-            if (num != -1)
+            int locationIndex = Array.IndexOf(m_isBoxDropLocationOccupied, targetObjectId);
+            if (locationIndex != -1)
             {
-                m_isBoxDropLocationOccupied[num] = 0;
+                m_isBoxDropLocationOccupied[locationIndex] = 0;
             }
 
             ForkliftFlingPallet forkliftFlingPallet = m_allPallets[targetObjectId];
