@@ -92,9 +92,9 @@ public class ForkliftFlingPallet : MonoBehaviour
         if (m_isAnimatingFling)
         {
             m_flingAnimationProgress += Time.deltaTime / m_flingAnimationDuration;
-            Vector3 vector = Vector3.LerpUnclamped(m_originalPosition, m_targetPosition, m_flingAnimationProgress);
-            float num = -40f * Mathf.Pow(m_flingAnimationProgress - 0.5f, 2f) + m_maxFlingHeight;
-            base.transform.position = new Vector3(vector.x, num, vector.z);
+            Vector3 groundPosition = Vector3.LerpUnclamped(m_originalPosition, m_targetPosition, m_flingAnimationProgress);
+            float height = -40f * Mathf.Pow(m_flingAnimationProgress - 0.5f, 2f) + m_maxFlingHeight;
+            base.transform.position = new Vector3(groundPosition.x, height, groundPosition.z);
             if (m_flingAnimationProgress > 1f)
             {
                 m_binTransform.rotation = Quaternion.identity;
