@@ -156,11 +156,11 @@ public static class ModEditorQuadGizmoManager
 
 	private static void DrawQuad(Camera sceneViewCamera, int spriteindex, Vector3 pos, Color col)
 	{
-		Vector3 vector = pos - sceneViewCamera.transform.position;
+		Vector3 fromCamera = pos - sceneViewCamera.transform.position;
 		// Fades the icon near the camera. At distance 0.5 or closer alpha is 0; at 2 or more it is
 		// 1; at 1.25 it is 0.5.
-		col.a = Mathf.Clamp(vector.magnitude - 0.5f, 0f, 1.5f) / 1.5f;
-		Vector3.Normalize(vector);
+		col.a = Mathf.Clamp(fromCamera.magnitude - 0.5f, 0f, 1.5f) / 1.5f;
+		Vector3.Normalize(fromCamera);
 		// Faces along the camera's forward direction, so every icon lies parallel to the view
 		// plane.
 		Matrix4x4 matrix = Matrix4x4.TRS(pos, Quaternion.LookRotation(sceneViewCamera.transform.forward), Vector3.one * 0.75f);
