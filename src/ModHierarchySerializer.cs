@@ -66,9 +66,9 @@ public class ModHierarchySerializer : MonoBehaviour
         {
             // Children hidden by the editor are saved as a count of zero, so they are not restored
             // on load.
-            ushort num = (ushort)(EditorSystem.ShouldHideChildGameObjects(t) ? 0 : t.childCount);
-            w.Write(num);
-            for (int i = 0; i < num; i++)
+            ushort childCount = (ushort)(EditorSystem.ShouldHideChildGameObjects(t) ? 0 : t.childCount);
+            w.Write(childCount);
+            for (int i = 0; i < childCount; i++)
             {
                 SaveHierarchy(gameObjects, w, t.GetChild(i));
             }
@@ -217,8 +217,8 @@ public class ModHierarchySerializer : MonoBehaviour
         }
         if (!ignoreChildren)
         {
-            ushort num = br.ReadUInt16();
-            for (int i = 0; i < num; i++)
+            ushort childCount = br.ReadUInt16();
+            for (int i = 0; i < childCount; i++)
             {
                 LoadHierarchy(gameObjects, br, t);
             }
@@ -243,8 +243,8 @@ public class ModHierarchySerializer : MonoBehaviour
                     toDestroy.Add(components[j]);
                 }
 
-                int num = br.ReadInt32();
-                for (int j = 0; j < num; j++)
+                int componentCount = br.ReadInt32();
+                for (int j = 0; j < componentCount; j++)
                 {
                     string typeName = br.ReadString();
                     Type type = Type.GetType(typeName);
