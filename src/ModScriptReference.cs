@@ -137,7 +137,7 @@ public class ModScriptReference : ModBehaviour
                 FieldInfo[] propertiesOnClass = type.GetFields();
                 for (int i = 0; i < propertiesOnClass.Length; i++)
                 {
-                    object[] array = propertiesOnClass[i].GetCustomAttributes(typeof(ModIgnore), true);
+                    object[] ignoreAttributes = propertiesOnClass[i].GetCustomAttributes(typeof(ModIgnore), true);
                     ReflectedProperty curProperty = new ReflectedProperty()
                     {
                         name = propertiesOnClass[i].Name,
@@ -150,7 +150,7 @@ public class ModScriptReference : ModBehaviour
 
                     // Only fields without ModIgnore whose type, or element type for arrays, can be
                     // reflected, or that are enums or flags, are kept for serialization.
-                    if (array.Length == 0 && (ModReflectionTypes.GetReflectionType(systemType) != 0 || curProperty.IsEnum || curProperty.IsFlags))
+                    if (ignoreAttributes.Length == 0 && (ModReflectionTypes.GetReflectionType(systemType) != 0 || curProperty.IsEnum || curProperty.IsFlags))
                     {
                         var property = new ReflectedProperty()
                         {
