@@ -80,16 +80,16 @@ public class MatchTransformAction : TargetAction
 		component.transform.position = position;
 		// Rotation is merged per Euler axis, so a partial match mixes the angles of the two
 		// objects rather than blending the rotations.
-		Vector3 vector = component.transform.rotation.eulerAngles;
-		vector.x = (m_transformValuesToMatch.HasFlag(TransformValues.RotationX) ? transform.rotation.eulerAngles.x : vector.x);
-		vector.y = (m_transformValuesToMatch.HasFlag(TransformValues.RotationY) ? transform.rotation.eulerAngles.y : vector.y);
-		vector.z = (m_transformValuesToMatch.HasFlag(TransformValues.RotationZ) ? transform.rotation.eulerAngles.z : vector.z);
-		component.transform.rotation = Quaternion.Euler(vector);
+		Vector3 eulerAngles = component.transform.rotation.eulerAngles;
+		eulerAngles.x = (m_transformValuesToMatch.HasFlag(TransformValues.RotationX) ? transform.rotation.eulerAngles.x : eulerAngles.x);
+		eulerAngles.y = (m_transformValuesToMatch.HasFlag(TransformValues.RotationY) ? transform.rotation.eulerAngles.y : eulerAngles.y);
+		eulerAngles.z = (m_transformValuesToMatch.HasFlag(TransformValues.RotationZ) ? transform.rotation.eulerAngles.z : eulerAngles.z);
+		component.transform.rotation = Quaternion.Euler(eulerAngles);
 		// Players are moved through TeleportPlayer after the transform write. They only get the
 		// yaw, so pitch and roll are dropped for them.
 		if (component is SimpleModPlayer simpleModPlayer)
 		{
-			simpleModPlayer.TeleportPlayer(component.transform.position, Quaternion.Euler(0f, vector.y, 0f));
+			simpleModPlayer.TeleportPlayer(component.transform.position, Quaternion.Euler(0f, eulerAngles.y, 0f));
 		}
 		Vector3 localScale = component.transform.localScale;
 		localScale.x = (m_transformValuesToMatch.HasFlag(TransformValues.ScaleX) ? transform.localScale.x : localScale.x);
@@ -103,11 +103,11 @@ public class MatchTransformAction : TargetAction
 		base.DrawInspector();
 		// The mask is rebuilt from the checkbox results on every draw. Any bit that is not drawn
 		// below would be cleared.
-		int num = 0;
-		num += DrawRow("Position", TransformValues.PositionX, TransformValues.PositionY, TransformValues.PositionZ);
-		num += DrawRow("Rotation", TransformValues.RotationX, TransformValues.RotationY, TransformValues.RotationZ);
-		num += DrawRow("Scale", TransformValues.ScaleX, TransformValues.ScaleY, TransformValues.ScaleZ);
-		m_transformValuesToMatch = (TransformValues)num;
+		int mask = 0;
+		mask += DrawRow("Position", TransformValues.PositionX, TransformValues.PositionY, TransformValues.PositionZ);
+		mask += DrawRow("Rotation", TransformValues.RotationX, TransformValues.RotationY, TransformValues.RotationZ);
+		mask += DrawRow("Scale", TransformValues.ScaleX, TransformValues.ScaleY, TransformValues.ScaleZ);
+		m_transformValuesToMatch = (TransformValues)mask;
 		ModEditorGui.DrawValue(this, "TransformToMatch", typeof(MatchTransformAction), typeof(Transform), "Transform To Match");
 	}
 
