@@ -51,8 +51,8 @@ public class MoveSpaceAction : BoardPlayerTargetAction
 		{
 			// Each player rolls separately, so players in the same event can end up on different
 			// spaces.
-			int num = m_rand.Next(0, spaces.Length);
-			BoardNode boardNode = spaces[num];
+			int spaceIndex = m_rand.Next(0, spaces.Length);
+			BoardNode boardNode = spaces[spaceIndex];
 			// Running tweens are cancelled before the teleport so they do not keep moving the
 			// player. This also happens when the chosen space has failed to resolve and no move
 			// takes place.
