@@ -55,62 +55,62 @@ public class PlayTweenAnimationAction : TargetAction
 		// A Specific start uses m_startValue as it is, while an Offset start adds it to the
 		// current value. For example, a current position of (1,0,0) with a start of (0,2,0) snaps
 		// the object to (1,2,0). Any other start type leaves the object where it is.
-		Vector3 vector = m_startValue;
+		Vector3 startValue = m_startValue;
 		if (m_startValueType == ModTweenValue.Offset)
 		{
-			vector = GetCurrentValue(gameObject.transform);
-			vector += m_startValue;
+			startValue = GetCurrentValue(gameObject.transform);
+			startValue += m_startValue;
 		}
 		if (m_startValueType == ModTweenValue.Specific || m_startValueType == ModTweenValue.Offset)
 		{
 			switch (m_tweenType)
 			{
 			case ModTweenType.WorldPosition:
-				gameObject.transform.position = vector;
+				gameObject.transform.position = startValue;
 				break;
 			case ModTweenType.LocalRotation:
 			// The rotate-around types also snap localRotation here. The editor hides their start
 			// type, so this only acts on a value that was saved earlier.
 			case ModTweenType.RotateAroundLocalAxis:
 			case ModTweenType.RotateAroundWorldAxis:
-				gameObject.transform.localRotation = Quaternion.Euler(vector);
+				gameObject.transform.localRotation = Quaternion.Euler(startValue);
 				break;
 			case ModTweenType.WorldRotation:
-				gameObject.transform.rotation = Quaternion.Euler(vector);
+				gameObject.transform.rotation = Quaternion.Euler(startValue);
 				break;
 			case ModTweenType.LocalScale:
-				gameObject.transform.localScale = vector;
+				gameObject.transform.localScale = startValue;
 				break;
 			case ModTweenType.LocalPosition:
-				gameObject.transform.localPosition = vector;
+				gameObject.transform.localPosition = startValue;
 				break;
 			}
 		}
 		// An Offset end is measured from the value after the start snap, so the offset is relative
 		// to the start. A Current end tweens back to that point.
-		Vector3 vector2 = m_endValue;
+		Vector3 endValue = m_endValue;
 		if (m_endValueType == ModTweenValue.Offset)
 		{
-			vector2 = GetCurrentValue(gameObject.transform);
-			vector2 += m_endValue;
+			endValue = GetCurrentValue(gameObject.transform);
+			endValue += m_endValue;
 		}
 		else if (m_endValueType == ModTweenValue.Current)
 		{
-			vector2 = GetCurrentValue(gameObject.transform);
+			endValue = GetCurrentValue(gameObject.transform);
 		}
 		switch (m_tweenType)
 		{
 		case ModTweenType.WorldPosition:
-			LeanTween.move(gameObject, vector2, m_time).setEase(m_easeType);
+			LeanTween.move(gameObject, endValue, m_time).setEase(m_easeType);
 			break;
 		case ModTweenType.LocalRotation:
-			LeanTween.rotateLocal(gameObject, vector2, m_time).setEase(m_easeType);
+			LeanTween.rotateLocal(gameObject, endValue, m_time).setEase(m_easeType);
 			break;
 		case ModTweenType.LocalScale:
-			LeanTween.scale(gameObject, vector2, m_time).setEase(m_easeType);
+			LeanTween.scale(gameObject, endValue, m_time).setEase(m_easeType);
 			break;
 		case ModTweenType.LocalPosition:
-			LeanTween.moveLocal(gameObject, vector2, m_time).setEase(m_easeType);
+			LeanTween.moveLocal(gameObject, endValue, m_time).setEase(m_easeType);
 			break;
 		// The rotate-around tweens ignore the end value and turn by m_rotationDegrees around
 		// m_rotationAxis instead.
@@ -121,7 +121,7 @@ public class PlayTweenAnimationAction : TargetAction
 			LeanTween.rotateAround(gameObject, m_rotationAxis, m_rotationDegrees, m_time).setEase(m_easeType);
 			break;
 		case ModTweenType.WorldRotation:
-			LeanTween.rotate(gameObject, vector2, m_time).setEase(m_easeType);
+			LeanTween.rotate(gameObject, endValue, m_time).setEase(m_easeType);
 			break;
 		}
 	}
