@@ -30,18 +30,18 @@ public class PositionAction : TargetAction
 		// frame.
 		LeanTween.cancel(component.gameObject);
 		// Any space other than World is treated as local.
-		bool flag = m_space != ModActionSpace.World;
-		Vector3 vector = (flag ? component.transform.localPosition : component.transform.position);
+		bool isLocal = m_space != ModActionSpace.World;
+		Vector3 position = (isLocal ? component.transform.localPosition : component.transform.position);
 		// The change is applied to the chosen space's current value. For example, an Add operation
 		// from (1,1,1) with the default (1,1,1) gives (2,2,2).
-		vector = vector.PerformOperation(m_position, m_operation);
-		if (flag)
+		position = position.PerformOperation(m_position, m_operation);
+		if (isLocal)
 		{
-			component.transform.localPosition = vector;
+			component.transform.localPosition = position;
 		}
 		else
 		{
-			component.transform.position = vector;
+			component.transform.position = position;
 		}
 	}
 
