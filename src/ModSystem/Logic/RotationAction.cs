@@ -27,23 +27,23 @@ public class RotationAction : TargetAction
 	protected override void ExecuteOnTarget(Component component)
 	{
 		LeanTween.cancel(component.gameObject);
-		bool flag = m_space != ModActionSpace.World;
+		bool isLocal = m_space != ModActionSpace.World;
 		// The operation works on Euler angles, so Add or Set works per axis, in degrees.
-		Vector3 vector = (flag ? component.transform.localRotation.eulerAngles : component.transform.rotation.eulerAngles);
-		vector = vector.PerformOperation(m_rotation, m_operation);
+		Vector3 eulerAngles = (isLocal ? component.transform.localRotation.eulerAngles : component.transform.rotation.eulerAngles);
+		eulerAngles = eulerAngles.PerformOperation(m_rotation, m_operation);
 		// Players are turned only by yaw through TeleportPlayer, and the space setting is ignored
 		// for them.
 		if (component is SimpleModPlayer simpleModPlayer)
 		{
-			simpleModPlayer.TeleportPlayer(component.transform.position, Quaternion.Euler(0f, vector.y, 0f));
+			simpleModPlayer.TeleportPlayer(component.transform.position, Quaternion.Euler(0f, eulerAngles.y, 0f));
 		}
-		else if (flag)
+		else if (isLocal)
 		{
-			component.transform.localRotation = Quaternion.Euler(vector);
+			component.transform.localRotation = Quaternion.Euler(eulerAngles);
 		}
 		else
 		{
-			component.transform.rotation = Quaternion.Euler(vector);
+			component.transform.rotation = Quaternion.Euler(eulerAngles);
 		}
 	}
 
