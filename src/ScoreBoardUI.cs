@@ -46,7 +46,7 @@ public class ScoreBoardUI : MonoBehaviour
 			// Animates from the current position, so retargeting mid-move causes no jump.
 			m_lastYValues[i] = m_scoreUIs[i].GetYPosition();
 		}
-		float num = m_startingYPosition;
+		float nextY = m_startingYPosition;
 		// Stacks entries top-down by placement 0..count-1. With heights of 50, placement 0 sits at
 		// -20 and placement 1 at -80. Tied entries take consecutive slots in list order. An
 		// out-of-range placement keeps its old target.
@@ -57,8 +57,8 @@ public class ScoreBoardUI : MonoBehaviour
 				IScoreUI scoreUI = m_scoreUIs[k];
 				if (scoreUI.GetPlacement() == j)
 				{
-					m_targetYValues[k] = num;
-					num -= m_verticalSpacing + scoreUI.GetUIHeight();
+					m_targetYValues[k] = nextY;
+					nextY -= m_verticalSpacing + scoreUI.GetUIHeight();
 				}
 			}
 		}
