@@ -24,15 +24,15 @@ namespace WELLAVIO.Net
 			{
 				type = Enum.GetUnderlyingType(type);
 			}
-			bool array = type.IsArray;
-			Type element = array ? type.GetElementType() : type;
+			bool isArray = type.IsArray;
+			Type element = isArray ? type.GetElementType() : type;
 			int index = Array.IndexOf(s_rpcTypes, element);
 			if (index <= 0)
 			{
 				return NetRPCType.UNKNOWN;
 			}
 			// The array members follow the simple ones in the same order.
-			return (NetRPCType)(array ? index + (int)NetRPCType.VECTOR3 : index);
+			return (NetRPCType)(isArray ? index + (int)NetRPCType.VECTOR3 : index);
 		}
 
 		public static Type GetType(NetRPCType rpcType)
