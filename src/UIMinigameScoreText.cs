@@ -42,8 +42,8 @@ public class UIMinigameScoreText : MonoBehaviour
 		// m_scoreUpdateSpeed. E.g. 10 → 35 at speed 10 shows 20, 30, 35.
 		if (this.m_currentScore != this.m_lastScore)
 		{
-			int num = Mathf.Min(Mathf.Abs(this.m_currentScore - this.m_lastScore), this.m_scoreUpdateSpeed);
-			this.m_currentScore += ((this.m_currentScore <= this.m_lastScore) ? num : (-num));
+			int step = Mathf.Min(Mathf.Abs(this.m_currentScore - this.m_lastScore), this.m_scoreUpdateSpeed);
+			this.m_currentScore += ((this.m_currentScore <= this.m_lastScore) ? step : (-step));
 			this.m_teamScoreText.text = this.m_currentScore.ToString();
 		}
 	}
@@ -55,8 +55,8 @@ public class UIMinigameScoreText : MonoBehaviour
 		// is spawned.
 		if (newScore != this.m_lastScore)
 		{
-			int num = newScore - this.m_lastScore;
-			this.m_changeTotal += num;
+			int change = newScore - this.m_lastScore;
+			this.m_changeTotal += change;
 			if (Mathf.Abs(this.m_changeTotal) >= this.m_minChangeText)
 			{
 				if (spawnChangeText)
