@@ -6,14 +6,14 @@ public static class Vector3Extensions
     {
         if (!from.Equals(to))
         {
-            Vector3 vector = to - from;
+            Vector3 offset = to - from;
             // For example, from the origin toward (3,4,0) with maxDelta 2 the result is
             // (1.2,1.6,0).
-            if (vector.sqrMagnitude < maxDelta * maxDelta)
+            if (offset.sqrMagnitude < maxDelta * maxDelta)
             {
                 return to;
             }
-            return from + vector.normalized * maxDelta;
+            return from + offset.normalized * maxDelta;
         }
         return from;
     }
