@@ -232,17 +232,17 @@ public class WeaponComponent : MonoBehaviour
 
 	private void FireHitScan(Vector3 origin, Vector3 direction, int index)
 	{
-		Vector3 vector = origin + direction * m_weaponInfo.scanInfo.range;
-		bool flag = false;
+		Vector3 endPoint = origin + direction * m_weaponInfo.scanInfo.range;
+		bool hasHit = false;
 		RaycastHit outHit = default(RaycastHit);
-		int num = Physics.RaycastNonAlloc(origin, direction, m_fireShotResult, m_weaponInfo.scanInfo.range, m_hitMask, QueryTriggerInteraction.Collide);
-		if (num > 0)
+		int hitCount = Physics.RaycastNonAlloc(origin, direction, m_fireShotResult, m_weaponInfo.scanInfo.range, m_hitMask, QueryTriggerInteraction.Collide);
+		if (hitCount > 0)
 		{
-			flag = DetermineHit(m_fireShotResult, num, origin, ref outHit);
+			hasHit = DetermineHit(m_fireShotResult, hitCount, origin, ref outHit);
 		}
-		if (flag)
+		if (hasHit)
 		{
-			vector = outHit.point;
+			endPoint = outHit.point;
 			IEventReceiver[] componentsInParent = outHit.collider.gameObject.GetComponentsInParent<IEventReceiver>();
 			foreach (IEventReceiver key in componentsInParent)
 			{
@@ -296,12 +296,12 @@ public class WeaponComponent : MonoBehaviour
 		}
 		if (m_weaponInfo.weaponHitType == WeaponHitType.Projectile)
 		{
-			SpawnHitScanBullet(origin, vector);
-			SpawnHitScanTrail(origin, vector);
+			SpawnHitScanBullet(origin, endPoint);
+			SpawnHitScanTrail(origin, endPoint);
 		}
 		else if (m_weaponInfo.weaponHitType == WeaponHitType.Beam)
 		{
-			UpdateBeamTrail(index, origin, vector);
+			UpdateBeamTrail(index, origin, endPoint);
 			if (m_beamSource != null)
 			{
 				m_beamSource.transform.position = base.transform.position;
@@ -412,21 +412,21 @@ public class WeaponComponent : MonoBehaviour
 		FX_HitScanBullet component = obj.GetComponent<FX_HitScanBullet>();
 		component.SetMaterialAndColor(m_bulletMaterial, m_weaponInfo.bulletColor);
 		float speed = 300f;
-		float num = 4f;
-		Vector3 vector = end - start;
-		float magnitude = vector.magnitude;
+		float bulletLength = 4f;
+		Vector3 shot = end - start;
+		float magnitude = shot.magnitude;
 		// A bullet shorter than its 4-unit length is scaled down, e.g. a 2-unit shot gives z scale
 		// 0.5.
-		if (magnitude < num)
+		if (magnitude < bulletLength)
 		{
-			obj.transform.localScale = new Vector3(1f, 1f, magnitude / num);
-			component.Launch(start, start + vector.normalized * 0.01f, speed);
+			obj.transform.localScale = new Vector3(1f, 1f, magnitude / bulletLength);
+			component.Launch(start, start + shot.normalized * 0.01f, speed);
 		}
 		else
 		{
 			// Otherwise it flies to 4 units short of the end, so the bullet's length finishes at
 			// the hit point.
-			component.Launch(start, start + vector.normalized * (magnitude - num), speed);
+			component.Launch(start, start + shot.normalized * (magnitude - bulletLength), speed);
 		}
 	}
 
