@@ -42,7 +42,7 @@ public class PummelImageImporter : PummelAssetImporter
                 if (pummelTexture != null)
                 {
                     using (BinaryReader binaryReader =
-                        new BinaryReader((Stream)File.OpenRead(fullName)))
+                        new BinaryReader(File.OpenRead(fullName)))
                     {
                         byte[] data = binaryReader.ReadAllBytes();
                         // The 1x1 size is only a placeholder; LoadImage resizes the texture to fit
@@ -59,19 +59,19 @@ public class PummelImageImporter : PummelAssetImporter
                 // AutoReset lets exactly one WaitOne through for each Set issued by the coroutine.
                 this.m_asyncImageLoadEventWaithandle =
                     new EventWaitHandle(false, EventResetMode.AutoReset);
-                GameManager.RunOnMainThread((System.Action)(() =>
-                    GameManager.DoCoroutine(this.ReadAndCreateTexture("file://" + fullName))));
+                GameManager.RunOnMainThread(() =>
+                    GameManager.DoCoroutine(this.ReadAndCreateTexture("file://" + fullName)));
                 // When the coroutine has already finished, this skips the wait.
                 if (!this.m_didLoadTextureAsync)
                     this.m_asyncImageLoadEventWaithandle.WaitOne();
                 // A failed web request leaves the texture null, so this returns null.
-                if ((Object)this.m_asyncLoadedTexture == (Object)null)
-                    return (List<ModAssetExternal>)null;
+                if (this.m_asyncLoadedTexture == null)
+                    return null;
                 // Queued on the main thread; this thread waits for it so m_loadedSuccessfully is set
                 // before the result below is read.
                 using (ManualResetEvent setTextureDataDone = new ManualResetEvent(false))
                 {
-                    GameManager.RunOnMainThread((System.Action)(() =>
+                    GameManager.RunOnMainThread(() =>
                     {
                         try
                         {
@@ -83,14 +83,14 @@ public class PummelImageImporter : PummelAssetImporter
                         {
                             setTextureDataDone.Set();
                         }
-                    }));
+                    });
                     setTextureDataDone.WaitOne();
                 }
             }
 
             return this.m_loadedSuccessfully
-                ? new List<ModAssetExternal>() { (ModAssetExternal)pummelTexture }
-                : (List<ModAssetExternal>)null;
+                ? new List<ModAssetExternal>() { pummelTexture }
+                : null;
         }
         else
         {
@@ -102,7 +102,7 @@ public class PummelImageImporter : PummelAssetImporter
     private void SetTextureData(PummelTexture pummelTexture, Texture2D loadedTexture, string fileName,
         bool loadingInBackground)
     {
-        if ((bool)(Object)loadedTexture)
+        if (loadedTexture)
         {
             loadedTexture.hideFlags = HideFlags.HideAndDontSave;
             loadedTexture.name = fileName;
@@ -110,8 +110,8 @@ public class PummelImageImporter : PummelAssetImporter
             // Background loads get resized to 640x360 on the main thread.
             if (loadingInBackground)
             {
-                GameManager.RunOnMainThread((System.Action)(() =>
-                    ResizeTool.Resize(loadedTexture, 640, 360, true, FilterMode.Bilinear)));
+                GameManager.RunOnMainThread(() =>
+                    ResizeTool.Resize(loadedTexture, 640, 360, true, FilterMode.Bilinear));
             }
 
             PummelTextureCompression pummelTextureCompression = pummelTexture.GetCompression();
@@ -131,16 +131,16 @@ public class PummelImageImporter : PummelAssetImporter
             this.m_loadedSuccessfully = true;
         }
         else
-            Debug.LogError((object)("Failed LoadImage for " + fileName));
+            Debug.LogError("Failed LoadImage for " + fileName);
     }
 
     private IEnumerator ReadAndCreateTexture(string uri)
     {
         using (UnityWebRequest webRequest = UnityWebRequestTexture.GetTexture(uri))
         {
-            yield return (object)webRequest.SendWebRequest();
+            yield return webRequest.SendWebRequest();
             if (webRequest.result != UnityWebRequest.Result.Success)
-                Debug.Log((object)webRequest.error);
+                Debug.Log(webRequest.error);
             else
                 this.m_asyncLoadedTexture = DownloadHandlerTexture.GetContent(webRequest);
             // Signals inside the using block, whether the request succeeded or failed, so the
