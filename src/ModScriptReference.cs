@@ -180,7 +180,7 @@ public class ModScriptReference : ModBehaviour
                 {
                     UnityEngine.Object.Destroy(scriptObject);
                 }
-                scriptObject = (Component)newComponent;
+                scriptObject = newComponent;
 
                 // This restores the bytes saved before compilation failed, using the newly built
                 // property list.
