@@ -498,12 +498,12 @@ public class HierarchyWidget : EditorWidget
 
                     if (prefab != null)
                     {
-                        if (ImGui.MenuItem("\uF1C9  Open", (string)null, false, true))
+                        if (ImGui.MenuItem("\uF1C9  Open", null, false, true))
                         {
                             prefab.Open();
                         }
 
-                        if (ImGui.MenuItem("\uF56F  Reimport", (string)null, false, true))
+                        if (ImGui.MenuItem("\uF56F  Reimport", null, false, true))
                         {
                             m_selectionManager.SelectAsset(prefab);
                             EditorSystem.Instance.ReimportSelectedAsset();
