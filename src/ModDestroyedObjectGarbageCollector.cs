@@ -45,18 +45,18 @@ public class ModDestroyedObjectGarbageCollector : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Registration follows enable state; objects marked while this is disabled are never queued.
+	/// Registration and the sweep follow enable state; objects marked while this is disabled are
+	/// never queued.
 	/// </summary>
-	private void OnEnable() { ModTransform.OnMarkedForDestroy += RegisterObject; }
+	private void OnEnable()
+	{
+		ModTransform.OnMarkedForDestroy += RegisterObject;
+		InvokeRepeating("DestroyObjectsSweep", 0, m_destroySweepInterval);
+	}
 	private void OnDisable()
 	{
 		ModTransform.OnMarkedForDestroy -= RegisterObject;
 		CancelInvoke("DestroyObjectsSweep");
-	}
-
-	private void Start()
-	{
-		InvokeRepeating("DestroyObjectsSweep", 0, m_destroySweepInterval);
 	}
 
 	private void DestroyObjectsSweep()

@@ -473,11 +473,10 @@ public static class ModEditorGui
                                 break;
                             case ModReflectionType.BYTE:
                                 {
-                                    // The byte kind unboxes as int, so it needs the boxed value to
-                                    // actually hold an int.
-                                    int val3 = (int)o;
+                                    // Edited as an int and stored back as a byte.
+                                    int val3 = (byte)o;
                                     InputInt(elementLabel, ref val3);
-                                    o = val3;
+                                    o = (byte)val3;
                                 }
                                 break;
                             case ModReflectionType.BOOL:
@@ -1802,7 +1801,7 @@ public static class ModEditorGui
         {
             value = 0;
         }
-        else if (value >= names.Length)
+        else if (names != null && value >= names.Length)
         {
             value = names.Length - 1;
         }
@@ -2033,6 +2032,7 @@ public static class ModEditorGui
             values[i] = 1 << i;
         }
         value = StartFlags(label, names, values, value);
+        EndItem();
         return value;
     }
 
@@ -2212,7 +2212,7 @@ public static class ModEditorGui
             ImGui.PushItemFlag(ImGuiItemFlags.Disabled, true);
             ImGui.SetStyleAlpha(0.5f);
             ImGui.Checkbox((forceRightSideLabel ? "" : "##hidelabel_") + label, ref val);
-            ImGui.PushItemFlag(ImGuiItemFlags.Disabled, false);
+            ImGui.PopItemFlag();
             ImGui.SetStyleAlpha(1.0f);
         }
         EndItem();

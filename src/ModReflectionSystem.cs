@@ -198,12 +198,13 @@ public static class ModReflectionSystem
 
         try
         {
-            // If loading fails only the loader errors get logged, and allTypes stays null for the
-            // loop below.
+            // If loading fails the loader errors get logged, and the loop below goes on with the
+            // types that did load.
             allTypes = System.Reflection.Assembly.GetExecutingAssembly().GetTypes();
         }
         catch (System.Reflection.ReflectionTypeLoadException e)
         {
+            allTypes = Array.FindAll(e.Types, t => t != null);
             foreach (Exception ex in e.LoaderExceptions)
             {
                 Debug.LogError(ex.Message);

@@ -51,7 +51,6 @@ public class UIWorldText : MonoBehaviour
 
     public void Initialize(string textString, Vector3 position, float timeToLive, WorldTextData worldTextData, RectTransform canvasRect, bool stayAlive = false)
     {
-        Active = true;
         m_position = position;
         m_timeToLive = timeToLive;
         m_stayAliveUntilManuallyDisabled = stayAlive;
@@ -63,6 +62,7 @@ public class UIWorldText : MonoBehaviour
         {
             m_textMesh = GetComponentInChildren<TextMeshProUGUI>();
         }
+        Active = true;
 
         // Replaces any camera given earlier through SetCamera.
         m_camera = GameManager.CurrentCamera();

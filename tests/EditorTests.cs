@@ -316,4 +316,17 @@ public class EditorTests
         Assert.DoesNotContain(EditorSystem.Instance.ValidateCurrentMod().Errors, i => i.Title == issue.Title);
         Assert.True(!log.Contains("Exception"), log);
     }
+
+    [Fact]
+    public void AByteFieldAndAComboWithNoNamesAreDrawnInTheInspector()
+    {
+        ModDataTests.OpenEditor();
+        UnlockSaveData data = new UnlockSaveData { Version = 3 };
+        ModEditorGui.StartLabelAlign(data);
+        ModEditorGui.DrawValue(data, "Version", typeof(UnlockSaveData), typeof(byte));
+        int picked = ModEditorGui.StartCombo("Empty", null, 1);
+        ModEditorGui.EndLabelAlign();
+        Assert.Equal(3, data.Version);
+        Assert.Equal(1, picked);
+    }
 }

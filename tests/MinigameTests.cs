@@ -287,4 +287,18 @@ public class MinigameTests : System.IDisposable
         Assert.True(crate.GetComponents<BoxCollider>().Length == 0, log);
         Assert.Single(crate.GetComponents<SphereCollider>());
     }
+
+    [Fact]
+    public void AMarkedObjectIsDestroyedAfterTheCollectorWasDisabledAndEnabledAgain()
+    {
+        ModDataTests.OpenEditor();
+        ModDestroyedObjectGarbageCollector collector = new GameObject("Collector").AddComponent<ModDestroyedObjectGarbageCollector>();
+        ModDataTests.Run(2);
+        collector.enabled = false;
+        collector.enabled = true;
+        GameObject marked = new GameObject("Marked");
+        marked.AddComponent<ModTransform>().MarkAsDestroyed();
+        ModDataTests.Run(60 * 12);
+        Assert.True(marked == null);
+    }
 }

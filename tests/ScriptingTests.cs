@@ -270,4 +270,46 @@ public class ProbeItem : MOD_Item
         human.RewiredPlayer.SetAxis(InputActions.Horizontal, 0f);
         Assert.DoesNotContain("Exception", log);
     }
+
+    [Fact]
+    public void AGraphAndItsVariablesReadBackFromAStreamAndAVariableOfAGoneTypeIsSkipped()
+    {
+        ModDataTests.OpenEditor();
+        Graph graph = new Graph(new IDPool());
+        AddNode(graph, "Constant.int").GetSlotWithName("value").Value = 42;
+        MemoryStream stream = new MemoryStream();
+        BinaryWriter writer = new BinaryWriter(stream);
+        graph.Write(writer);
+        new GraphVariable(1, "gone", GraphUtility.CreateDataType(IntType)).Write(writer);
+        GraphVariable score = new GraphVariable(2, "score", GraphUtility.CreateDataType(IntType));
+        score.Value = 7;
+        score.Write(writer);
+        // The first variable's type GUID is one that no data type has.
+        byte[] bytes = stream.ToArray();
+        int typeAt = FindBytes(bytes, System.Text.Encoding.UTF8.GetBytes(IntType), FindBytes(bytes, System.Text.Encoding.UTF8.GetBytes("gone"), 0));
+        System.Text.Encoding.UTF8.GetBytes(Guid.NewGuid().ToString()).CopyTo(bytes, typeAt);
+
+        BinaryReader reader = new BinaryReader(new MemoryStream(bytes));
+        Graph loaded = new Graph(new IDPool());
+        loaded.Read(reader);
+        Assert.Equal(42, loaded.Nodes.Single().GetSlotWithName("value").Value);
+        GraphVariable gone = new GraphVariable();
+        gone.Read(reader);
+        Assert.Null(gone.DataType);
+        GraphVariable scoreLoaded = new GraphVariable();
+        scoreLoaded.Read(reader);
+        Assert.Equal(7, scoreLoaded.Value);
+    }
+
+    private static int FindBytes(byte[] bytes, byte[] part, int from)
+    {
+        for (int i = from; i <= bytes.Length - part.Length; i++)
+        {
+            if (bytes.Skip(i).Take(part.Length).SequenceEqual(part))
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 using UnityEngine;
@@ -254,9 +255,11 @@ namespace VisualScripting
             {
                 string guid = stream.ReadString();
                 dataType = stream.ReadString();
-                // The looked-up result is discarded and baseSlot stays null for non-custom slots,
-                // so only custom slots can satisfy typesMatch below.
-                GraphDefinitionSystem.instance.GetDataTypeFromGUID((SerializableGuid)dataType);
+                // The details come from the node's variant definitions; baseSlot stays null when
+                // the node or a slot of this GUID and type is gone, and the value is then skipped.
+                baseSlot = GraphDefinitionSystem.instance.GetAllNodeVariants()
+                    .Where(v => v.baseNode == baseNode).Select(v => v.GetSlotWithGUID((SerializableGuid)guid))
+                    .FirstOrDefault(slot => slot != null && slot.dataType.ToString() == dataType);
             }
 
             // The value is only deserialized when the recorded type matches the details; otherwise

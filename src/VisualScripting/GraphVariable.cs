@@ -202,9 +202,13 @@ namespace VisualScripting
             if (!isNull)
             {
                 SerializableGuid guid = (SerializableGuid)stream.ReadString();
-                // Throws on the next line if the GUID no longer resolves to a data type.
+                // A GUID that no longer resolves leaves the data type null and its value is skipped.
                 m_dataType = GraphUtility.CreateDataType((string)guid);
-                if (m_dataType.baseDataType.typeClass != DataTypeClass.UnityComponent)
+                if (m_dataType == null)
+                {
+                    GraphDataType.SkipReadingType(stream);
+                }
+                else if (m_dataType.baseDataType.typeClass != DataTypeClass.UnityComponent)
                 {
                     ModReflectionTypes.ReadType(stream, m_dataType, "Value", typeof(ObjectDataType),
                         m_dataType.baseDataType.SystemType, SafeSerialization.Size);
