@@ -280,16 +280,15 @@ public class ProbeItem : MOD_Item
         MemoryStream stream = new MemoryStream();
         BinaryWriter writer = new BinaryWriter(stream);
         graph.Write(writer);
-        new GraphVariable(1, "gone", GraphUtility.CreateDataType(IntType)).Write(writer);
+        // The first variable's type GUID is one that no data type has.
+        MemoryStream goneStream = new MemoryStream();
+        new GraphVariable(1, "gone", GraphUtility.CreateDataType(IntType)).Write(new BinaryWriter(goneStream));
+        writer.Write(System.Text.Encoding.Latin1.GetBytes(System.Text.Encoding.Latin1.GetString(goneStream.ToArray()).Replace(IntType, Guid.NewGuid().ToString())));
         GraphVariable score = new GraphVariable(2, "score", GraphUtility.CreateDataType(IntType));
         score.Value = 7;
         score.Write(writer);
-        // The first variable's type GUID is one that no data type has.
-        byte[] bytes = stream.ToArray();
-        int typeAt = FindBytes(bytes, System.Text.Encoding.UTF8.GetBytes(IntType), FindBytes(bytes, System.Text.Encoding.UTF8.GetBytes("gone"), 0));
-        System.Text.Encoding.UTF8.GetBytes(Guid.NewGuid().ToString()).CopyTo(bytes, typeAt);
 
-        BinaryReader reader = new BinaryReader(new MemoryStream(bytes));
+        BinaryReader reader = new BinaryReader(new MemoryStream(stream.ToArray()));
         Graph loaded = new Graph(new IDPool());
         loaded.Read(reader);
         Assert.Equal(42, loaded.Nodes.Single().GetSlotWithName("value").Value);
@@ -299,17 +298,5 @@ public class ProbeItem : MOD_Item
         GraphVariable scoreLoaded = new GraphVariable();
         scoreLoaded.Read(reader);
         Assert.Equal(7, scoreLoaded.Value);
-    }
-
-    private static int FindBytes(byte[] bytes, byte[] part, int from)
-    {
-        for (int i = from; i <= bytes.Length - part.Length; i++)
-        {
-            if (bytes.Skip(i).Take(part.Length).SequenceEqual(part))
-            {
-                return i;
-            }
-        }
-        return -1;
     }
 }
